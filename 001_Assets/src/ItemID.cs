@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+using UnityEngine.Networking;
+using Newtonsoft.Json;
+
+public class ItemID : MonoBehaviour
+{
+    public int ID;
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class bb : MonoBehaviour
+{
+	private Vector3 pp;
+
+	public float coefficient;
+
+	public bool isAudjCondi;
+
+	private void Start()
+	{
+		pp = base.transform.localPosition;
+	}
+
+	private void LateUpdate()
+	{
+		float x = base.transform.localScale.x;
+		float x2 = 2000f / base.transform.parent.parent.localScale.x;
+		Vector3 localScale = base.transform.localScale;
+		base.transform.localScale = new Vector3(x2, localScale.y, localScale.z);
+		if (isAudjCondi)
+		{
+			base.transform.localPosition = new Vector3(pp.x, x / coefficient, pp.z);
+		}
+		else
+		{
+			base.transform.localPosition = new Vector3(x / coefficient, pp.y, pp.z);
+		}
+	}
+}

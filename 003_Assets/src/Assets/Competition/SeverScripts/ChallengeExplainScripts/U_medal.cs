@@ -1,0 +1,6 @@
+public class U_medal
+{
+    public int u_medalId;
+    public int userId;
+    public int medalId;
+}

@@ -1,0 +1,5 @@
+public class ReturnTimeFrameBean
+{
+    public long entryTime;
+    public long endTime;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+public class VerificationCode
+{
+    public string Verification;
+}

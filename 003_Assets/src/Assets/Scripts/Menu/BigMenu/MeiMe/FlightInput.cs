@@ -1,0 +1,15 @@
+[System.Serializable]
+public class FlightInput
+{
+    public int weather;
+    public int wind;
+    public int windDirection;
+    public int isPlayback;
+
+    public string audioEffect = "1";
+    public string music = "1";
+    public int imageQuality = 2;
+    public int time = 1;
+
+    public string playBackPath = "";
+}

@@ -1,0 +1,9 @@
+[System.Serializable]
+public class EditorUser
+{
+    public string code;
+    public string password;
+    public string username;
+    public string uuid;
+    public string snCode;
+}

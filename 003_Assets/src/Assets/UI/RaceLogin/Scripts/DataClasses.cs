@@ -1,0 +1,8 @@
+using UnityEngine;
+using LitJson;
+
+[System.Serializable]
+public class DownloadParam
+{
+    public string type;
+}

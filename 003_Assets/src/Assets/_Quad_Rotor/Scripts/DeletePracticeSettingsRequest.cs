@@ -1,0 +1,10 @@
+using LitJson;
+
+
+using UnityEngine;
+
+[System.Serializable]
+public class DeletePracticeSettingsRequest
+{
+    public long id;
+}
