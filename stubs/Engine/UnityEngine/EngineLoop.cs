@@ -107,6 +107,7 @@ namespace UnityEngine
         {
             var list = deferred.ToArray();
             deferred.Clear();
+            foreach (var m in list) if (!m.destroyed) FillSerializedFields(m);
             foreach (var m in list) if (!m.destroyed && m.gameObject.activeInHierarchy) Awaken(m);
         }
 

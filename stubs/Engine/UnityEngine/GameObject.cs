@@ -83,7 +83,6 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.AttachTo(this);
             components.Add(c);
-            if (SceneManager.FillSerializedFields) EngineLoop.FillSerializedFields(c);
             EngineLoop.Added(c);
             return c;
         }

@@ -81,6 +81,7 @@ namespace UnityEngine.SceneManagement
 
         static void Queue(string name, AsyncOperation op)
         {
+            if (pending.Count > 0 && pending[pending.Count - 1].name == name && op == null) return;
             if (IndexOf(name) < 0) { Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded."); return; }
             pending.Add((name, op));
         }

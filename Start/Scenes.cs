@@ -1,0 +1,39 @@
+// The scenes of the build, in build-index order, each with its set-up (what the scene file would hold).
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static partial class Scenes
+{
+    public static void Register()
+    {
+        SceneManager.ClearRegistrations();
+        SceneManager.Register(SceneEnum.Pre, Pre);            // 0
+        SceneManager.Register(SceneEnum.Login, Login);        // 1
+        SceneManager.Register(SceneEnum.EditPlane, Blank);    // 2
+        SceneManager.Register(SceneEnum.MainPage, Blank);     // 3
+        SceneManager.Register(SceneEnum.MyHanger, Blank);
+        SceneManager.Register(SceneEnum.MyLocalHanger, Blank);
+        SceneManager.Register(SceneEnum.PlaneTestMenu, Blank);
+        SceneManager.Register(SceneEnum.TestScene, Blank);
+        SceneManager.Register(SceneEnum.StartMenu2D, Blank);
+        SceneManager.Register(SceneEnum.SelectMenu2D, Blank);
+        SceneManager.Register("RaceLogin", Blank);
+    }
+
+    // a scene whose scripts are not set up yet: loading it shows as the active scene
+    static void Blank() { }
+
+    /// <summary>The first scene: the managers that live for the whole run.</summary>
+    static void Pre()
+    {
+        new GameObject("AutoLoadLoginScene").AddComponent<AutoLoadLoginScene>();
+        var dog = new GameObject("USBdog");
+        var canvas = Ui.Canvas(dog.transform, "Canvas");
+        Ui.Label(canvas.transform, "Text", "");
+        var usb = dog.AddComponent<USBdog>();
+        var net = new GameObject("NetworkManager").AddComponent<NetworkManager>();
+        net.uSUSB = usb;
+        new GameObject("SceneRecorder").AddComponent<SceneRecorder>();
+        new GameObject("FunctionCenter").AddComponent<FunctionCenter>();
+    }
+}
