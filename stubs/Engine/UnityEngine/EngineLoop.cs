@@ -62,6 +62,7 @@ namespace UnityEngine
             foreach (var b in Live()) if (b.enabled && b.started) Call(b, "LateUpdate");
             RunCoroutines(c => c.waiting is WaitForEndOfFrame);
             FlushDestroy();
+            if (SceneManagement.SceneManager.ProcessPendingLoads()) RunStarts();
             FrameCount++;
             GameTime += FrameTime;
         }

@@ -86,15 +86,18 @@ namespace UnityEngine.SceneManagement
             pending.Add((name, op));
         }
 
-        internal static void ProcessPendingLoads()
+        internal static bool ProcessPendingLoads()
         {
+            bool loaded = false;
             while (pending.Count > 0)
             {
                 var (name, op) = pending[0];
-                if (op != null && !op.allowSceneActivation) return;
+                if (op != null && !op.allowSceneActivation) break;
                 pending.RemoveAt(0);
                 LoadNow(name);
+                loaded = true;
             }
+            return loaded;
         }
 
         /// <summary>Loads a scene at once (the first scene of a run).</summary>
