@@ -31,12 +31,6 @@ public class UUIDObj
     public List<UUID> uuIdlist = new List<UUID>();
 }
 
-[System.Serializable]
-public class UUID
-{
-    public string uuId;
-    public bool isVR;
-}
 
 [System.Serializable]
 public class UUID1
@@ -94,19 +88,3 @@ public class GetHangarListObj
     public List<GetHangarList> getHangarLists = new List<GetHangarList>();
 }
 
-[System.Serializable]
-public class HangerData
-{
-    /// <summary>
-    /// FIFO编号
-    /// </summary>
-    public int slot;
-    /// <summary>
-    /// 缩略图路径
-    /// </summary>
-    public string thumbnailPath;
-    /// <summary>
-    /// 飞机数据
-    /// </summary>
-    public PlaneData planedata;
-}

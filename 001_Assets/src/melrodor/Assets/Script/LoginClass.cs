@@ -12,6 +12,8 @@ public class LoginData
     public string userAvatar;
     public string userPhone;
     public string message;
+    public string msg;
+    public int code;
     public string userName;
     public string token;
     public string loginStatus;

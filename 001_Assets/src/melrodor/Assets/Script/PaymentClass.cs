@@ -25,6 +25,8 @@ public class PayOrderDto
 {
     public string title;//商品名称
     public long productid; //商品Id
+    public long productId;
+    public string couponCode;
     public int totalFee;// 总价
     public string userName; //SNCode
 }

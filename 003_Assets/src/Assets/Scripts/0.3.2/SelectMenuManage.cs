@@ -12,15 +12,6 @@ using System.Diagnostics;
 using System.Linq;
 public class SelectMenuManage : MonoBehaviour
 {
-    [Serializable]
-    public class Rule
-    {
-        public GameObject ruleObj;
-        public GameObject pageParent;
-        public int pageIndex;
-        public Text pageText;
-        public List<GameObject> rulePageList = new List<GameObject>();
-    }
     public GameObject rulePanel;
     public Button ruleBt;
     public List<GameObject> ruleObjects = new List<GameObject>();

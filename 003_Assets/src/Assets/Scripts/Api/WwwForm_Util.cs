@@ -4,73 +4,12 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 
-[Serializable]
-public class PayOrderDto
-{
-    public string title;
-    public long productId;
-    public int totalFee;
-    public string userName;
-    public string couponCode;
-}
 
 /// <summary>
 /// 个人信息
 /// </summary>
-[SerializeField]
-public class User
-{
-    public int userId;
-
-    public string userName;
-
-    public string userPhone;
-    
-    public string password;
-
-    /// <summary>
-    /// 飞行时间
-    /// </summary>
-    public int flightTime;
-
-    /// <summary>
-    /// 用户头像
-    /// </summary>
-    public string userPhoto;
-
-    //验证码
-    public string code;
-
-    public string userPetName;
-
-    public string userSex;
-
-    public string userEmail;
-
-    public int userIntegral;
-    
-    public string oldPassword;
-    public string confirmPassword;
-    
-    public string unit;
-}
 
 //获取个人信息
-[Serializable]
-public class GetUserInfo
-{
-  public int userIntergral;
-  public int code;
-  public string message;
-  public float flightTime;
-  public string uuId;
-  public int freeModule;// 是否注册自由飞模块 1开通0不开通
-  public int oneModuleDate;// 一线课程剩余的时间 如果没有0
-  public int timeLimitModule;//是否限时模块 1开通0不开通
-  public int twoModuleDate;// 二线课程剩余的时间 如果没有0
-  public int vipModule;//是否会跑VIP模块 1开通0不开通
-  public int threeModuleDate;// 飞行会跑车剩余的时间 如果没有0
-}
 
 /// <summary>
 /// 编辑器专业注册
@@ -91,40 +30,12 @@ public class EditorProfessionalRegister
 /// <summary>
 /// 编辑器个人注册
 /// </summary>
-[Serializable]
-public class EditorPersonalRegister
-{
-    public string code;
-    public string oldPassword;
-    public string oldUserName;
-    public string password;
-    public string repeatPassword;
-    public string userName;
-    public string nickName;
-    public string userPhone;
-    
-}
 
 /// <summary>
 /// 编辑器设备
 /// </summary>
-[Serializable]
-public class EditorDevice
-{
-    public string snNumber;
-    public string clientName; 
-    public string clientVersion;
-    public string userName;
-    public int isFirstLogin;
-}
 
 // 使用优惠券
-[Serializable]
-public class UpdateCouponStatus
-{
-   public string couponNo;
-   public string userId;
-}
 
 // 已报名参赛项目
 [Serializable]
@@ -263,23 +174,9 @@ public class GetItemDATAS
 /// 赛事验证码
 /// </summary>
 [Serializable]
-public class Getyzm
-{
-    public int code;
-    public string message;
-    public string msg;
-}
-[Serializable]
 /// <summary>
 /// 赛事验证码
 /// </summary>
-public class Getyzm2
-{
-    public int code;
-    public string message;
-    public string msg;
-    public string data;
-}
 /// <summary>
 /// 赛事验证码
 /// </summary>
@@ -333,65 +230,16 @@ public class ScoreDTO
 }
 
 //查询报名状态
-[Serializable]
-public class TimeofRegistration
-{
-    public int code;
-    public int data;
-    public string message;
-}
 
-[Serializable]
-public class PayReturn
-{
-    public int code;
-    public string message;
-    public PayReturnData data = new PayReturnData();
-}
 
-[Serializable]
-public class PayReturnData
-{
-    public string codeUrl;
-    public string orderNo;
-}
 
 /// <summary>
 /// 根据订单查询支付结果
 /// </summary>
-[Serializable]
-public class PayCode
-{
-    public int code;
-    public string msg;
-    public PayCodeData data = new PayCodeData();
-}
 
-[Serializable]
-public class PayCodeData
-{
-   public int price;
-}
 
 //根据名称获取后台购买产品
-[Serializable]
-public class GetProductsByName
-{ 
-    public int code;
-    public string msg;
-    public List<GetProductsByNameData> rows = new List<GetProductsByNameData>();
-}
 
-[Serializable]
-public class GetProductsByNameData
-{
-    public int originalPrice;
-    public int currentPrice;
-    public string productName;
-    public int id;
-    public string expirationDate;
-    public string expirationModel;
-}
 
 /// <summary>
 /// 公告栏

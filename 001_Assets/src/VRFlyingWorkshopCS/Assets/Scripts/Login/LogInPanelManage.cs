@@ -9,11 +9,6 @@ using UnityEngine.Android;
 using System;
 
 [Serializable]
-public class Token {
-    public string token;
-    public int IsBISAI;//1:是  -1 不是
-}
-[Serializable]
 public class UUID
 {
     public string username;
@@ -24,6 +19,7 @@ public class UUID
     public bool isWechatBound;
     public string wechatOpenid;
     public string wechatUnionid;
+    public bool isVR;
 }
 
 [Serializable]

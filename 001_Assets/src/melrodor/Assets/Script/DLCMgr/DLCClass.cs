@@ -78,13 +78,3 @@ public class UUIDObj1
 {
     public List<UUID1> uuIdlist = new List<UUID1>();
 }
-[Serializable]
-public class UUID1
-{
-    public string username;
-    public string password;
-    public string uuId;
-    public string token;
-    public string phone;
-    public bool isVR;
-}
