@@ -1,0 +1,23 @@
+// Stand-in for Unity's UnityEngine.EventSystems.UIBehaviour: the base of every UI component (its RectTransform
+// comes from GameObject.AddComponent); lifecycle methods are virtual so the UI components can extend them.
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { UnityEngine.Canvas.SyncRootAbove(transform); }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+        protected virtual void OnValidate() { }
+        protected virtual void Reset() { }
+        protected virtual void OnRectTransformDimensionsChange() { }
+        protected virtual void OnBeforeTransformParentChanged() { }
+        protected virtual void OnTransformParentChanged() { }
+        protected virtual void OnDidApplyAnimationProperties() { }
+        protected virtual void OnCanvasGroupChanged() { }
+        protected virtual void OnCanvasHierarchyChanged() { }
+        public virtual bool IsActive() => isActiveAndEnabled;
+        public bool IsDestroyed() => this == null;
+    }
+}
