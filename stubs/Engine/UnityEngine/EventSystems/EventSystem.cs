@@ -119,6 +119,8 @@ namespace UnityEngine.EventSystems
             }
             set => s_Current = value;
         }
+        // The current event system if the scene has one (does not create one).
+        internal static EventSystem currentIfAny => s_Current != null && s_Current.gameObject.activeInHierarchy ? s_Current : FindObjectOfType<EventSystem>();
 
         public bool sendNavigationEvents { get => m_sendNavigationEvents; set => m_sendNavigationEvents = value; }
         public int pixelDragThreshold { get => m_DragThreshold; set => m_DragThreshold = value; }

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System.Text.RegularExpressions;
-using GOTHAM.API;
 using DG.Tweening;
 using UnityEngine.Android;
 using System;
