@@ -424,6 +424,7 @@ public class NetworkManager : MonoBehaviour
             }
         }
     }
+    public IEnumerator Get(string adress, WWWForm form) { return Get(adress, form, 0); }
     public IEnumerator Get(string adress, WWWForm form, MeetingEnum meeting) { return Get(adress, form, (int)meeting); }
     public IEnumerator Get(string adress, string form, MeetingEnum meeting) { return Get(adress, form, (int)meeting); }
     //上传飞机数据的协程请求

@@ -73,6 +73,7 @@ namespace UnityEngine.UI
             if (rect == null || !rect.gameObject.activeInHierarchy) return;
             var root = rect;
             for (var p = rect.parent as RectTransform; p != null && HasGroup(p); p = p.parent as RectTransform) root = p;
+            if (!root.GetComponents<Component>().Any(c => c is ILayoutController && Live(c))) return;
             if (!s_Pending.Contains(root)) s_Pending.Add(root);
         }
 

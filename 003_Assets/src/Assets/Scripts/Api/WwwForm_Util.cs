@@ -173,7 +173,6 @@ public class GetItemDATAS
 /// <summary>
 /// 赛事验证码
 /// </summary>
-[Serializable]
 /// <summary>
 /// 赛事验证码
 /// </summary>
