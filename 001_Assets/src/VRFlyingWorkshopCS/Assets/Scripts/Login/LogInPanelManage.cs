@@ -286,7 +286,7 @@ public class LogInPanelManage : MonoBehaviour
         EditorUser editorUser = new EditorUser();
         editorUser.username = PlayerPrefs.GetString("userPhone");
         editorUser.password = PlayerPrefs.GetString("userpassword");
-        netManager.username = phoneText.text;
+        netManager.username = editorUser.username;
         if (netManager.version == 0)
         {
             if (!NetworkManager.isManageMode)
