@@ -410,16 +410,16 @@ public partial class AircraftArchiveShareService : MonoBehaviour
         const float labelW = 220f, inputH = 68f, rowH = 52f, inputW = panelW - 380f;
 
         // 标题（随模式切换：分享到社区 / 分享到朋友圈）
-        GameObject titleGo = CreateLabel(sharePanel.transform, "分享到社区", new Vector2(0, top - 45), new Vector2(1000, 84), 60, TextAnchor.MiddleCenter);
+        GameObject titleGo = CreateLabel(sharePanel.transform, "分享到社区", new Vector2(0, top - 45), new Vector2(1000, 84), 60, TextAnchor.MiddleCenter).gameObject;
         shareTitleText = titleGo.GetComponent<Text>();
 
         // 帖子标题
-        GameObject titleLabel = CreateLabel(sharePanel.transform, "帖子标题", new Vector2(-400, top - 138), new Vector2(labelW, rowH), 40, TextAnchor.MiddleLeft);
+        GameObject titleLabel = CreateLabel(sharePanel.transform, "帖子标题", new Vector2(-400, top - 138), new Vector2(labelW, rowH), 40, TextAnchor.MiddleLeft).gameObject;
         titleLabelText = titleLabel.GetComponent<Text>();
         titleInput = CreateInput(inputTemplate, sharePanel.transform, new Vector2(80, top - 138), new Vector2(inputW, inputH), "给这架飞机起个标题", false);
 
         // 飞机介绍（大文本框）
-        GameObject introLabel = CreateLabel(sharePanel.transform, "飞机介绍", new Vector2(-400, top - 228), new Vector2(labelW, rowH), 40, TextAnchor.MiddleLeft);
+        GameObject introLabel = CreateLabel(sharePanel.transform, "飞机介绍", new Vector2(-400, top - 228), new Vector2(labelW, rowH), 40, TextAnchor.MiddleLeft).gameObject;
         introLabelText = introLabel.GetComponent<Text>();
         introInput = CreateInput(inputTemplate, sharePanel.transform, new Vector2(80, top - 330), new Vector2(inputW, 140), "介绍一下这架飞机的设计思路、涂装或故事…", true);
         introInputGo = introInput != null ? introInput.gameObject : null;
@@ -428,9 +428,9 @@ public partial class AircraftArchiveShareService : MonoBehaviour
         if (showImagePreviewInPanel)
         {
             // 缩略图小标题（左侧）+ 张数提示（右侧）
-            GameObject thumbTitleGo = CreateLabel(sharePanel.transform, ThumbTitleString(), new Vector2(-400, top - 430), new Vector2(320, 44), 36, TextAnchor.MiddleLeft);
+            GameObject thumbTitleGo = CreateLabel(sharePanel.transform, ThumbTitleString(), new Vector2(-400, top - 430), new Vector2(320, 44), 36, TextAnchor.MiddleLeft).gameObject;
             thumbTitleText = thumbTitleGo.GetComponent<Text>();
-            GameObject thumbHintGo = CreateLabel(sharePanel.transform, "", new Vector2(300, top - 430), new Vector2(600, 44), 32, TextAnchor.MiddleRight);
+            GameObject thumbHintGo = CreateLabel(sharePanel.transform, "", new Vector2(300, top - 430), new Vector2(600, 44), 32, TextAnchor.MiddleRight).gameObject;
             thumbHintText = thumbHintGo.GetComponent<Text>();
             thumbHintText.color = new Color(0.7f, 0.85f, 1f, 1f);
             thumbRoot = new GameObject("ThumbRoot", typeof(RectTransform));

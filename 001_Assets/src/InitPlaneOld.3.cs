@@ -504,7 +504,7 @@ public partial class InitPlaneOld : MonoBehaviour
             }
 
 
-            if (StaticHolder.projectEnum == StaticHolder.ProjectEnum.Work_ProjectX || StaticHolder.projectEnum == StaticHolder.ProjectEnum.Work_ProjectX_Simple)
+            if (StaticHolder.projectEnum == ProjectEnum.Work_ProjectX || StaticHolder.projectEnum == ProjectEnum.Work_ProjectX_Simple)
             {
                 Transform backButton_1Transform = completePanel.transform.Find("BackToEditor_1");
 

@@ -7,8 +7,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using Newtonsoft.Json;
-using TEXDraw;
-using Framework.Engine.LocalCache;
 
 /// <summary>
 /// 飞机档案 → 分享到「社区」/「朋友圈」。

@@ -30,5 +30,6 @@ public class DialogueData
 public enum DialogueType
 {
     Chat,
-    AI_Agent
+    AI_Agent,
+    GetSuggestion = AI_Agent   // 飞行数据分析会话（走 UploadJson 智能体），即 AI_Agent
 }

@@ -15,7 +15,6 @@ using LitJson;
 using TMPro;
 using UnityEngine.Rendering;
 using UnityEngine.Playables;
-using SceneEnum = SceneConfig.SceneEnum;
 using RenderSettings = UnityEngine.RenderSettings;
 
 public partial class InitPlaneOld : MonoBehaviour

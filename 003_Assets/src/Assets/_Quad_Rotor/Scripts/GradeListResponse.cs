@@ -44,6 +44,11 @@ public class AircraftGrade
     public string dlcCode;
     public int trackFlyTwice;
     public string groupName;
+    public string flyMode2;
+    public string task2;
+    public string trackName2;
+    public string pilotTotalTime2;
+    public string pilotTotalScore2;
 }
 
 public class SecondGrade

@@ -9,4 +9,10 @@ public class PracticeSettings
     public string task;
     public string trackName;
     public string account;
+    public string dlcCode;
+    public string flyMode;
+    public string flyMode2;
+    public string task2;
+    public string trackName2;
+    public int trackFlyTwice;
 }

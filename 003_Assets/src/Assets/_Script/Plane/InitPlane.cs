@@ -998,5 +998,9 @@ public enum PlaneUnitType
     RightWing,
     TailHL,
     TailHR,
-    TailV
+    TailV,
+    // 其他脚本中的写法（同值别名）
+    Body = PlaneBody, Tail_H_L = TailHL, Tail_H_R = TailHR, Tail_V = TailV,
+    TypeBody = PlaneBody, typeLeftWing = LeftWing, typeRightWing = RightWing, TypeTailH_L = TailHL, typeTailH_R = TailHR, TypeTailV = TailV,
+    LeftTail = TailHL, RightTail = TailHR, VerticalTail = TailV
 }

@@ -11,7 +11,6 @@ using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using static MainPageScript;
-using static QRLoginSender;
 
 public class MainPageScript : MonoBehaviour
 {

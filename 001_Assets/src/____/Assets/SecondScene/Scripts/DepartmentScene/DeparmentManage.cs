@@ -365,8 +365,8 @@ public class DeparmentManage : MonoBehaviour
                     isEnter = true;
 
                     LogInvoke();
-                    WWWForm form = new WWWForm();
-                    StartCoroutine(Get(GetVersion, form, 0));
+                    WWWForm versionForm = new WWWForm();
+                    StartCoroutine(Get(GetVersion, versionForm, 0));
 
                 }
                 else

@@ -39,6 +39,16 @@ public class GradeDetailInformation : MonoBehaviour
     public Text pilotTotalTimeText;    // 飞行员总时长
     public Text pilotTotalScoreText;    // 飞行员总分
 
+    public Text groupNameText;    // 组别
+    // 第二次飞行
+    public Image Task2BG;
+    public Text taskText2;
+    public Text trackNameText2;
+    public Text pilotTotalTimeText2;
+    public Text pilotTotalScoreText2;
+    public Text totalScore;       // 总分
+    public Text totalTime;        // 总时长
+
 
     void Start()
     {

@@ -26,6 +26,20 @@ public class GradeInformation : MonoBehaviour
     public Text pilotTotalTimeText;    // 飞行员总时长
     public Text pilotTotalScoreText;    // 飞行员总分
 
+    public Image modeImage;       // 考核模式图标
+    public Image flyModeImage;    // 第一次飞行难度图标
+    public Text flyModeText;      // 第一次飞行难度（无难度时显示"-"）
+    public Image flyTwice;        // 同一航线飞两次的标记
+    public Text groupText;        // 组别
+    // 第二次飞行
+    public Image flyModeImage2;
+    public Text flyModeText2;
+    public Text taskText2;
+    public Text pilotTotalTimeText2;
+    public Text pilotTotalScoreText2;
+    public Text totalScore;       // 总分
+    public Text totalTime;        // 总时长
+
     public Button detailButton;    // 查看详细成绩按钮
     public Button deleteButton;    // 删除按钮
 }
