@@ -31,8 +31,15 @@ public static partial class Scenes
         var canvas = Ui.Canvas(dog.transform, "Canvas");
         Ui.Label(canvas.transform, "Text", "");
         var usb = dog.AddComponent<USBdog>();
-        var net = new GameObject("NetworkManager").AddComponent<NetworkManager>();
+        var netGo = new GameObject("NetworkManager");
+        var prompt = Ui.Canvas(netGo.transform, "Exitprompt");
+        prompt.SetActive(false);
+        var promptText = Ui.Label(prompt.transform, "ExitPromptText", "");
+        var net = netGo.AddComponent<NetworkManager>();
+        Ui.Button(prompt.transform, "PromptSureButton", "确认", net.statePromptSure);
         net.uSUSB = usb;
+        net.Exitprompt = prompt;
+        net.ExitPromptText = promptText;
         new GameObject("SceneRecorder").AddComponent<SceneRecorder>();
         new GameObject("FunctionCenter").AddComponent<FunctionCenter>();
     }

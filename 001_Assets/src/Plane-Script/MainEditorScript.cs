@@ -4,7 +4,6 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 using Newtonsoft.Json;
 using RuntimeHandle;
-using Common;
 using DG.Tweening;
 using System;
 using UnityEngine.SceneManagement;
@@ -14,7 +13,6 @@ using TMPro;
 using ZXing;
 using ZXing.Common;
 using UnityEngine.Video;
-using PlayerSetting = Common.PlayerSetting;
 
 
 public partial class MainEditorScript : MonoBehaviour

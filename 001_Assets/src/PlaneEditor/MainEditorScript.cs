@@ -1,4 +1,3 @@
-using com.ootii.Messages;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -7,7 +6,6 @@ using UnityEngine.UI;
 using LitJson;
 using System;
 using ZXing;
-using lib.Common;
 using RuntimeHandle;
 using UnityEngine.Networking;
 using static PlaneUnitType;

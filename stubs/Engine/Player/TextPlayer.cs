@@ -148,6 +148,9 @@ namespace UnityEngine
             foreach (var go in Walk())
             {
                 if (!go.activeInHierarchy || !UIPlayer.IsShown(go)) continue;
+                // a label inside a button, field or toggle is shown by that element's own line
+                var up = go.transform.parent;
+                if (up != null && up.GetComponent<Selectable>() != null && go.GetComponent<Selectable>() == null) continue;
                 var d = UIPlayer.Describe(go);
                 if (d != null) sb.AppendLine("  " + Path(go) + " | " + d);
             }
