@@ -1,15 +1,12 @@
 // The program's start: reads the options, registers each scene's set-up and starts the text player.
 //   dotnet run --project Program.csproj -- [--scene NAME] [--edition NAME]
 using System;
-using System.Text;
 using UnityEngine;
 
 public static class Program
 {
     public static int Main(string[] args)
     {
-        Console.OutputEncoding = Encoding.UTF8;
-        Console.InputEncoding = Encoding.UTF8;
         string scene = "Pre";
         for (int i = 0; i + 1 < args.Length; i++)
         {

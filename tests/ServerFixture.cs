@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using Xunit;
@@ -40,12 +41,7 @@ public sealed class ServerFixture : IDisposable
     }
 
     static string Config() => typeof(ServerFixture).Assembly.Location.Contains(Path.DirectorySeparatorChar + "Release" + Path.DirectorySeparatorChar) ? "Release" : "Debug";
-    static string RepoRoot()
-    {
-        var dir = new DirectoryInfo(AppContext.BaseDirectory);
-        while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Program.csproj"))) dir = dir.Parent;
-        return dir.FullName;
-    }
+    static string RepoRoot([CallerFilePath] string here = "") => Path.GetDirectoryName(Path.GetDirectoryName(here));
 
     public string Console { get { lock (console) return console.ToString(); } }
 

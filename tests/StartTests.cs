@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Xunit;
 
 public class StartTests
@@ -7,20 +5,13 @@ public class StartTests
     [Fact]
     public void StartShowsLoginSceneThenDongleRefusalQuits()
     {
-        var original = Console.Out; var input = Console.In;
-        var output = new StringWriter();
-        Console.SetOut(output);
-        Console.SetIn(new StringReader("show\nwait 4\nshow\n"));
-        try { Program.Main(new string[0]); }
-        finally { Console.SetOut(original); Console.SetIn(input); UnityEngine.EngineLoop.Reset(); }
-        var text = output.ToString();
+        var text = GameProcess.Run("show\nwait 4\nshow\n");
         Assert.Contains("scene: 登录界面", text);
+        Assert.Contains("LoginPanel/LoginButton | Button", text);
         Assert.Contains("无加密锁", text);
         Assert.Contains("Application.Quit", text);
-        Assert.Equal(1, CountOf(text, "scene: "));
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(text, "scene: "));
     }
-
-    static int CountOf(string s, string part) => s.Split(part).Length - 1;
 
     [Fact]
     public void LoginPanelComesUpForDefaultEdition()

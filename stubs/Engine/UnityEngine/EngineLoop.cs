@@ -40,6 +40,7 @@ namespace UnityEngine
         {
             foreach (var go in GameObject.AllObjects()) if (go.transform.parent == null) DestroyNow(go);
             pendingStart.Clear(); coroutines.Clear(); timers.Clear(); destroyQueue.Clear(); waiters.Clear();
+            SceneManagement.SceneManager.ResetEvents();
             QuitRequested = false;
             InstallContext();
         }

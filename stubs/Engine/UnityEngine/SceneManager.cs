@@ -45,6 +45,8 @@ namespace UnityEngine.SceneManagement
         /// <summary>Registers a scene's set-up under its name; the order of registration is the build index.</summary>
         public static void Register(string name, Action setup) => scenes.Add((name, setup));
         public static void ClearRegistrations() { scenes.Clear(); pending.Clear(); ActiveSceneName = ""; }
+        /// <summary>A fresh run: nothing is subscribed to the scene events yet.</summary>
+        internal static void ResetEvents() { sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null; pending.Clear(); }
         internal static int IndexOf(string name) => scenes.FindIndex(s => s.name == name);
         public static int sceneCountInBuildSettings => scenes.Count;
         public static int sceneCount => 1;

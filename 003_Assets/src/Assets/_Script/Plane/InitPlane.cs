@@ -1002,5 +1002,8 @@ public enum PlaneUnitType
     // 其他脚本中的写法（同值别名）
     Body = PlaneBody, Tail_H_L = TailHL, Tail_H_R = TailHR, Tail_V = TailV,
     TypeBody = PlaneBody, typeLeftWing = LeftWing, typeRightWing = RightWing, TypeTailH_L = TailHL, typeTailH_R = TailHR, TypeTailV = TailV,
-    LeftTail = TailHL, RightTail = TailHR, VerticalTail = TailV
+    LeftTail = TailHL, RightTail = TailHR, VerticalTail = TailV,
+    BODY = PlaneBody, LWING = LeftWing, RWING = RightWing, LTAIL = TailHL, RTAIL = TailHR, VTAIL = TailV, Tail = TailV,
+    机身 = PlaneBody, 左翼 = LeftWing, 右翼 = RightWing, 尾翼 = TailHL, 右垂尾 = TailHR, 尾垂 = TailV,
+    Thrust = 6, thrust = Thrust, 发动机 = Thrust
 }
