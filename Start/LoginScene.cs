@@ -38,18 +38,49 @@ public static partial class Scenes
         Ui.Button(l, "ExitButton", "退出", manage.ExitApplication);
         manageGo.AddComponent<InputFieldTab>().inputFields.AddRange(new[] { manage.phoneText, manage.passwordText });
 
+        // register panel: the first login changes the account's name and password with an SMS code;
+        // CheckInputField checks each field as it is left and enables the confirm button when all pass
         var r = register.transform;
         Ui.Panel(r, "单位名称");
-        manage.RegisterIF = new[]
+        var check = register.AddComponent<CheckInputField>();
+        var fields = new (string name, UnityEngine.Events.UnityAction<string> set, InputField.ContentType type, int min, int max)[]
         {
-            Ui.Field(r, "RegisterUserName", manage.RegisterGetName),
-            Ui.Field(r, "RegisterPassword", manage.RegisterGetPassword, InputField.ContentType.Password),
-            Ui.Field(r, "RegisterConfirmPassword", manage.RegisterGetConfirmPassword, InputField.ContentType.Password),
-            Ui.Field(r, "RegisterPhone", manage.RegisterGetPhone),
-            Ui.Field(r, "RegisterCode", manage.RegisterGetCode),
+            ("RegisterAccount", manage.RegisterGetAccount, InputField.ContentType.Standard, 1, 20),
+            ("RegisterUserName", manage.RegisterGetName, InputField.ContentType.Standard, 8, 20),
+            ("RegisterOldPassword", null, InputField.ContentType.Password, 8, 20),
+            ("RegisterPassword", manage.RegisterGetPassword, InputField.ContentType.Password, 8, 20),
+            ("RegisterConfirmPassword", manage.RegisterGetConfirmPassword, InputField.ContentType.Password, 8, 20),
+            ("RegisterPhone", manage.RegisterGetPhone, InputField.ContentType.Standard, 11, 11),
+            ("RegisterCode", manage.RegisterGetCode, InputField.ContentType.IntegerNumber, 6, 6),
         };
+        var registerIF = new InputField[fields.Length];
+        for (int i = 0; i < fields.Length; i++)
+        {
+            int index = i;
+            var field = Ui.Field(r, fields[i].name, fields[i].set, fields[i].type);
+            field.onEndEdit.AddListener(_ => check.CheckInputFieldLimit(index));
+            var prompt = Ui.Panel(field.transform, "RedPrompt", false);
+            check.inputFieldsList.Add(new InputFieldType
+            {
+                inputField = field, minLimit = fields[i].min, maxLimit = fields[i].max,
+                redPrompt = prompt, greenPrompt = Ui.Panel(field.transform, "GreenPrompt", false),
+                promptText = Ui.Label(prompt.transform, "PromptText", ""),
+            });
+            registerIF[i] = field;
+        }
+        check.inputFieldsList[1].isGetUser = true;
+        check.inputFieldsList[2].isPassword = true;
+        check.inputFieldsList[4].isAgree = true;
+        check.inputFieldsList[4].isAgreeInputField = registerIF[3];
+        check.inputFieldsList[5].isMobile = true;
+        manage.RegisterIF = registerIF;
         var registerCode = Ui.Button(r, "RegisterGetCodeButton", "获取验证码", manage.RegisterRequestCodeBtn);
-        Ui.Button(r, "RegisterConfirmButton", "确定", manage.Gotit);
+        check.agreeToggle = Ui.Toggle(r, "AgreeToggle", "我已阅读并同意服务协议", check.OnClickAgreePanelToggle);
+        check.agreePanel = Ui.Panel(r, "AgreePanel", false);
+        Ui.Label(check.agreePanel.transform, "Text", "服务协议");
+        Ui.Button(check.agreePanel.transform, "AgreeCloseButton", "关闭", check.CancelAgreePanel);
+        Ui.Button(r, "AgreementButton", "服务协议", check.OpenAgreePanel);
+        check.finishButton = Ui.Button(r, "RegisterConfirmButton", "确定", manage.Gotit).gameObject;
         Ui.Button(r, "RegisterBackButton", "返回", manage.OpenLogin);
 
         var f = forgot.transform;

@@ -10,7 +10,7 @@ public static partial class Scenes
         SceneManager.Register(SceneEnum.Pre, Pre);            // 0
         SceneManager.Register(SceneEnum.Login, Login);        // 1
         SceneManager.Register(SceneEnum.EditPlane, Blank);    // 2
-        SceneManager.Register(SceneEnum.MainPage, Blank);     // 3
+        SceneManager.Register(SceneEnum.MainPage, MainPage);  // 3
         SceneManager.Register(SceneEnum.MyHanger, Blank);
         SceneManager.Register(SceneEnum.MyLocalHanger, Blank);
         SceneManager.Register(SceneEnum.PlaneTestMenu, Blank);
@@ -18,6 +18,14 @@ public static partial class Scenes
         SceneManager.Register(SceneEnum.StartMenu2D, Blank);
         SceneManager.Register(SceneEnum.SelectMenu2D, Blank);
         SceneManager.Register("RaceLogin", Blank);
+    }
+
+    /// <summary>The main page (its menu comes with its own set-up): sign-out.</summary>
+    static void MainPage()
+    {
+        var canvas = Ui.Canvas(null, "Canvas");
+        var logout = canvas.AddComponent<LogoutManage>();
+        Ui.Button(canvas.transform, "LogoutButton", "退出登录", logout.SignOut);
     }
 
     // a scene whose scripts are not set up yet: loading it shows as the active scene

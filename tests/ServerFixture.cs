@@ -52,6 +52,19 @@ public sealed class ServerFixture : IDisposable
     }
     public string Get(string path) => Http.GetStringAsync(Url + path).Result;
 
+    /// <summary>The SMS code last sent to a phone (or a user's phone), once the game's request has reached the server.</summary>
+    public string SmsCode(string key)
+    {
+        for (int i = 0; i < 200; i++)
+        {
+            var r = Http.GetAsync(Url + "/test/sms/" + key).Result;
+            if (r.IsSuccessStatusCode)
+                return System.Text.Json.JsonDocument.Parse(r.Content.ReadAsStringAsync().Result).RootElement.GetProperty("code").GetString();
+            Thread.Sleep(50);
+        }
+        throw new TimeoutException("no SMS code for " + key);
+    }
+
     public void Dispose()
     {
         Environment.SetEnvironmentVariable("SERVER_URL", null);
