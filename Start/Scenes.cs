@@ -20,14 +20,6 @@ public static partial class Scenes
         SceneManager.Register("RaceLogin", Blank);
     }
 
-    /// <summary>The main page (its menu comes with its own set-up): sign-out.</summary>
-    static void MainPage()
-    {
-        var canvas = Ui.Canvas(null, "Canvas");
-        var logout = canvas.AddComponent<LogoutManage>();
-        Ui.Button(canvas.transform, "LogoutButton", "退出登录", logout.SignOut);
-    }
-
     // a scene whose scripts are not set up yet: loading it shows as the active scene
     static void Blank() { }
 
@@ -50,5 +42,6 @@ public static partial class Scenes
         net.ExitPromptText = promptText;
         new GameObject("SceneRecorder").AddComponent<SceneRecorder>();
         new GameObject("FunctionCenter").AddComponent<FunctionCenter>();
+        new GameObject("PlaneDataManager").AddComponent<PlaneDataManager>();
     }
 }

@@ -113,6 +113,7 @@ public class MainPageScript : MonoBehaviour
     {
         Time.timeScale = 1;
         netManager = FindObjectOfType<NetworkManager>();
+        FunctionCenter.Instance.OnInitBaseAndProPage = InitBaseAndProPage;
         StaticHolder.isClearRaceInformation = true;
         netManager.tip = tips;
         if (StaticHolder.projectEnum != ProjectEnum.Base)
@@ -424,6 +425,28 @@ public class MainPageScript : MonoBehaviour
             Invoke("Exit", 0.5f);
         });
 
+    }
+    /// <summary>
+    /// 基础版/进阶版选择页（UISwitcher_MainPage 显示后调用）：服务已到期的版本不能进入，选择后进入主界面
+    /// </summary>
+    public void InitBaseAndProPage()
+    {
+        Button[] buttons = baseAndProCanvas.transform.GetChild(0).GetComponentsInChildren<Button>();
+        for (int i = 0; i < buttons.Length && i < 2; i++)
+        {
+            int state = i;//0 基础版 1 进阶版
+            buttons[i].interactable = (state == 0 ? StaticHolder.serviceStatus : StaticHolder.advancedStatus) != "1";
+            buttons[i].onClick.RemoveAllListeners();
+            buttons[i].onClick.AddListener(() =>
+            {
+                StaticHolder.isPro = state == 1;
+                StaticHolder.versionState = state;
+                baseAndProCanvas.alpha = 0;
+                baseAndProCanvas.interactable = false;
+                baseAndProCanvas.blocksRaycasts = false;
+                mainPageCanvas.SetActive(true);
+            });
+        }
     }
     public void ExitSoft()
     {

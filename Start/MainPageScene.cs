@@ -1,0 +1,97 @@
+// Set-up of the main page MainPage: the menu of MainPageScript, the base/advanced choice page that
+// UISwitcher_MainPage shows for its editions, help and settings, the race canvases, and sign-out.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    static void MainPage()
+    {
+        var root = Ui.Canvas(null, "MainPage");
+        var main = Ui.Panel(root.transform, "MainPageCanvas");
+        var m = main.transform;
+        var page = root.AddComponent<MainPageScript>();
+        page.mainPageCanvas = main;
+        page.titleText = Ui.Label(m, "TitleText", "");
+        page.VersionText = Ui.Label(m, "VersionText", "");
+        page.VersionText1 = Ui.Label(m, "VersionText1", "");
+        page.UserNameText = Ui.Label(m, "UserNameText", "");
+        page.UserNameText.gameObject.SetActive(false);
+        page.UserNameText1 = Ui.Label(m, "UserNameText1", "");
+        page.UsernameButton = Ui.Button(m, "UsernameButton", "用户信息");
+
+        var add = main.AddComponent<MainPageAdd>();
+        add.mainContent = Ui.Panel(m, "MainContent");
+        add.buildContent = Ui.Panel(m, "BuildContent", false);
+        page.mainPageAdd = add;
+        var c = add.mainContent.transform;
+        page.EditorPlaneButton = Ui.Button(c, "EditorPlaneButton", "飞机设计");
+        page.MyHangerButton = Ui.Button(c, "MyHangerButton", "我的机库");
+        page.MyHangerText = page.MyHangerButton.GetComponentInChildren<Text>();
+        page.LocalHangerButton = Ui.Button(c, "LocalHangerButton", "本地机库");
+        page.RaceButton = Ui.Button(c, "RaceButton", "竞赛");
+        page.AiButton = Ui.Button(c, "AiButton", "AI助手");
+        page.HelpButton = Ui.Button(c, "HelpButton", "帮助");
+        page.HelpPButton = Ui.Button(c, "HelpPButton", "帮助");
+        page.BackButton = Ui.Button(c, "BackButton", "返回登录");
+        page.ExitButton = Ui.Button(c, "ExitButton", "退出");
+        foreach (var b in new[] { page.EditorPlaneButton, page.MyHangerButton, page.BackButton }) b.gameObject.SetActive(false);
+
+        // picture quality: low, medium, high
+        var quality = Ui.Panel(m, "Quality");
+        var group = quality.AddComponent<ToggleGroup>();
+        foreach (var name in new[] { "QualityLow", "QualityMedium", "QualityHigh" })
+        {
+            var t = Ui.Toggle(quality.transform, name, name);
+            t.group = group;
+            t.onValueChanged.AddListener(_ => page.ChangeToggle());
+            page.toggleList.Add(t);
+        }
+
+        // help: volume, scoring help, tutorial link
+        var helpRoot = Ui.Panel(root.transform, "HelpRoot", false);
+        page.helpPanel = Ui.Panel(helpRoot.transform, "HelpPanel");
+        var h = page.helpPanel.transform;
+        var volume = Ui.Panel(h, "Volume").AddComponent<Slider>();
+        volume.minValue = 0; volume.maxValue = 1;
+        Ui.Button(h, "close", "关闭");
+        Ui.Button(h, "ButtonSoc", "评分说明");
+        Ui.Panel(h, "ScoHelp", false);
+        Ui.Button(h, "ButtonTut", "教程");
+        page.helpPPanel = Ui.Panel(root.transform, "HelpPPanel", false);
+        for (int i = 0; i < 2; i++)
+        {
+            var tip = Ui.Panel(root.transform, "UrlTip" + i, false);
+            page.urlTipsList.Add(tip);
+            page.urlTextList.Add(Ui.Label(tip.transform, "UrlText", ""));
+        }
+        page.tips = Ui.Panel(root.transform, "Tips", false);
+        Ui.Label(page.tips.transform, "Text", "");
+        page.loadingPanel = Ui.Panel(root.transform, "LoadingPanel");
+
+        // race canvases (the races' own set-up comes with them)
+        page.raceCanvas = Ui.Panel(root.transform, "RaceCanvas", false);
+        Ui.Button(page.raceCanvas.transform, "BackFromRaceButton", "返回", page.BackFromRaceCanvas);
+        page.newRaceContestCanvas = Ui.Panel(root.transform, "NewRaceContestCanvas", false);
+        page.raceManage = page.newRaceContestCanvas.AddComponent<RaceManage>();
+
+        // base/advanced choice page shown by UISwitcher_MainPage (the server product's canvas is named 飞机智造)
+        var choice = Ui.Canvas(null, StaticHolder.projectEnum == ProjectEnum.Server ? "飞机智造" : "飞机智造Pro");
+        page.baseAndProCanvas = Ui.Group(choice, 0f);
+        var p = Ui.Panel(choice.transform, "BaseAndProPage", false).transform;
+        Ui.Button(p, "BaseButton", "基础版");
+        Ui.Button(p, "ProButton", "进阶版");
+        var switcher = new GameObject("UISwitcher").AddComponent<UISwitcher_MainPage>();
+        switcher.titleText = page.titleText;
+
+        // title bar: service state, purchase with a pay QR code, change password
+        var title = Ui.Panel(m, "TitleBar").AddComponent<TitleManage>();
+        var qr = Ui.Panel(title.transform, "PayQRCode", false);
+        qr.AddComponent<RawImage>();
+        title.barcodeCam = qr.AddComponent<BarcodeCam>();
+        for (int i = 0; i < 3; i++) title.productTexts.Add(Ui.Label(title.transform, "Product" + i, ""));
+
+        var logout = root.AddComponent<LogoutManage>();
+        Ui.Button(m, "LogoutButton", "退出登录", logout.SignOut);
+    }
+}
