@@ -143,7 +143,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void ForgotPasswordSetsNewPasswordThatThenWorks()
+    public void ForgotPasswordRefusesWrongAndStaleCodesThenNewPasswordWorks()
     {
         using var game = new GameRun();
         var shown = game.Run("click ForgotPasswordButton", "wait 0.5", "show");
@@ -152,7 +152,12 @@ public class LoginTests
         var code = server.SmsCode("13912345678");
         game.Run("type ForgotCode 000000", "type ForgotPassword newsecret9", "type ForgotUserName pilot0001", "click ForgotConfirmButton", "wait 0.5");
         Assert.Contains("ForgotPasswordPanel", game.Run("show"));
+        server.Post("/test/sms/13912345678/expire", "");
         game.Run("type ForgotCode " + code, "click ForgotConfirmButton", "wait 0.5");
+        Assert.Contains("ForgotPasswordPanel", game.Run("show"));
+        game.Run("click ForgotGetCodeButton", "wait 0.5");
+        while (server.SmsCode("13912345678") == code) System.Threading.Thread.Sleep(20);
+        game.Run("type ForgotCode " + server.SmsCode("13912345678"), "click ForgotConfirmButton", "wait 0.5");
         shown = game.Run("show");
         Assert.Contains("LoginPanel/LoginButton", shown);
         game.Run("type Account pilot0001", "type Password newsecret9", "click LoginButton", "wait 1");

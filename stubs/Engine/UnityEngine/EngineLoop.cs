@@ -229,15 +229,21 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- serialized references
         /// <summary>What a scene file would do: each null public or [SerializeField] field of type GameObject,
-        /// Transform or an engine/UI component gets a new child object named after the field, carrying that component.</summary>
+        /// Transform or an engine/UI component gets a new child object named after the field, carrying that component;
+        /// arrays, lists and strings are empty and serializable classes new, as Unity's serializer leaves them.</summary>
         internal static void FillSerializedFields(Component c)
         {
             for (var t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    if (f.IsInitOnly || f.GetValue(c) != null) continue;
+                    if (f.IsInitOnly || f.IsNotSerialized || f.GetValue(c) != null) continue;
                     var ft = f.FieldType;
+                    // as the scene file's serializer: an array, list or string is empty, a serializable class a new instance
+                    if (ft.IsArray) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+                    if (ft == typeof(string)) { f.SetValue(c, ""); continue; }
+                    if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
+                    if (ft.IsClass && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
                     bool engineType = ft.Assembly == typeof(Object).Assembly && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract;
                     if (ft != typeof(GameObject) && ft != typeof(Transform) && !engineType && ft != typeof(RectTransform)) continue;
                     var child = new GameObject(f.Name, c.transform is RectTransform, true);
