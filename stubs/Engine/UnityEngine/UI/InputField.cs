@@ -1,4 +1,4 @@
-// Stand-in for Unity's InputField (and the character rules shared with TMP_InputField). Text set from code and
+// Stand-in for Unity's InputField (and InputFieldBase, the editing it shares with TMP_InputField). Text set from code and
 // text typed by the player go through characterLimit, the line type and the content type's character
 // validation (or onValidateInput); typing replaces the selection one character at a time, firing onValueChanged
 // for each, and Enter on a single-line field sends onSubmit then onEndEdit. The label shows the text (masked for
@@ -69,30 +69,21 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable, IUpdateSelectedHandler, IPointerClickHandler, ISubmitHandler
+    // What InputField and TMP_InputField share: the text with its caret and selection, the content type's line type,
+    // input type and character rule, typed and set text going through them, the label, activation, submit and the
+    // player's typing. Each class keeps its own enums, delegate, events and text component; the content, input and
+    // line type are held here in InputField's enums (TMP_InputField's have the same members in the same order) and
+    // the character validation as the CharRule of the same name.
+    public abstract class InputFieldBase : Selectable, IUpdateSelectedHandler, IPointerClickHandler, ISubmitHandler
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum InputType { Standard, AutoCorrect, Password }
-        public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
-        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
-        public delegate char OnValidateInput(string text, int charIndex, char addedChar);
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class EndEditEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-
-        [SerializeField] protected Text m_TextComponent;
         [SerializeField] protected Graphic m_Placeholder;
-        [SerializeField] ContentType m_ContentType = ContentType.Standard;
-        [SerializeField] InputType m_InputType = InputType.Standard;
+        [SerializeField] private protected InputField.ContentType m_ContentType = InputField.ContentType.Standard;
+        [SerializeField] private protected InputField.InputType m_InputType = InputField.InputType.Standard;
         [SerializeField] char m_AsteriskChar = '*';
-        [SerializeField] LineType m_LineType = LineType.SingleLine;
+        [SerializeField] private protected InputField.LineType m_LineType = InputField.LineType.SingleLine;
         [SerializeField] bool m_HideMobileInput;
-        [SerializeField] CharacterValidation m_CharacterValidation = CharacterValidation.None;
+        [SerializeField] private protected CharRule m_CharacterValidation = CharRule.None;
         [SerializeField] int m_CharacterLimit;
-        [SerializeField] SubmitEvent m_OnSubmit = new SubmitEvent();
-        [SerializeField] EndEditEvent m_OnDidEndEdit = new EndEditEvent();
-        [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField] OnValidateInput m_OnValidateInput;
         [SerializeField] Color m_CaretColor = new Color(50f / 255f, 50f / 255f, 50f / 255f, 1f);
         [SerializeField] bool m_CustomCaretColor;
         [SerializeField] Color m_SelectionColor = new Color(168f / 255f, 206f / 255f, 255f / 255f, 192f / 255f);
@@ -101,41 +92,35 @@ namespace UnityEngine.UI
         [SerializeField] int m_CaretWidth = 1;
         [SerializeField] bool m_ReadOnly;
         [SerializeField] bool m_ShouldActivateOnSelect = true;
+        [SerializeField] private protected bool m_OnFocusSelectAll = true, m_ResetOnDeActivation = true, m_RestoreOriginalTextOnEscape = true;
         protected int m_CaretPosition, m_CaretSelectPosition;
         bool m_AllowInput, m_ShouldActivateNextUpdate, m_WasCanceled;
         string m_OriginalText = "";
 
-        protected InputField() { }
+        private protected InputFieldBase() { }
+
+        // The class's own parts: its text component, its onValidateInput (null when unset), its onValueChanged, onSubmit
+        // and onEndEdit, its regexValue, the rule of ContentType.Pin, and what it does as it is selected and deselected.
+        private protected abstract Graphic TextGraphic { get; }
+        private protected abstract void ShowText(string text);
+        private protected abstract Func<string, int, char, char> Validator { get; }
+        private protected abstract (UnityEvent<string> changed, UnityEvent<string> submit, UnityEvent<string> endEdit) Events { get; }
+        private protected virtual string RegexValue => null;
+        private protected virtual CharRule PinRule => CharRule.Integer;
+        private protected virtual void SelectionChanged(bool selected) { }
 
         public string text { get => m_Text; set => SetText(value, true); }
         public void SetTextWithoutNotify(string input) => SetText(input, false);
         public bool isFocused => m_AllowInput;
         public float caretBlinkRate { get => m_CaretBlinkRate; set => m_CaretBlinkRate = value; }
         public int caretWidth { get => m_CaretWidth; set => m_CaretWidth = value; }
-        public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
         public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; UpdateLabel(); } }
-        public Color caretColor { get => m_CustomCaretColor ? m_CaretColor : (m_TextComponent != null ? m_TextComponent.color : m_CaretColor); set => m_CaretColor = value; }
+        public Color caretColor { get => m_CustomCaretColor ? m_CaretColor : (TextGraphic != null ? TextGraphic.color : m_CaretColor); set => m_CaretColor = value; }
         public bool customCaretColor { get => m_CustomCaretColor; set => m_CustomCaretColor = value; }
         public Color selectionColor { get => m_SelectionColor; set => m_SelectionColor = value; }
-        public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
-        public EndEditEvent onEndEdit { get => m_OnDidEndEdit; set => m_OnDidEndEdit = value; }
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public OnValidateInput onValidateInput { get => m_OnValidateInput; set => m_OnValidateInput = value; }
         public int characterLimit { get => m_CharacterLimit; set { m_CharacterLimit = Math.Max(0, value); UpdateLabel(); } }
-        public ContentType contentType { get => m_ContentType; set { m_ContentType = value; EnforceContentType(); } }
-        public LineType lineType
-        {
-            get => m_LineType;
-            set
-            {
-                m_LineType = value;
-                if (m_ContentType != ContentType.Standard && m_ContentType != ContentType.Autocorrected) m_ContentType = ContentType.Custom;
-            }
-        }
-        public InputType inputType { get => m_InputType; set { m_InputType = value; m_ContentType = ContentType.Custom; UpdateLabel(); } }
-        public CharacterValidation characterValidation { get => m_CharacterValidation; set { m_CharacterValidation = value; m_ContentType = ContentType.Custom; } }
         public bool readOnly { get => m_ReadOnly; set => m_ReadOnly = value; }
-        public bool multiLine => m_LineType != LineType.SingleLine;
+        public bool multiLine => m_LineType != InputField.LineType.SingleLine;
         public char asteriskChar { get => m_AsteriskChar; set { m_AsteriskChar = value; UpdateLabel(); } }
         public bool wasCanceled => m_WasCanceled;
         public bool shouldHideMobileInput { get => m_HideMobileInput; set => m_HideMobileInput = value; }
@@ -144,35 +129,39 @@ namespace UnityEngine.UI
         public int selectionAnchorPosition { get => m_CaretPosition; set => m_CaretPosition = Mathf.Clamp(value, 0, m_Text.Length); }
         public int selectionFocusPosition { get => m_CaretSelectPosition; set => m_CaretSelectPosition = Mathf.Clamp(value, 0, m_Text.Length); }
 
-        void EnforceContentType()
+        // The setters of contentType, lineType, inputType and characterValidation.
+        private protected void SetContentType(InputField.ContentType value)
         {
+            m_ContentType = value;
             switch (m_ContentType)
             {
-                case ContentType.Standard: m_InputType = InputType.Standard; m_CharacterValidation = CharacterValidation.None; break;
-                case ContentType.Autocorrected: m_InputType = InputType.AutoCorrect; m_CharacterValidation = CharacterValidation.None; break;
-                case ContentType.IntegerNumber: Single(InputType.Standard, CharacterValidation.Integer); break;
-                case ContentType.DecimalNumber: Single(InputType.Standard, CharacterValidation.Decimal); break;
-                case ContentType.Alphanumeric: Single(InputType.Standard, CharacterValidation.Alphanumeric); break;
-                case ContentType.Name: Single(InputType.Standard, CharacterValidation.Name); break;
-                case ContentType.EmailAddress: Single(InputType.Standard, CharacterValidation.EmailAddress); break;
-                case ContentType.Password: Single(InputType.Password, CharacterValidation.None); break;
-                case ContentType.Pin: Single(InputType.Password, CharacterValidation.Integer); break;
+                case InputField.ContentType.Standard: m_InputType = InputField.InputType.Standard; m_CharacterValidation = CharRule.None; break;
+                case InputField.ContentType.Autocorrected: m_InputType = InputField.InputType.AutoCorrect; m_CharacterValidation = CharRule.None; break;
+                case InputField.ContentType.IntegerNumber: Single(InputField.InputType.Standard, CharRule.Integer); break;
+                case InputField.ContentType.DecimalNumber: Single(InputField.InputType.Standard, CharRule.Decimal); break;
+                case InputField.ContentType.Alphanumeric: Single(InputField.InputType.Standard, CharRule.Alphanumeric); break;
+                case InputField.ContentType.Name: Single(InputField.InputType.Standard, CharRule.Name); break;
+                case InputField.ContentType.EmailAddress: Single(InputField.InputType.Standard, CharRule.EmailAddress); break;
+                case InputField.ContentType.Password: Single(InputField.InputType.Password, CharRule.None); break;
+                case InputField.ContentType.Pin: Single(InputField.InputType.Password, PinRule); break;
             }
             UpdateLabel();
         }
-        void Single(InputType it, CharacterValidation cv) { m_LineType = LineType.SingleLine; m_InputType = it; m_CharacterValidation = cv; }
-
-        CharRule Rule => m_CharacterValidation switch
+        void Single(InputField.InputType it, CharRule cv) { m_LineType = InputField.LineType.SingleLine; m_InputType = it; m_CharacterValidation = cv; }
+        private protected void SetLineType(InputField.LineType value)
         {
-            CharacterValidation.Integer => CharRule.Integer, CharacterValidation.Decimal => CharRule.Decimal,
-            CharacterValidation.Alphanumeric => CharRule.Alphanumeric, CharacterValidation.Name => CharRule.Name,
-            CharacterValidation.EmailAddress => CharRule.EmailAddress, _ => CharRule.None
-        };
-        protected char Validate(string text, int pos, char ch) => InputRules.Validate(Rule, text, pos, ch);
+            m_LineType = value;
+            if (m_ContentType != InputField.ContentType.Standard && m_ContentType != InputField.ContentType.Autocorrected) m_ContentType = InputField.ContentType.Custom;
+        }
+        private protected void SetInputType(InputField.InputType value) { m_InputType = value; m_ContentType = InputField.ContentType.Custom; UpdateLabel(); }
+        private protected void SetCharacterValidation(CharRule value) { m_CharacterValidation = value; m_ContentType = InputField.ContentType.Custom; }
+
+        protected char Validate(string text, int pos, char ch) => InputRules.Validate(m_CharacterValidation, text, pos, ch, RegexValue);
         char ValidateChar(string text, int pos, char ch)
         {
-            if (m_OnValidateInput != null) return m_OnValidateInput(text, pos, ch);
-            return m_CharacterValidation != CharacterValidation.None ? Validate(text, pos, ch) : ch;
+            var validator = Validator;
+            if (validator != null) return validator(text, pos, ch);
+            return m_CharacterValidation != CharRule.None ? Validate(text, pos, ch) : ch;
         }
 
         void SetText(string value, bool sendCallback)
@@ -180,8 +169,8 @@ namespace UnityEngine.UI
             value ??= "";
             if (m_Text == value) return;
             value = value.Replace("\0", "");
-            if (m_LineType == LineType.SingleLine) value = value.Replace("\n", "").Replace("\t", "");
-            if (m_OnValidateInput != null || m_CharacterValidation != CharacterValidation.None)
+            if (m_LineType == InputField.LineType.SingleLine) value = value.Replace("\n", "").Replace("\t", "");
+            if (Validator != null || m_CharacterValidation != CharRule.None)
             {
                 string built = "";
                 int n = m_CharacterLimit > 0 ? Math.Min(m_CharacterLimit, value.Length) : value.Length;
@@ -203,7 +192,7 @@ namespace UnityEngine.UI
         protected virtual void Append(char input)
         {
             if (m_ReadOnly || !m_AllowInput) return;
-            if (m_LineType == LineType.SingleLine && (input == '\n' || input == '\r' || input == '\t')) return;
+            if (m_LineType == InputField.LineType.SingleLine && (input == '\n' || input == '\r' || input == '\t')) return;
             int start = Math.Min(m_CaretPosition, m_CaretSelectPosition), end = Math.Max(m_CaretPosition, m_CaretSelectPosition);
             start = Mathf.Clamp(start, 0, m_Text.Length); end = Mathf.Clamp(end, start, m_Text.Length);
             string rest = m_Text.Remove(start, end - start);
@@ -231,14 +220,13 @@ namespace UnityEngine.UI
             UpdateLabel();
         }
 
-        protected void SendOnValueChanged() => m_OnValueChanged?.Invoke(m_Text);
-        protected void SendOnSubmit() => m_OnSubmit?.Invoke(m_Text);
-        protected void SendOnEndEdit() => m_OnDidEndEdit?.Invoke(m_Text);
+        protected void SendOnValueChanged() => Events.changed?.Invoke(m_Text);
+        protected void SendOnSubmit() => Events.submit?.Invoke(m_Text);
+        protected void SendOnEndEdit() => Events.endEdit?.Invoke(m_Text);
 
         protected void UpdateLabel()
         {
-            if (m_TextComponent != null)
-                m_TextComponent.text = m_InputType == InputType.Password ? new string(m_AsteriskChar, m_Text.Length) : m_Text;
+            ShowText(m_InputType == InputField.InputType.Password ? new string(m_AsteriskChar, m_Text.Length) : m_Text);
             if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
         }
         public void ForceLabelUpdate() => UpdateLabel();
@@ -260,7 +248,8 @@ namespace UnityEngine.UI
             m_AllowInput = true;
             m_OriginalText = m_Text;
             m_WasCanceled = false;
-            m_CaretPosition = 0; m_CaretSelectPosition = m_Text.Length;
+            if (m_OnFocusSelectAll) { m_CaretPosition = 0; m_CaretSelectPosition = m_Text.Length; }
+            else m_CaretPosition = m_CaretSelectPosition = m_Text.Length;
             UpdateLabel();
         }
         public void DeactivateInputField()
@@ -268,9 +257,9 @@ namespace UnityEngine.UI
             m_ShouldActivateNextUpdate = false;
             if (!m_AllowInput) return;
             m_AllowInput = false;
-            if (m_WasCanceled) SetText(m_OriginalText, true);
+            if (m_WasCanceled && m_RestoreOriginalTextOnEscape) SetText(m_OriginalText, true);
             SendOnEndEdit();
-            m_CaretPosition = m_CaretSelectPosition = 0;
+            if (m_ResetOnDeActivation) m_CaretPosition = m_CaretSelectPosition = 0;
             UpdateLabel();
         }
 
@@ -285,28 +274,72 @@ namespace UnityEngine.UI
         protected override void OnDisable() { DeactivateInputField(); base.OnDisable(); }
         internal override void ResetRuntimeState() { base.ResetRuntimeState(); m_AllowInput = m_ShouldActivateNextUpdate = m_WasCanceled = false; }
 
-        public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); if (m_ShouldActivateOnSelect) ActivateInputField(); }
-        public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); }
+        public override void OnSelect(BaseEventData eventData)
+        {
+            base.OnSelect(eventData);
+            SelectionChanged(true);
+            if (m_ShouldActivateOnSelect) ActivateInputField();
+        }
+        public override void OnDeselect(BaseEventData eventData)
+        {
+            DeactivateInputField();
+            base.OnDeselect(eventData);
+            SelectionChanged(false);
+        }
         public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) ActivateInputField(); }
         public virtual void OnSubmit(BaseEventData eventData) { if (IsActive() && IsInteractable() && !isFocused) m_ShouldActivateNextUpdate = true; }
         public virtual void OnUpdateSelected(BaseEventData eventData) { }
 
-        // The player's hands: select the field, type over its text, then press Enter (single line) and move on.
+        // The player's hands: select the field, type over its text, press Enter (single line), then move on.
         internal string PlayerType(string input)
         {
-            if (!IsActive()) return "not active";
-            if (!IsInteractable()) return "not interactable";
+            if (Unusable() is string why) return why;
             if (m_ReadOnly) return "read only";
             Select();
             ActivateNow();
             m_CaretPosition = 0; m_CaretSelectPosition = m_Text.Length;
             if (string.IsNullOrEmpty(input)) DeleteSelection();
             else foreach (var c in input) Append(c);
-            if (m_LineType != LineType.MultiLineNewline && m_AllowInput) { SendOnSubmit(); DeactivateInputField(); }
+            if (m_LineType != InputField.LineType.MultiLineNewline && m_AllowInput) { SendOnSubmit(); DeactivateInputField(); }
             var es = EventSystem.current;
             if (es != null && es.currentSelectedGameObject == gameObject && !es.alreadySelecting) es.SetSelectedGameObject(null);
             DeactivateInputField();
             return null;
         }
+    }
+
+    public class InputField : InputFieldBase
+    {
+        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum InputType { Standard, AutoCorrect, Password }
+        public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
+        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
+        public delegate char OnValidateInput(string text, int charIndex, char addedChar);
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        [Serializable] public class EndEditEvent : UnityEvent<string> { }
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+
+        [SerializeField] protected Text m_TextComponent;
+        [SerializeField] SubmitEvent m_OnSubmit = new SubmitEvent();
+        [SerializeField] EndEditEvent m_OnDidEndEdit = new EndEditEvent();
+        [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+        [SerializeField] OnValidateInput m_OnValidateInput;
+
+        protected InputField() { }
+
+        public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
+        public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
+        public EndEditEvent onEndEdit { get => m_OnDidEndEdit; set => m_OnDidEndEdit = value; }
+        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public OnValidateInput onValidateInput { get => m_OnValidateInput; set => m_OnValidateInput = value; }
+        public ContentType contentType { get => m_ContentType; set => SetContentType(value); }
+        public LineType lineType { get => m_LineType; set => SetLineType(value); }
+        public InputType inputType { get => m_InputType; set => SetInputType(value); }
+        public CharacterValidation characterValidation { get => Enum.Parse<CharacterValidation>(m_CharacterValidation.ToString()); set => SetCharacterValidation(Enum.Parse<CharRule>(value.ToString())); }
+
+        private protected override Graphic TextGraphic => m_TextComponent;
+        private protected override void ShowText(string text) { if (m_TextComponent != null) m_TextComponent.text = text; }
+        private protected override Func<string, int, char, char> Validator => m_OnValidateInput == null ? null : m_OnValidateInput.Invoke;
+        private protected override (UnityEvent<string>, UnityEvent<string>, UnityEvent<string>) Events => (m_OnValueChanged, m_OnSubmit, m_OnDidEndEdit);
     }
 }

@@ -119,6 +119,8 @@ namespace UnityEngine.UI
         protected bool hasSelection => m_HasSelection;
 
         public virtual bool IsInteractable() => m_Interactable && CanvasGroup.AllowsInteraction(transform);
+        // Why the text player cannot use it now ("not active", "not interactable"), or null.
+        internal string Unusable() => !IsActive() ? "not active" : !IsInteractable() ? "not interactable" : null;
 
         protected SelectionState currentSelectionState
         {

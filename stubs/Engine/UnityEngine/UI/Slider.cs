@@ -79,13 +79,7 @@ namespace UnityEngine.UI
         public virtual void OnInitializePotentialDrag(PointerEventData eventData) { eventData.useDragThreshold = false; }
 
         // The player drags the handle to v.
-        internal string PlayerSlide(float v)
-        {
-            if (!IsActive()) return "not active";
-            if (!IsInteractable()) return "not interactable";
-            value = v;
-            return null;
-        }
+        internal string PlayerSlide(float v) { if (Unusable() is string why) return why; value = v; return null; }
     }
 
     public class Scrollbar : Selectable, IBeginDragHandler, IDragHandler, IInitializePotentialDragHandler
@@ -132,13 +126,7 @@ namespace UnityEngine.UI
         public virtual void OnDrag(PointerEventData eventData) { }
         public virtual void OnInitializePotentialDrag(PointerEventData eventData) { eventData.useDragThreshold = false; }
 
-        internal string PlayerSlide(float v)
-        {
-            if (!IsActive()) return "not active";
-            if (!IsInteractable()) return "not interactable";
-            value = v;
-            return null;
-        }
+        internal string PlayerSlide(float v) { if (Unusable() is string why) return why; value = v; return null; }
     }
 
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler

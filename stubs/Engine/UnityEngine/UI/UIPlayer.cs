@@ -199,8 +199,7 @@ namespace UnityEngine.UI
             var tf = f == null ? Live<TMP_InputField>(go) ?? go.GetComponentInChildren<TMP_InputField>() : null;
             if (f == null && tf == null) return "not an input field";
             var sel = (Selectable)f ?? tf;
-            if (!sel.IsActive()) return "not active";
-            if (!sel.IsInteractable()) return "not interactable";
+            if (sel.Unusable() is string unusable) return unusable;
             PressAndRelease(sel.gameObject);
             return f != null ? f.PlayerType(text ?? "") : tf.PlayerType(text ?? "");
         }
@@ -213,8 +212,7 @@ namespace UnityEngine.UI
             var td = d == null ? Live<TMP_Dropdown>(go) : null;
             if (d == null && td == null) return "not a dropdown";
             var sel = (Selectable)d ?? td;
-            if (!sel.IsActive()) return "not active";
-            if (!sel.IsInteractable()) return "not interactable";
+            if (sel.Unusable() is string unusable) return unusable;
             PressAndRelease(sel.gameObject);
             return d != null ? d.PlayerChoose(n) : td.PlayerChoose(n);
         }
@@ -227,8 +225,7 @@ namespace UnityEngine.UI
             var sb = s == null ? Live<Scrollbar>(go) : null;
             if (s == null && sb == null) return "not a slider";
             var sel = (Selectable)s ?? sb;
-            if (!sel.IsActive()) return "not active";
-            if (!sel.IsInteractable()) return "not interactable";
+            if (sel.Unusable() is string unusable) return unusable;
             var es = EventSystem.current;
             var pos = ScreenPoint(sel.gameObject);
             var ev = new PointerEventData(es) { button = PointerEventData.InputButton.Left, position = pos, pressPosition = pos };
