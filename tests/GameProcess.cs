@@ -24,7 +24,8 @@ public sealed class GameProcess : IDisposable
         {
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
         };
-        if (dataDir != null) info.Environment["UNITY_PERSISTENT_DATA_PATH"] = dataDir;
+        // a run of its own: saved preferences and logs go to a fresh folder unless the test hands one on
+        info.Environment["UNITY_PERSISTENT_DATA_PATH"] = dataDir ?? Directory.CreateTempSubdirectory("workshop-run-").FullName;
         process = Process.Start(info);
         process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
         process.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };

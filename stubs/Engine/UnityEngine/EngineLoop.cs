@@ -260,7 +260,7 @@ namespace UnityEngine
         {
             var m = FindMethod(b.GetType(), name);
             if (m == null) { Debug.LogError("Trying to Invoke method: " + b.GetType().Name + "." + name + " couldn't be called."); return; }
-            timers.Add((GameTime + Math.Max(0, delay), () => { if (b.isActiveAndEnabled || !b.destroyed) Call(b, name); }, b, name, repeat));
+            timers.Add((GameTime + Math.Max(0, delay), () => { if (!b.destroyed) Call(b, name); }, b, name, repeat));
         }
         internal static void CancelInvoke(MonoBehaviour b, string name) => timers.RemoveAll(t => t.owner == b && (name == null || t.name == name));
         internal static bool IsInvoking(MonoBehaviour b, string name) => timers.Any(t => t.owner == b && (name == null || t.name == name));
@@ -325,7 +325,7 @@ namespace UnityEngine
                 catch (Exception e) { Debug.LogException(e); more = false; c.stack.Clear(); break; }
                 if (!more) { c.stack.Pop(); continue; }
                 var y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction && false)) { c.stack.Push(nested); continue; }
+                if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
                 c.waiting = y;
                 if (y is WaitForSeconds w) c.waitUntil = GameTime + w.seconds;
                 if (y is Coroutine inner && inner.done) continue;

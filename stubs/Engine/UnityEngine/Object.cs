@@ -119,7 +119,6 @@ namespace UnityEngine
         internal static Object ShallowCopy(Object src, GameObject owner)
         {
             var copy = (Object)MemberwiseCloneOf(src);
-            copy.GetType(); // keep type
             if (copy is Component c) { c.AttachTo(owner); c.ResetRuntimeState(); }
             copy.name = src.name;
             return copy;
