@@ -53,6 +53,7 @@ namespace UnityEngine
         public static void Quit() => Quit(0);
         public static void Quit(int exitCode)
         {
+            if (EngineLoop.QuitRequested) return;
             if (wantsToQuit != null && wantsToQuit.GetInvocationList().Any(d => !((Func<bool>)d)())) return;
             Debug.Log("Application.Quit");
             quitting?.Invoke();
