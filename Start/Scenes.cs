@@ -9,15 +9,16 @@ public static partial class Scenes
         SceneManager.ClearRegistrations();
         SceneManager.Register(SceneEnum.Pre, Pre);            // 0
         SceneManager.Register(SceneEnum.Login, Login);        // 1
-        SceneManager.Register(SceneEnum.EditPlane, Blank);    // 2
+        SceneManager.Register(SceneEnum.EditPlane, EditPlane);    // 2
         SceneManager.Register(SceneEnum.MainPage, MainPage);  // 3
-        SceneManager.Register(SceneEnum.MyHanger, Blank);
-        SceneManager.Register(SceneEnum.MyLocalHanger, Blank);
-        SceneManager.Register(SceneEnum.PlaneTestMenu, Blank);
-        SceneManager.Register(SceneEnum.TestScene, Blank);
-        SceneManager.Register(SceneEnum.StartMenu2D, Blank);
-        SceneManager.Register(SceneEnum.SelectMenu2D, Blank);
-        SceneManager.Register("RaceLogin", Blank);
+        SceneManager.Register(SceneEnum.MyHanger, MyHanger);
+        SceneManager.Register(SceneEnum.MyLocalHanger, MyLocalHanger);
+        SceneManager.Register(SceneEnum.PlaneTestMenu, PlaneTestMenu);
+        SceneManager.Register(SceneEnum.TestScene, TestScene);
+        SceneManager.Register(SceneEnum.StartMenu2D, StartMenu2D);
+        SceneManager.Register(SceneEnum.SelectMenu2D, SelectMenu2D);
+        // the race maps and score screens: RaceScenes.cs
+        SceneManager.Register("RaceLogin", RaceLogin);
     }
 
     // a scene whose scripts are not set up yet: loading it shows as the active scene

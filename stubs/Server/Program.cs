@@ -32,6 +32,14 @@ app.Use(async (c, next) =>
 
 AccountApi.Map(app);
 MainPageApi.Map(app);
+EditorApi.Map(app);
+HangarApi.Map(app);
+FlightApi.Map(app);
+RaceApi.Map(app);
+RaceLoginApi.Map(app);
+DlcApi.Map(app);
+AiApi.Map(app);
+UpdateApi.Map(app);
 
 var hookJson = new JsonSerializerOptions(Http.Json) { PropertyNamingPolicy = JsonNamingPolicy.CamelCase };
 IResult Ok(object o) => Results.Json(o, hookJson);

@@ -40,6 +40,8 @@ public static class Store
     public static Dictionary<string, Order> Orders = new();
     public static List<object> Products = new();
     static int nextUserId = 1;
+    /// <summary>Each API's own store empties itself here (POST /test/reset).</summary>
+    public static event Action Resetting;
 
     static Store() => Reset();
 
@@ -48,6 +50,7 @@ public static class Store
         Accounts.Clear(); Sessions.Clear(); Sms.Clear(); Devices.Clear(); Hangars.Clear();
         Planes.Clear(); Files.Clear(); Orders.Clear(); Products.Clear(); nextUserId = 1;
         Products.Add(new { id = 1, productName = "VIP服务", originalPrice = 19900, currentPrice = 19900, expirationDate = "365", expirationModel = "天" });
+        Resetting?.Invoke();
     }
 
     public static Account Find(string name) => string.IsNullOrEmpty(name) ? null : Accounts.FirstOrDefault(a => a.Username == name);
