@@ -118,6 +118,9 @@ namespace UnityEngine
             // Art, sound and prefabs are not in this repository: a blank placeholder of the asked type stands in.
             if (type == typeof(GameObject)) { var go = new GameObject(Path.GetFileName(path)); go.SetActive(false); return go; }
             if (type == typeof(Object) || type.IsAbstract) return null;
+            // a text resource the project ships (Resources/ next to the build) is read as Unity reads it
+            var file = type == typeof(TextAsset) ? new[] { ".json", ".txt", ".bytes" }.Select(x => Path.Combine(Application.dataPath, "Resources", path + x)).FirstOrDefault(File.Exists) : null;
+            if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
             var o = (Object)Activator.CreateInstance(type, true);
             o.name = Path.GetFileName(path);
             return o;
