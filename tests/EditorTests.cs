@@ -1,5 +1,6 @@
-// The plane editor EditPlane, entered from the main page's EditorPlaneButton after the server edition's USB-serial
-// login, behind the licence check (GameRun), against the server stand-in.
+// The plane editor EditPlane, entered by the main page's EditorPlaneButton after the server edition's USB-serial
+// login, behind the licence check (GameRun), against the server stand-in. The player has no mouse position: where
+// a job drags the handle or clicks a part in the 3D view, the test moves the handle or points the mouse as a hand would.
 using System;
 using System.IO;
 using System.Linq;
@@ -12,22 +13,28 @@ public class EditorTests : IDisposable
 {
     static ServerFixture server;
     static string Assets => Application.streamingAssetsPath;
+    static readonly string[] TempFiles = { "tempcolor01", "tempcolor02", "tempcolor03", "tempcolor04", "currentAircraft.json", "aircraftGrade.json", "Screenshot.png" };
 
     public EditorTests(ServerFixture fixture)
     {
         server = fixture;
         server.Post("/test/reset", "");
         server.Post("/test/accounts", "{\"username\":\"pilot0001\",\"password\":\"secret123\",\"phone\":\"13912345678\",\"snCode\":\"1234\"}");
-        File.WriteAllText(Path.Combine(Assets, "tempdata.txt"), "");
+        Dispose();
     }
 
-    public void Dispose() => File.WriteAllText(Path.Combine(Assets, "tempdata.txt"), "");
+    public void Dispose()
+    {
+        File.WriteAllText(Path.Combine(Assets, "tempdata.txt"), "");
+        foreach (var f in TempFiles) File.Delete(Path.Combine(Assets, f));
+    }
 
-    static GameRun Editor()
+    static GameRun Editor(Action beforeEntry = null)
     {
         var game = new GameRun(ProjectEnum.Server);
         game.Run("type SNCode 1234", "click UsbLoginButton", "wait 1", "wait 1", "click BaseButton");
-        // the server edition's menu keeps EditorPlaneButton hidden: its handler is run as the button would
+        beforeEntry?.Invoke();
+        // the server edition's menu keeps EditorPlaneButton hidden: its handler runs as the button would
         UnityEngine.Object.FindObjectOfType<MainPageScript>().EditorPlaneButton.onClick.Invoke();
         game.Run("wait 0.5");
         return game;
@@ -35,13 +42,117 @@ public class EditorTests : IDisposable
 
     static MainEditorScript E => UnityEngine.Object.FindObjectOfType<MainEditorScript>();
     static string Text(string path) => GameObject.Find("Canvas").transform.Find(path).GetComponent<Text>().text;
+    static ModuleIndex Index => E.moduleIndex;
+
+    // body, two wings, two horizontal tails, fin and engine, each from the chosen prototype
+    static void Assemble(GameRun game, int body = 1, int wings = 2, int tails = 0, int fin = 3, string engine = "Button03")
+    {
+        game.Run("click ShowPlaneBodyBtn", $"click 机身库/Button0{body + 1}",
+            "click ShowLeftWingBtn", $"click 左机翼库/Button0{wings + 1}", "click ShowRightWinBtn", $"click 右机翼库/Button0{wings + 1}",
+            "click ShowTail_H_LBtn", $"click 左尾翼库/Button0{tails + 1}", "click ShowTail_H_RBtn", $"click 右尾翼库/Button0{tails + 1}",
+            "click ShowTail_VBtn", $"click 垂尾库/Button0{fin + 1}", "click ThrustBtn", "click 发动机库/" + engine);
+    }
+
+    // each wing and tail reported touching the fuselage
+    static void Connect(GameRun game, params string[] parts)
+    {
+        foreach (var p in parts.Length > 0 ? parts : new[] { "左机翼", "右机翼", "左尾翼", "右尾翼", "垂直尾翼" }) game.Run($"contact {p} 机身");
+    }
+
+    // the hand on the mouse over a part of the 3D view
+    static void Point(GameRun game, Transform part, string button)
+    {
+        Input.mousePosition = Camera.main.WorldToScreenPoint(part.position);
+        game.Run("key " + button);
+    }
+
+    static float Volume(Transform t, float density)
+    {
+        var s = t.GetComponent<MeshFilter>().sharedMesh.bounds.size;
+        var low = t.GetChild(1).GetChild(0).GetComponent<MeshFilter>().sharedMesh.bounds.size;
+        var l = t.lossyScale;
+        return (float)Math.Round(s.x * l.x, 2) * (float)Math.Round(low.y * l.y, 2) * (float)Math.Round(low.z * l.z, 2) * density;
+    }
 
     [Fact]
-    public void AssemblesPartsAndShowsTheirSizesAndWeights()
+    public void AssemblesPartsMovesRotatesScalesAndShowsSizeAndWeight()
     {
         using var game = Editor();
-        var shown = game.Run("click ShowPlaneBodyBtn", "click 机身库/Button02", "show");
-        Assert.True(shown.Contains("scene: EditPlane"), game.Output);
-        Assert.True(1 == E.moduleIndex.BodyIndex, game.Output);
+        Assert.Contains("> not interactable", game.Run("click ShowLeftWingBtn"));   // no fuselage yet
+        Assemble(game);
+        Assert.Equal(new[] { 1, 2, 2, 0, 0, 3, 1 }, new[] { Index.BodyIndex, Index.LeftWingIndex, Index.RightWingIndex, Index.TailHLIndex, Index.TailHRIndex, Index.TailVIndex, Index.ThrustObjIndex });
+        Assert.True(E.planeProtoTypes[3].Tail_V.gameObject.activeInHierarchy && E.planeProtoTypes[1].ThrustObj.gameObject.activeInHierarchy);
+        Assert.Equal("质量     低功率发动机 100.00KG", Text("ParameterPanel/weight"));
+
+        game.Run("click LeftWingBtn", "click MoveBtn");
+        E.rth.Translate(new Vector3(-2f, 0f, -10f));
+        game.Run("click RotateBtn");
+        E.rth.Rotate(new Vector3(0f, 10f, 0f));
+        game.Run("click ScaleBtn");
+        E.rth.Scale(new Vector3(2f, 1f, 1f));
+        game.Run("wait 0.1");
+        var wing = E.LeftWing;
+        Assert.Equal("位置     <color=#FF0000>X:</color>-1.50，<color=#00FF00>Y:</color>2.10，<color=#0000FF>Z:</color>1.00", Text("ParameterPanel/pos"));
+        Assert.Contains("<color=#00FF00>Y:</color>-10.00", Text("ParameterPanel/rot"));
+        Assert.Contains($"宽:</color>{4f * wing.lossyScale.x:0.00}", Text("ParameterPanel/sca"));
+        Assert.Equal($"质量     左机翼 {Volume(wing, 50f):0.00}KG", Text("ParameterPanel/weight"));
+    }
+
+    [Fact]
+    public void UndoRedoTakeBackAndClearAll()
+    {
+        using var game = Editor();
+        game.Run("click RedoButton");                                  // nothing to redo: the stack's floor
+        Assemble(game);
+        var fin = E.Tail_V;
+        game.Run("click UndoButton", "click UndoButton");             // the engine, then the fin
+        Assert.False(fin.gameObject.activeSelf);
+        Assert.Equal(-1, Index.TailVIndex);
+        game.Run("click RedoButton");
+        Assert.True(fin.gameObject.activeSelf);
+        Assert.Equal(3, Index.TailVIndex);
+
+        game.Run("click RightWinBtn");
+        E.rth.Translate(new Vector3(3f, 0f, -10f));
+        Point(game, E.RightWing, "Mouse1");                           // right-click: the take-back button
+        Assert.Equal("右机翼", E.take_back_part_name);
+        game.Run("click receverButton");
+        Assert.False(E.RightWing.gameObject.activeSelf);
+        Assert.Equal(-1, Index.RightWingIndex);
+        game.Run("click UndoButton");                                 // the part comes back where it was
+        Assert.True(E.RightWing.gameObject.activeSelf);
+        Assert.Equal(1f, E.RightWing.localPosition.z, 3);
+
+        game.Run("click ClearStepsButton", "click SelectClear/CancelButton");
+        Assert.True(E.PlaneBody.gameObject.activeSelf);
+        game.Run("click ClearStepsButton", "click SelectClear/OKButton");
+        Assert.All(E.planeProtoTypes, p => Assert.False(p.PlaneBody.gameObject.activeSelf || p.LeftWing.gameObject.activeSelf || p.ThrustObj.gameObject.activeSelf));
+        Assert.Equal(-1, Index.BodyIndex);
+        game.Run("click UndoButton");                                 // the steps went with them
+        Assert.False(E.PlaneBody.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void FinishListsMissingPartsThenChecksGearMassAndCentreOfGravity()
+    {
+        using var game = Editor();
+        Assemble(game);
+        Connect(game, "左机翼", "右机翼", "左尾翼");
+        game.Run("click UndoButton", "click FinishBtn");              // no engine, two tails loose
+        Assert.Equal("右尾翼未连接，请调整后再试。\n垂直尾翼未连接，请调整后再试。\n发动机未连接，请调整后再试。\n",
+            Text("TipsPanel/Scroll View/Viewport/Content/Text"));
+        game.Run("click TipsPanel/Button", "click RedoButton");
+        Connect(game, "右尾翼", "垂直尾翼");
+        game.Run("click FinishBtn", "wait 0.5");
+        Assert.Equal("配置起落架", Text("TitleText"));
+        var data = PlaneDataManager.Instance._PlaneData;
+        float parts = data.BodyWeight + data.LwingWeight + data.RwingWeight + data.LtailWeight + data.RtailWeight + data.VtailWeight;
+        Assert.Equal(Volume(E.LeftWing, 50f), data.LwingWeight, 2);
+        Assert.Equal(parts + data.PolesWeight + 100f, data.totalWeight, 1);
+        Assert.Equal($"质量     飞机 {data.totalWeight:0.00}KG  起落架 {data.PolesWeight:0.00}KG", Text("ParameterPanel/weight"));
+        Assert.True(E.LeftWing.Find("CubeJ").GetComponent<RuntimeHandle.CheckTouchDistance>().pole.gameObject.activeSelf);
+        Assert.True(E.TriPlane.activeSelf && E.sphere.activeSelf);
+        Assert.True(File.Exists(Path.Combine(Assets, "Screenshot.png")));
+        Assert.True(GameObject.Find("Canvas/SelectEdit") != null);
     }
 }
