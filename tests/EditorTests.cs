@@ -66,6 +66,14 @@ public class EditorTests : IDisposable
         game.Run("key " + button);
     }
 
+    static void Reenter(GameRun game)
+    {
+        game.Run("click CloseButton", "click SelectBacktoweilan/OKButton", "wait 0.5");
+        Assert.Equal("MainPage", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        UnityEngine.Object.FindObjectOfType<MainPageScript>().EditorPlaneButton.onClick.Invoke();
+        game.Run("wait 0.5");
+    }
+
     static float Volume(Transform t, float density)
     {
         var s = t.GetComponent<MeshFilter>().sharedMesh.bounds.size;
@@ -154,5 +162,42 @@ public class EditorTests : IDisposable
         Assert.True(E.TriPlane.activeSelf && E.sphere.activeSelf);
         Assert.True(File.Exists(Path.Combine(Assets, "Screenshot.png")));
         Assert.True(GameObject.Find("Canvas/SelectEdit") != null);
+    }
+
+    [Fact]
+    public void PaintsUndoesRedoesAndKeepsCustomColoursOnTheServer()
+    {
+        using var game = Editor();
+        game.Run("click DrawModelBtn");                               // no fuselage: no paint mode
+        Assert.Equal("飞机拼装", Text("TitleText"));
+        game.Run("click ShowPlaneBodyBtn", "click 机身库/Button01", "click DrawModelBtn");
+        Assert.Equal("飞机涂装", Text("TitleText"));
+        var tex = E.TexturesList[0];
+        var blank = tex.GetPixel(0, 0);
+        game.Run("click red");
+        Point(game, E.PlaneBody, "Mouse0");                           // the colour area under the pointer
+        game.Run("click blue");
+        Point(game, E.PlaneBody, "Mouse0");
+        Assert.Equal((Color32)new Color(0, 0.2265503f, 1), (Color32)tex.GetPixel(1, 1));
+        Assert.Equal(blank, tex.GetPixel(100, 100));                  // another area keeps its colour
+        game.Run("click UndoColorButton");
+        Assert.Equal(Color.red, tex.GetPixel(0, 0));
+        game.Run("click UndoColorButton", "click UndoColorButton");  // past the first fill: stays at the floor
+        Assert.Equal(blank, tex.GetPixel(0, 0));
+        game.Run("click RedoColorButton");
+        Assert.Equal(Color.red, tex.GetPixel(0, 0));
+
+        var mine = new Color(0.2f, 0.4f, 0.6f);
+        game.Run("click custom00");                                   // an empty slot opens the picker
+        GameObject.Find("Canvas/ColorPanel/ColorPanel/color").GetComponent<Image>().color = mine;   // the hand on the colour wheel
+        game.Run("click OKBtn");
+        Point(game, E.PlaneBody, "Mouse0");
+        Assert.Equal((Color32)mine, (Color32)tex.GetPixel(0, 0));
+        game.Run("click NormalModelBtn", "wait 0.5");
+        Assert.Equal("飞机拼装", Text("TitleText"));
+        Assert.Contains("\"customInfo\":\"[{\\\"r\\\":0.2,", server.Console + game.Output);
+
+        Reenter(game);                                                // read back on the next entry
+        Assert.Equal(new[] { mine }, E.CustomColorList);
     }
 }

@@ -60,7 +60,7 @@ public class RecordColor : MonoBehaviour
             if (index < 0)
             {
                 Debug.Log("触发底线" + index);
-                StepIndex = 0;
+                StepIndex = -1;
                 return;
             }
 
