@@ -200,4 +200,36 @@ public class EditorTests : IDisposable
         Reenter(game);                                                // read back on the next entry
         Assert.Equal(new[] { mine }, E.CustomColorList);
     }
+
+    [Fact]
+    public void AutosavesWorkInProgressAndOffersItOnTheNextEntry()
+    {
+        string temp = Path.Combine(Assets, "tempdata.txt");
+        using var game = Editor();
+        Assert.Null(GameObject.Find("Canvas/SelectRestorePart"));     // nothing saved: nothing offered
+        game.Run("click ShowPlaneBodyBtn", "click 机身库/Button03", "click ShowLeftWingBtn", "click 左机翼库/Button02", "click LeftWingBtn");
+        E.rth.Translate(new Vector3(-2f, 0f, -10f));
+        Assert.Equal("", File.ReadAllText(temp));
+        game.Run("wait 6");                                           // the first autosave after 5 s
+        var saved = Newtonsoft.Json.JsonConvert.DeserializeObject<PlaneData>(File.ReadAllText(temp));
+        Assert.Equal((2, 1), (saved.moduleIndex.BodyIndex, saved.moduleIndex.LeftWingIndex));
+        game.Run("click DrawModelBtn", "click red");
+        Point(game, E.PlaneBody, "Mouse0");
+        game.Run("click NormalModelBtn");                             // leaving paint mode saves the colours too
+        Assert.True(File.Exists(Path.Combine(Assets, "tempcolor03")));
+
+        Reenter(game);
+        Assert.Equal(-1, Index.BodyIndex);
+        game.Run("click SelectRestorePart/OKButton");
+        Assert.Equal((2, 1, -1), (Index.BodyIndex, Index.LeftWingIndex, Index.RightWingIndex));
+        Assert.True(E.LeftWing.gameObject.activeSelf);
+        Assert.Equal(new Vector3(-1.5f, 2.1f, 1f), E.LeftWing.localPosition);
+        Assert.Equal(Color.red, E.TexturesList[2].GetPixel(0, 0));
+
+        Reenter(game);
+        game.Run("click SelectRestorePart/CancelButton");             // declined: the saved work is dropped
+        Assert.Equal(-1, Index.BodyIndex);
+        Assert.Equal("", File.ReadAllText(temp));
+        Assert.False(File.Exists(Path.Combine(Assets, "tempcolor03")));
+    }
 }
