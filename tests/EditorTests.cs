@@ -13,7 +13,8 @@ public class EditorTests : IDisposable
 {
     static ServerFixture server;
     static string Assets => Application.streamingAssetsPath;
-    static readonly string[] TempFiles = { "tempcolor01", "tempcolor02", "tempcolor03", "tempcolor04", "currentAircraft.json", "aircraftGrade.json", "Screenshot.png" };
+    static readonly string[] TempFiles = { "tempcolor01", "tempcolor02", "tempcolor03", "tempcolor04", "currentAircraft.json", "aircraftGrade.json", "Screenshot.png",
+        "AircraftTexture/color01.png", "AircraftTexture/color02.png", "AircraftTexture/color03.png", "AircraftTexture/color04.png" };
 
     public EditorTests(ServerFixture fixture)
     {
@@ -66,10 +67,19 @@ public class EditorTests : IDisposable
         game.Run("key " + button);
     }
 
+    static void Finish(GameRun game)
+    {
+        Assemble(game);
+        Connect(game);
+        game.Run("click FinishBtn", "wait 0.5");
+    }
+
+    static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
     static void Reenter(GameRun game)
     {
         game.Run("click CloseButton", "click SelectBacktoweilan/OKButton", "wait 0.5");
-        Assert.Equal("MainPage", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal("MainPage", Scene);
         UnityEngine.Object.FindObjectOfType<MainPageScript>().EditorPlaneButton.onClick.Invoke();
         game.Run("wait 0.5");
     }
@@ -231,5 +241,45 @@ public class EditorTests : IDisposable
         Assert.Equal(-1, Index.BodyIndex);
         Assert.Equal("", File.ReadAllText(temp));
         Assert.False(File.Exists(Path.Combine(Assets, "tempcolor03")));
+    }
+
+    [Fact]
+    public void TestFlyAsksThePowerAndHandsThePlaneOver()
+    {
+        using var game = Editor();
+        Finish(game);
+        game.Run("click SelectEdit/OKButton");
+        Assert.True(E.SelectPowerPanel.activeSelf);
+        Assert.True(PlaneDataManager.Instance._PlaneData.isCOGI);     // centre of mass inside the gear's triangle
+        game.Run("click HPButton");                                   // not this power: back to the editor
+        Assert.False(E.SelectPowerPanel.activeSelf);
+        Assert.True(GameObject.Find("Canvas/Editor") != null);
+        Assert.False(E.LeftWing.Find("CubeJ").GetComponent<RuntimeHandle.CheckTouchDistance>().pole.gameObject.activeSelf);
+
+        Reenter(game);
+        Finish(game);
+        var paint = E.TexturesList[1];
+        paint.SetPixel(5, 5, Color.green);
+        game.Run("click RemindToggle", "click SelectEdit/OKButton", "wait 0.2");   // no more asking: low power at once
+        Assert.Equal("PlaneTestMenu", Scene);
+        var data = PlaneDataManager.Instance._PlaneData;
+        Assert.Equal(3000f, data.thrust);
+        Assert.Equal((1, 2, 3), (data.moduleIndex.BodyIndex, data.moduleIndex.LeftWingIndex, data.moduleIndex.TailVIndex));
+        Assert.Equal(Color.green, PlaneDataManager.Instance.planeTexture02.GetPixel(5, 5));
+        Assert.Equal("", PlaneDataManager.Instance.currentPlaneName);
+    }
+
+    [Fact]
+    public void DriveWritesThePlaneForTheTwoDFlight()
+    {
+        using var game = Editor();
+        Finish(game);
+        game.Run("click SelectEdit/DriveButton", "wait 0.2");
+        Assert.Equal("SelectMenu2D", Scene);
+        Assert.True(StaticHolder.isEditorToFly);
+        var plane = Newtonsoft.Json.JsonConvert.DeserializeObject<PlaneData>(File.ReadAllText(Path.Combine(Assets, "currentAircraft.json")));
+        Assert.Equal((1, 0), (plane.moduleIndex.BodyIndex, plane.moduleIndex.TailHLIndex));
+        Assert.True(plane.totalWeight > 0f);
+        Assert.Equal(4, Directory.GetFiles(Path.Combine(Assets, "AircraftTexture"), "color0*.png").Length);
     }
 }

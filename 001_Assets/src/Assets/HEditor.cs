@@ -81,7 +81,7 @@ public partial class MainEditorScript : MonoBehaviour
             Tail_H_R.gameObject.SetActive(false);
             PlaneBody.GetComponent<CollisionLimitation>().recevepart("右尾翼");
             PlaneBody.GetComponent<CheckObjTouch>().isTailHRReady = false;
-            PlaneBody.GetComponent<CheckObjTouch>().isRightWingAngleError = false;
+            PlaneBody.GetComponent<CheckObjTouch>().isTailHRAngleError = false;
 
             Tail_V.gameObject.SetActive(false);
             PlaneBody.GetComponent<CollisionLimitation>().recevepart("垂直尾翼");

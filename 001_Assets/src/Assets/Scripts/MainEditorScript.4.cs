@@ -433,7 +433,7 @@ public partial class MainEditorScript : MonoBehaviour
         DrawModelBtn.gameObject.SetActive(true);
 
         print(PlaneDataManager.Instance.isFromHanger);
-        if (PlaneDataManager.Instance.isFromHanger|| PlaneDataManager.Instance.isFromHanger)
+        if (PlaneDataManager.Instance.isFromHanger|| PlaneDataManager.Instance.isFromnNewHanger)
         {
             returnBt.gameObject.SetActive(true);
         }
