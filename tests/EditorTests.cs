@@ -282,4 +282,35 @@ public class EditorTests : IDisposable
         Assert.True(plane.totalWeight > 0f);
         Assert.Equal(4, Directory.GetFiles(Path.Combine(Assets, "AircraftTexture"), "color0*.png").Length);
     }
+
+    [Fact]
+    public void ContestBuildIsTimedWithRandomPartsAndSavesTheGradeAtTimeUp()
+    {
+        using var game = Editor(() =>
+        {
+            // as the race page's start of a contest sets it
+            NetworkManager.isContest = true;
+            var net = UnityEngine.Object.FindObjectOfType<NetworkManager>();
+            net.practiceSettings = new PracticeSettings { mode = "困难", time = 3 };
+            net.aircraftGrade = new AircraftGrade { account = "pilot0001", mode = "困难" };
+        });
+        Assert.True(E.ContestTimerPanel.activeSelf);
+        Assert.Equal("00:03", E.ContestTimerText.text);
+        Assert.Null(GameObject.Find("Canvas/SelectEdit/DriveButton"));
+        game.Run("click ShowPlaneBodyBtn", "click ShowLeftWingBtn", "click ShowRightWinBtn");   // no library: the parts are drawn
+        Assert.InRange(Index.BodyIndex, 0, 3);
+        Assert.True(E.PlaneBody.gameObject.activeSelf && E.LeftWing.gameObject.activeSelf && E.RightWing.gameObject.activeSelf);
+        Assert.NotEqual(Index.LeftWingIndex, Index.RightWingIndex);
+        game.Run("click PlaneBodyBtn");
+        Assert.False(E.ScaleBtn.interactable);                         // the hard mode's fuselage keeps its size
+        var scale = E.PlaneBody.localScale;
+        game.Run("click ShowPlaneBodyBtn", "click ShowPlaneBodyBtn");   // taken away and drawn again: the same part and size
+        Assert.Equal(scale, E.PlaneBody.localScale);
+
+        game.Run("wait 3");
+        Assert.True(E.ContestTimeUpPanel.activeSelf);
+        game.Run("click ContestTimeUpConfirmBtn", "wait 0.2");
+        Assert.Equal("MainPage", Scene);
+        Assert.Contains("\"mode\":\"困难\"", File.ReadAllText(Path.Combine(Assets, "aircraftGrade.json")));
+    }
 }
