@@ -313,4 +313,42 @@ public class EditorTests : IDisposable
         Assert.Equal("MainPage", Scene);
         Assert.Contains("\"mode\":\"困难\"", File.ReadAllText(Path.Combine(Assets, "aircraftGrade.json")));
     }
+
+    // what the test flight's and the hangars' way back into the editor does
+    static void BackToEditor(GameRun game, bool fromLocalHangar = false)
+    {
+        PlaneDataManager.Instance.isFromnNewHanger = fromLocalHangar;
+        PlaneDataManager.Instance.isBackToEditor = true;
+        SceneLoader.Instance.LoadScene(SceneEnum.EditPlane, 1);
+        game.Run("wait 0.5");
+    }
+
+    [Fact]
+    public void ReEditsAPlaneBackFromTheTestOrAHangarAndLeaves()
+    {
+        using var game = Editor();
+        Finish(game);
+        E.TexturesList[2].SetPixel(7, 7, Color.yellow);
+        game.Run("click RemindToggle", "click SelectEdit/OKButton", "wait 0.2");
+        Assert.Equal("PlaneTestMenu", Scene);
+
+        BackToEditor(game);
+        Assert.Equal("EditPlane", Scene);
+        Assert.Null(GameObject.Find("Canvas/SelectRestorePart"));     // no restore offer on the way back
+        Assert.Equal((1, 2, 0, 3), (Index.BodyIndex, Index.LeftWingIndex, Index.TailHRIndex, Index.TailVIndex));
+        Assert.True(E.planeProtoTypes[2].RightWing.gameObject.activeSelf && E.ThrustObj.gameObject.activeSelf);
+        Assert.Equal(new Vector3(0.5f, 2.1f, 11f), E.Tail_V.localPosition);
+        Assert.Equal(Color.yellow, E.TexturesList[2].GetPixel(7, 7));
+        game.Run("click CloseButton", "click SelectBacktoweilan/CancelButton");
+        Assert.Equal("EditPlane", Scene);
+        Assert.True(GameObject.Find("Canvas/returnBt") == null && GameObject.Find("Canvas/CloseButton") != null);
+
+        BackToEditor(game, fromLocalHangar: true);
+        Assert.True(GameObject.Find("Canvas/returnBt") != null && GameObject.Find("Canvas/CloseButton") == null);
+        game.Run("click DrawModelBtn", "click NormalModelBtn");       // painting keeps the way back to that hangar
+        Assert.True(GameObject.Find("Canvas/returnBt") != null && GameObject.Find("Canvas/CloseButton") == null);
+        game.Run("click returnBt", "wait 0.2");
+        Assert.Equal("MyLocalHanger", Scene);
+        Assert.False(PlaneDataManager.Instance.isFromEditor);
+    }
 }
