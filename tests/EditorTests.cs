@@ -351,4 +351,22 @@ public class EditorTests : IDisposable
         Assert.Equal("MyLocalHanger", Scene);
         Assert.False(PlaneDataManager.Instance.isFromEditor);
     }
+
+    // the default edition, after the editor login that calls the dongle check itself: in the seconds before the refusal
+    [Fact]
+    public void DefaultEditionUploadsThePaintTextures()
+    {
+        try
+        {
+            GameProcess.Run("type Account pilot0001\ntype Password secret123\nclick EditorLoginButton\nwait 1\nwait 0.6\nclick EditorPlaneButton\nwait 0.3\n" +
+                "click ShowPlaneBodyBtn\nclick 机身库/Button01\nclick DrawModelBtn\nclick NormalModelBtn\nwait 0.3\n");
+            Assert.Contains("POST /dev-api/customInfo/getOrUpdateCustomInfo -> 200", server.Console);
+            Assert.Contains("POST /dev-api/professional/service/upload/chartlet -> 200", server.Console);
+        }
+        finally
+        {
+            File.WriteAllText(Path.Combine(GameProcess.StreamingAssets, "tempdata.txt"), "");
+            foreach (var f in TempFiles) File.Delete(Path.Combine(GameProcess.StreamingAssets, f));
+        }
+    }
 }
