@@ -352,6 +352,23 @@ public class EditorTests : IDisposable
         Assert.False(PlaneDataManager.Instance.isFromEditor);
     }
 
+    [Fact]
+    public void UndoKeepsTheLastTenStepsAndANewStepDropsTheRedoTail()
+    {
+        using var game = Editor();
+        game.Run("click ShowPlaneBodyBtn", "click 机身库/Button01");
+        for (int i = 0; i < 11; i++) game.Run("click ShowLeftWingBtn", $"click 左机翼库/Button0{i % 4 + 1}");   // shown, then switched 10 times
+        Assert.Equal(2, Index.LeftWingIndex);
+        for (int i = 0; i < 12; i++) game.Run("click UndoButton");
+        Assert.Equal(0, Index.LeftWingIndex);                          // the oldest steps were let go: the first wing stays
+        Assert.True(E.PlaneBody.gameObject.activeSelf && E.planeProtoTypes[0].LeftWing.gameObject.activeSelf);
+        game.Run("click RedoButton");
+        Assert.Equal(1, Index.LeftWingIndex);
+        game.Run("click ShowLeftWingBtn", "click 左机翼库/Button04", "click RedoButton");
+        Assert.Equal(3, Index.LeftWingIndex);
+        Assert.False(E.planeProtoTypes[2].LeftWing.gameObject.activeSelf);
+    }
+
     // the default edition, after the editor login that calls the dongle check itself: in the seconds before the refusal
     [Fact]
     public void DefaultEditionUploadsThePaintTextures()
