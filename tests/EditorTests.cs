@@ -30,6 +30,15 @@ public class EditorTests : IDisposable
         foreach (var f in TempFiles) File.Delete(Path.Combine(Assets, f));
     }
 
+    // as the race page's start of a contest sets it
+    static void Contest(string mode, int seconds)
+    {
+        NetworkManager.isContest = true;
+        var net = UnityEngine.Object.FindObjectOfType<NetworkManager>();
+        net.practiceSettings = new PracticeSettings { mode = mode, time = seconds };
+        net.aircraftGrade = new AircraftGrade { account = "pilot0001", mode = mode };
+    }
+
     static GameRun Editor(Action beforeEntry = null)
     {
         var game = new GameRun(ProjectEnum.Server);
@@ -286,14 +295,7 @@ public class EditorTests : IDisposable
     [Fact]
     public void ContestBuildIsTimedWithRandomPartsAndSavesTheGradeAtTimeUp()
     {
-        using var game = Editor(() =>
-        {
-            // as the race page's start of a contest sets it
-            NetworkManager.isContest = true;
-            var net = UnityEngine.Object.FindObjectOfType<NetworkManager>();
-            net.practiceSettings = new PracticeSettings { mode = "困难", time = 3 };
-            net.aircraftGrade = new AircraftGrade { account = "pilot0001", mode = "困难" };
-        });
+        using var game = Editor(() => Contest("困难", 3));
         Assert.True(E.ContestTimerPanel.activeSelf);
         Assert.Equal("00:03", E.ContestTimerText.text);
         Assert.Null(GameObject.Find("Canvas/SelectEdit/DriveButton"));
@@ -312,6 +314,21 @@ public class EditorTests : IDisposable
         game.Run("click ContestTimeUpConfirmBtn", "wait 0.2");
         Assert.Equal("MainPage", Scene);
         Assert.Contains("\"mode\":\"困难\"", File.ReadAllText(Path.Combine(Assets, "aircraftGrade.json")));
+    }
+
+    [Fact]
+    public void ContestTestFlightGoesStraightToTheTestSceneAndPausesTheTimer()
+    {
+        using var game = Editor(() => Contest("普通", 60));
+        Assert.False(GameObject.Find("Canvas/Editor").transform.Find("机身库/Button01").gameObject.activeSelf);
+        Assemble(game, engine: "Button04");                           // the fuselage is drawn, not picked from its library
+        Assert.True(E.PlaneBody.gameObject.activeSelf);
+        Connect(game);
+        game.Run("click FinishBtn", "wait 0.5", "click SelectEdit/OKButton", "wait 0.2");   // no power choice in a contest
+        Assert.Equal("PlaneTestScene 3", Scene);
+        Assert.False(ContestTimerManager.Instance.IsTimerRunning);
+        Assert.True(File.Exists(Path.Combine(Assets, "AircraftTexture/color01.png")));
+        Assert.Equal(3, PlaneDataManager.Instance._PlaneData.thrustType);
     }
 
     // what the test flight's and the hangars' way back into the editor does
