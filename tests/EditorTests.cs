@@ -123,6 +123,9 @@ public class EditorTests : IDisposable
         Assert.Contains("<color=#00FF00>Y:</color>-10.00", Text("ParameterPanel/rot"));
         Assert.Contains($"宽:</color>{4f * wing.lossyScale.x:0.00}", Text("ParameterPanel/sca"));
         Assert.Equal($"质量     左机翼 {Volume(wing, 50f):0.00}KG", Text("ParameterPanel/weight"));
+        Point(game, E.PlaneBody, "Mouse0");                           // the fuselage clicked in the view: moved, never turned
+        Assert.Equal(E.PlaneBody, E.rth.target);
+        Assert.False(E.RotateBtn.interactable);
     }
 
     [Fact]
