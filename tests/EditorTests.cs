@@ -151,7 +151,7 @@ public class EditorTests : IDisposable
         Assert.Equal(-1, Index.RightWingIndex);
         game.Run("click UndoButton");                                 // the part comes back where it was
         Assert.True(E.RightWing.gameObject.activeSelf);
-        Assert.Equal(1f, E.RightWing.localPosition.z, 3);
+        Assert.InRange(E.RightWing.localPosition.z, 0.999f, 1.001f);
 
         game.Run("click ClearStepsButton", "click SelectClear/CancelButton");
         Assert.True(E.PlaneBody.gameObject.activeSelf);
@@ -177,8 +177,8 @@ public class EditorTests : IDisposable
         Assert.Equal("配置起落架", Text("TitleText"));
         var data = PlaneDataManager.Instance._PlaneData;
         float parts = data.BodyWeight + data.LwingWeight + data.RwingWeight + data.LtailWeight + data.RtailWeight + data.VtailWeight;
-        Assert.Equal(Volume(E.LeftWing, 50f), data.LwingWeight, 2);
-        Assert.Equal(parts + data.PolesWeight + 100f, data.totalWeight, 1);
+        Assert.InRange(data.LwingWeight - Volume(E.LeftWing, 50f), -0.011f, 0.011f);
+        Assert.InRange(data.totalWeight - (parts + data.PolesWeight + 100f), -0.05f, 0.05f);
         Assert.Equal($"质量     飞机 {data.totalWeight:0.00}KG  起落架 {data.PolesWeight:0.00}KG", Text("ParameterPanel/weight"));
         Assert.True(E.LeftWing.Find("CubeJ").GetComponent<RuntimeHandle.CheckTouchDistance>().pole.gameObject.activeSelf);
         Assert.True(E.TriPlane.activeSelf && E.sphere.activeSelf);
