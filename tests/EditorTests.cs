@@ -26,6 +26,7 @@ public class EditorTests : IDisposable
 
     public void Dispose()
     {
+        Directory.CreateDirectory(Path.Combine(Assets, "AircraftTexture"));   // shipped with the program
         File.WriteAllText(Path.Combine(Assets, "tempdata.txt"), "");
         foreach (var f in TempFiles) File.Delete(Path.Combine(Assets, f));
     }
