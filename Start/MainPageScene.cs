@@ -94,5 +94,6 @@ public static partial class Scenes
         var logout = root.AddComponent<LogoutManage>();
         Ui.Button(m, "LogoutButton", "退出登录", logout.SignOut);
         AiPanels();
+        DlcPanel(m);
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the game's web servers: main page (account info, modules, cloud hangar, local-hangar plane list and files),
-// custom info, and the payment / DLC answers (unpaid, refused).
+// custom info, and the payment answers (unpaid, coupons refused). The DLC answers: DlcApi.cs.
 using System.Text.Json;
 using static Server.Http;
 
@@ -32,10 +32,6 @@ public static class MainPageApi
         app.On("/vue/wx-pay/byOrderNo", q => Store.Orders.TryGetValue(q["orderNo"], out var o) && o.Paid ? R(200, "支付成功") : R(500, "订单未支付"));
         app.On("/vue/wx-pay/updateCouponStatus", q => R(500, "优惠券无效"));
         app.On("/system/coupon/verifyCode", q => R(500, "优惠券无效"));
-        // DLC: never active, card keys refused.
-        app.On("/client/dcl/isActive", q => R(200, "查询成功", ("data", new { statusValue = "未激活" })));
-        app.On("/client/dcl/activeDlc", q => R(500, "卡密无效"));
-        app.On("/client/dcl/getDlcUser", DlcUser);
     }
 
     /// <summary>GetUserInfo in NetworkManager: {loginProfessionalUser|loginPersonalUser: {personalUser: {uuId, userAccount, userName}}}.</summary>
@@ -94,13 +90,5 @@ public static class MainPageApi
         var o = new Order { OrderNo = Store.NewToken()[..20], UserName = a.Username, ProductId = q["productid"] != "" ? q["productid"] : q["productId"] };
         Store.Orders[o.OrderNo] = o;
         return R(200, "操作成功", ("data", new { codeUrl = "weixin://wxpay/bizpayurl?pr=" + o.OrderNo, orderNo = o.OrderNo }));
-    }
-
-    /// <summary>DlcCodes {dlcCodes[], snNumber}: every DLC not activated.</summary>
-    static IResult DlcUser(Req q)
-    {
-        string[] codes = [];
-        try { if (q["dlcCodes"].StartsWith('[')) codes = JsonSerializer.Deserialize<string[]>(q["dlcCodes"]) ?? []; } catch (JsonException) { }
-        return R(200, "查询成功", ("data", codes.Select(c => new { dlcCode = c, dlcName = "", statusValue = "未激活", sourceValue = "未激活" }).ToList()));
     }
 }
