@@ -4,6 +4,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -13,6 +14,7 @@ public class DlcTests : IDisposable
 {
     static ServerFixture server;
     static readonly string Root = Path.Combine(Application.dataPath, "PATH");
+    static readonly string GameRoot = Path.Combine(Path.GetDirectoryName(GameProcess.StreamingAssets), "PATH");
 
     public DlcTests(ServerFixture fixture)
     {
@@ -21,41 +23,149 @@ public class DlcTests : IDisposable
         server.Post("/test/accounts", "{\"username\":\"pilot0001\",\"password\":\"secret123\",\"phone\":\"13912345678\",\"snCode\":\"1234\"}");
     }
 
-    public void Dispose() { if (Directory.Exists(Root)) Directory.Delete(Root, true); }
+    public void Dispose()
+    {
+        foreach (var root in new[] { Root, GameRoot }) if (Directory.Exists(root)) Directory.Delete(root, true);
+    }
 
     /// <summary>A DLC program installed as the launcher finds it: PATH/&lt;soft&gt;/&lt;soft&gt;_Data/StreamingAssets/DLCInfo.txt.</summary>
-    static string Install(string soft, string key, string name)
+    static string Install(string root, string soft, string key, string name)
     {
-        var assets = Directory.CreateDirectory(Path.Combine(Root, soft, soft + "_Data", "StreamingAssets")).FullName;
+        var assets = Directory.CreateDirectory(Path.Combine(root, soft, soft + "_Data", "StreamingAssets")).FullName;
         File.WriteAllText(Path.Combine(assets, "DLCInfo.txt"), "DLCKey: " + key + "\nDLCName: " + name + "\n");
-        return Path.Combine(Root, soft);
+        return Path.Combine(root, soft);
     }
 
     static void Licence(string key, string name, string extra = "") =>
         server.Post("/test/dlc", "{\"dlcCode\":\"" + key + "\",\"dlcName\":\"" + name + "\"" + extra + "}");
 
+    const string Login = "type Account pilot0001\ntype Password secret123\nclick LoginButton\nwait 0.1\nwait 0.6\n";
+
+    /// <summary>In-process behind the licence check: no dongle serial reaches the panel, so no licence matches.</summary>
     static GameRun DlcPanel()
     {
         var game = new GameRun(ProjectEnum.FlightWisdom);
-        game.Run("type Account pilot0001", "type Password secret123", "click LoginButton", "wait 1", "wait 1");
+        game.Run(Login.TrimEnd().Split('\n'));
         return game;
     }
 
+    // With the dongle check running (a process: its three seconds), the panel sends the serial the USBdog holds.
     [Fact]
     public void ListsInstalledDlcsWithTheirLicenceFromServer()
     {
-        Install("CompetitionSimulation_A", "DLC-A", "本地A");
-        Install("CompetitionSimulation_B", "DLC-B", "本地B");
-        Install("OtherTool", "DLC-C", "不是仿真");
+        Install(GameRoot, "CompetitionSimulation_A", "DLC-A", "本地A");
+        Install(GameRoot, "CompetitionSimulation_B", "DLC-B", "本地B");
+        Install(GameRoot, "OtherTool", "DLC-C", "不是仿真");
+        Install(GameRoot, "CompetitionSimulation_D", "DLC-D", "");
         Licence("DLC-A", "翼型风洞", ",\"snNumber\":\"1234\",\"expires\":\"2099-12-31\"");
         Licence("DLC-B", "机翼设计");
+        var text = GameProcess.Run(Login + "show\n", "--edition FlightWisdom");
+        Assert.Contains("{\"dlcCodes\":[", text);
+        Assert.Contains("\"snNumber\":\"1234\"", text);
+        Assert.Contains("\"dlcCode\":\"DLC-A\",\"dlcName\":\"翼型风洞\",\"statusValue\":\"有效期至2099-12-31\",\"sourceValue\":\"正常\"", text);
+        Assert.Contains("\"dlcCode\":\"DLC-B\",\"dlcName\":\"机翼设计\",\"statusValue\":\"未激活\"", text);
+        Assert.Contains("DLCButtons/DLCButton(Clone) | Button \"翼型风洞\"", text);
+        Assert.Contains("DLCButtons/DLCButton(Clone) | Button \"机翼设计\"", text);
+        Assert.DoesNotContain("DLC-C", text);
+        Assert.DoesNotContain("DLC-D", text);
+        Assert.Contains("DLCPanel/SNText | Text \"1234\"", text);
+        Assert.Contains("DLCPanel/UserNameText | Text \"pilot0001\"", text);
+    }
+
+    [Fact]
+    public void NoDlcShowsPromptManyArePagedFourAPage()
+    {
+        using (var game = DlcPanel())
+            Assert.Contains("DLCPanel/EmptyDlcPrompt/Text | Text \"未检测到已安装的DLC\"", game.Run("show"));
+        for (int i = 1; i <= 5; i++) Install(Root, "CompetitionSimulation_" + i, "DLC-" + i, "模块" + i);
+        using (var game = DlcPanel())
+        {
+            var shown = game.Run("show");
+            Assert.Equal(4, Regex.Matches(shown, "DLCButton\\(Clone\\) \\| Button \"模块").Count);
+            Assert.Contains("RightArrow | Button \">\"\n", shown.Replace("\r", ""));
+            shown = game.Run("click RightArrow", "show");
+            Assert.Single(Regex.Matches(shown, "DLCButton\\(Clone\\) \\| Button \"模块"));
+            Assert.Contains("RightArrow | Button \">\" (not interactable)", shown);
+            Assert.DoesNotContain("EmptyDlcPrompt", shown);
+        }
+    }
+
+    [Fact]
+    public void CardKeyIsFilteredCheckedForLengthThenRefusedByServer()
+    {
+        Install(Root, "CompetitionSimulation_A", "DLC-A", "翼型风洞");
         using var game = DlcPanel();
-        var shown = game.Run("show");
-        Assert.Contains("/client/dcl/getDlcUser -> 200", server.Console);
-        Assert.Contains("DLCButtons/DLCButton(Clone) | Button \"翼型风洞\"", shown);
-        Assert.Contains("DLCButtons/DLCButton(Clone) | Button \"机翼设计\"", shown);
-        Assert.DoesNotContain("不是仿真", shown);
-        Assert.True(shown.Contains("SNText | Text \"1234\""), shown + game.Output);
-        Assert.Contains("UserNameText | Text \"pilot0001\"", shown);
+        int from = server.Console.Length;
+        var shown = game.Run("click DLCButton(Clone)", "wait 0.2", "type CardKey ab-c1", "show");
+        Assert.Contains("ActivatePanel/CardKey | InputField \"ABC1\"", shown);
+        game.Run("click ConfirmButton", "wait 0.2");
+        Assert.Equal("卡密格式错误，请输入12位字母或数字", NetworkManager.Instance.returnInfo);
+        Assert.DoesNotContain("activeDlc", server.Console.Substring(from));
+        shown = game.Run("type CardKey abcd-1234-efgh-5678", "show", "click ConfirmButton", "wait 0.2");
+        Assert.Contains("ActivatePanel/CardKey | InputField \"ABCD1234EFGH\"", shown);
+        Assert.Contains("/client/dcl/activeDlc -> 200", server.Console);
+        Assert.Equal("卡密无效", NetworkManager.Instance.returnInfo);
+        Assert.Contains("ActivatePanel/ConfirmButton", game.Run("show"));
+        Assert.DoesNotContain("ActivatePanel", game.Run("click CancelButton", "show"));
+    }
+
+    // what a click does with the licence the server holds for this dongle
+    [Theory]
+    [InlineData(",\"expires\":\"2020-01-01\"", "已过期", "ActivatePanel/ConfirmButton")]
+    [InlineData(",\"unbound\":true", "已解绑", "ActivatePanel/ConfirmButton")]
+    [InlineData(",\"expires\":\"2099-12-31\",\"disabled\":true", "该DLC已停用", "Tips/Text | Text \"该DLC已停用\"")]
+    public void LicenceStateDecidesActivationOrTip(string licence, string hint, string expected)
+    {
+        Install(GameRoot, "CompetitionSimulation_A", "DLC-A", "翼型风洞");
+        Licence("DLC-A", "翼型风洞", ",\"snNumber\":\"1234\"" + licence);
+        var text = GameProcess.Run(Login + "click DLCButton(Clone)\nwait 0.2\nshow\n", "--edition FlightWisdom");
+        Assert.True(text.Contains(expected), text);
+        Assert.Contains("ExpireHintImage/ExpireHintText | Text \"" + hint + "\"", text);
+        Assert.DoesNotContain("启动：", text);
+    }
+
+    // The DLC program is the test's own shell script: it keeps the hand-off file it was given and runs until told to quit.
+    [Fact]
+    public void LaunchHandsOffLoginAndFreezesLauncherUntilProgramExits()
+    {
+        var dir = Install(GameRoot, "CompetitionSimulation_A", "DLC-A", "翼型风洞");
+        var exe = Path.Combine(dir, "CompetitionSimulation_A.exe");
+        File.WriteAllText(exe, "#!/bin/sh\nd=$(dirname \"$0\")\ncp \"$d/CompetitionSimulation_A_Data/StreamingAssets/uuId.json\" \"$d/seen.json\"\n" +
+                               "while [ ! -f \"$d/quit\" ]; do sleep 0.05; done\n");
+        File.SetUnixFileMode(exe, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        Licence("DLC-A", "翼型风洞", ",\"snNumber\":\"1234\"");
+        int from = server.Console.Length;
+        using var game = new GameProcess("--edition FlightWisdom");
+        game.Send(Login + "click DLCButton(Clone)\nwait 0.1\nshow\n");
+        var seen = Path.Combine(dir, "seen.json");
+        for (int i = 0; i < 100 && !File.Exists(seen); i++) Thread.Sleep(100);
+        var handOff = JsonUtility.FromJson<UUID1>(File.ReadAllText(seen));
+        Assert.Equal("pilot0001", handOff.username);
+        Assert.Equal("secret123", handOff.password);
+        Assert.False(string.IsNullOrEmpty(handOff.token));
+        File.WriteAllText(Path.Combine(dir, "quit"), "");
+        // the launcher's watcher looks every 0.5 s; once it sees the exit the panel asks for the list again
+        for (int i = 0; i < 25 && Regex.Matches(server.Console.Substring(from), "getDlcUser").Count < 2; i++) { game.Send("wait 0.02"); Thread.Sleep(200); }
+        game.Send("show");
+        var text = game.Finish();
+        Assert.Contains("[启动器] 已冻结（低功耗待机）", text);
+        var frozen = text.Substring(text.IndexOf("scene: MainPage"));
+        Assert.Contains("DLCPanel/SecurityMask | Image", frozen.Substring(0, frozen.IndexOf("[启动器] 启动器已恢复")));
+        Assert.Contains("[DLC] 子程序已关闭，启动器已恢复", text);
+        Assert.DoesNotContain("SecurityMask", text.Substring(text.LastIndexOf("scene: MainPage")));
+    }
+
+    [Fact]
+    public void NoProgramThereFailsToStartThenUninstallRemovesIt()
+    {
+        var dir = Install(GameRoot, "CompetitionSimulation_A", "DLC-A", "翼型风洞");
+        Licence("DLC-A", "翼型风洞", ",\"snNumber\":\"1234\"");
+        var text = GameProcess.Run(Login + "click DLCButton(Clone)\nwait 0.1\nshow\nrclick DLCButton(Clone)\n" +
+                                   "click ContextUninstallButton\nclick UninstallConfirmButton\nshow\n", "--edition FlightWisdom");
+        Assert.Contains("未找到 DLC 主程序：" + Path.Combine(dir, "CompetitionSimulation_A.exe"), text);
+        Assert.DoesNotContain("SecurityMask", text);
+        Assert.DoesNotContain("冻结", text);
+        Assert.False(Directory.Exists(dir));
+        Assert.Contains("DLCPanel/EmptyDlcPrompt/Text | Text \"未检测到已安装的DLC\"", text);
     }
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
 {
     public static class TextPlayer
     {
-        public const string Help = "commands: show | click NAME | type NAME TEXT | choose NAME N | slide NAME V | key KEY | axis NAME V | contact A B | wait S";
+        public const string Help = "commands: show | click NAME | rclick NAME | type NAME TEXT | choose NAME N | slide NAME V | key KEY | axis NAME V | contact A B | wait S";
 
         /// <summary>A fresh run: every object is destroyed and the scene is loaded at once.</summary>
         public static void Start(string scene)
@@ -72,6 +72,7 @@ namespace UnityEngine
                 {
                     case "show": Console.Out.Write(Show()); break;
                     case "click": error = With(rest, go => UIPlayer.Click(go)); break;
+                    case "rclick": error = With(rest, go => UIPlayer.Click(go, UnityEngine.EventSystems.PointerEventData.InputButton.Right)); break;
                     case "type": { var (name, text) = Split(rest); error = With(name, go => UIPlayer.Type(go, text)); break; }
                     case "choose": { var (name, n) = Split(rest); error = With(name, go => UIPlayer.Choose(go, int.Parse(n))); break; }
                     case "slide": { var (name, v) = Split(rest); error = With(name, go => UIPlayer.Slide(go, float.Parse(v, CultureInfo.InvariantCulture))); break; }

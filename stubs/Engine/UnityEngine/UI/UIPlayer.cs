@@ -156,11 +156,11 @@ namespace UnityEngine.UI
             ev.hovered.AddRange(chain);
         }
 
-        static void PressAndRelease(GameObject go)
+        static void PressAndRelease(GameObject go, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
             var es = EventSystem.current;
             var pos = ScreenPoint(go);
-            var ev = new PointerEventData(es) { button = PointerEventData.InputButton.Left, pointerId = -1, position = pos, pressPosition = pos, clickCount = 1, clickTime = Time.unscaledTime, eligibleForClick = true };
+            var ev = new PointerEventData(es) { button = button, pointerId = -1, position = pos, pressPosition = pos, clickCount = 1, clickTime = Time.unscaledTime, eligibleForClick = true };
             var hit = new RaycastResult { gameObject = go, screenPosition = pos, worldPosition = go.transform.position, module = go.GetComponentInParent<BaseRaycaster>() };
             ev.pointerCurrentRaycast = hit; ev.pointerPressRaycast = hit;
             MovePointer(go, ev);
@@ -177,7 +177,7 @@ namespace UnityEngine.UI
             ev.eligibleForClick = false; ev.pointerPress = null; ev.rawPointerPress = null;
         }
 
-        public static string Click(GameObject go)
+        public static string Click(GameObject go, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
             var why = Reachable(go);
             if (why != null) return why;
@@ -186,7 +186,7 @@ namespace UnityEngine.UI
             if (clickHandler == null && downHandler == null) return "nothing to click";
             var target = clickHandler ?? downHandler;
             var sel = Live<Selectable>(target);
-            PressAndRelease(go);
+            PressAndRelease(go, button);
             if (sel != null && !sel.IsInteractable()) return "not interactable";
             return null;
         }
