@@ -86,10 +86,35 @@ public static partial class Scenes
 
         // title bar: service state, purchase with a pay QR code, change password
         var title = Ui.Panel(m, "TitleBar").AddComponent<TitleManage>();
-        var qr = Ui.Panel(title.transform, "PayQRCode", false);
+        var tb = title.transform;
+        title.payStateText = Ui.Label(tb, "PayStateText", "");
+        title.payPanel = Ui.Panel(tb, "PayPanel", false);
+        title.payButton = Ui.Button(tb, "PayButton", "开通服务", () => { title.payPanel.SetActive(true); title.ChangePayUIState(); });
+        title.payButton.gameObject.SetActive(false);
+        var pay = title.payPanel.transform;
+        for (int i = 0; i < 3; i++)
+        {
+            int index = i;
+            title.productTexts.Add(Ui.Label(pay, "Product" + i, ""));
+            Ui.Button(title.productTexts[i].transform, "BuyButton", "购买", () => title.OpenCodePay(index));
+        }
+        title.cutCodeInput = Ui.Field(pay, "CutCodeInput");
+        title.cutCodeButton = Ui.Button(pay, "CutCodeButton", "使用优惠券", title.VerifyCutCode);
+        Ui.Button(pay, "ClosePayButton", "关闭", title.ExitCodePay);
+        title.codePayPanel = Ui.Panel(tb, "CodePayPanel", false);
+        var qr = Ui.Panel(title.codePayPanel.transform, "PayQRCode");
         qr.AddComponent<RawImage>();
         title.barcodeCam = qr.AddComponent<BarcodeCam>();
-        for (int i = 0; i < 3; i++) title.productTexts.Add(Ui.Label(title.transform, "Product" + i, ""));
+        title.payPriceText = Ui.Label(title.codePayPanel.transform, "PayPriceText", "");
+        Ui.Button(title.codePayPanel.transform, "ExitCodePayButton", "取消支付", title.ExitCodePay);
+        title.alterPasswordPanel = Ui.Panel(tb, "AlterPasswordPanel", false);
+        var alter = title.alterPasswordPanel.transform;
+        title.oldPasswordInput = Ui.Field(alter, "OldPasswordInput", null, InputField.ContentType.Password);
+        title.newPasswordInput = Ui.Field(alter, "NewPasswordInput", null, InputField.ContentType.Password);
+        title.confirmPasswordInput = Ui.Field(alter, "ConfirmPasswordInput", null, InputField.ContentType.Password);
+        Ui.Button(alter, "AlterPasswordConfirmButton", "确定", title.AlterPassword);
+        Ui.Button(alter, "AlterPasswordCloseButton", "关闭", () => title.alterPasswordPanel.SetActive(false));
+        Ui.Button(tb, "AlterPasswordButton", "修改密码", () => title.alterPasswordPanel.SetActive(true));
 
         var logout = root.AddComponent<LogoutManage>();
         Ui.Button(m, "LogoutButton", "退出登录", logout.SignOut);

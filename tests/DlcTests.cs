@@ -168,4 +168,47 @@ public class DlcTests : IDisposable
         Assert.False(Directory.Exists(dir));
         Assert.Contains("DLCPanel/EmptyDlcPrompt/Text | Text \"未检测到已安装的DLC\"", text);
     }
+
+    // The personal edition's title bar: the service is bought by WeChat Pay; the order stays unpaid until the test pays it.
+    [Fact]
+    public void BuysServiceWithWeChatPayQrPolledUntilPaid()
+    {
+        using var game = new GameRun(ProjectEnum.PersonalFTD);
+        game.Run(Login.TrimEnd().Split('\n'));
+        var shown = game.Run("click PayButton", "show");
+        Assert.True(shown.Contains("TitleBar/PayStateText | Text \"未开通\""), shown + game.Output);
+        Assert.Contains("PayPanel/Product0 | Text \"VIP服务  ￥199.00（原价￥199.00）  365\"", shown);
+        shown = game.Run("click Product0/BuyButton", "wait 0.2", "show");
+        var order = NetworkManager.Instance.orderNo;
+        Assert.Contains("CodePayPanel/PayPriceText | Text \"￥199.00\"", shown);
+        var qr = (Texture2D)GameObject.Find("PayQRCode").GetComponent<UnityEngine.UI.RawImage>().texture;
+        var pixels = qr.GetPixels32().SelectMany(c => new[] { c.r, c.g, c.b, c.a }).ToArray();
+        var read = new ZXing.BarcodeReaderGeneric().Decode(new ZXing.RGBLuminanceSource(pixels, qr.width, qr.height, ZXing.RGBLuminanceSource.BitmapFormat.RGBA32));
+        Assert.Equal("weixin://wxpay/bizpayurl?pr=" + order, read.Text);
+        int from = server.Console.Length;
+        shown = game.Run("wait 3.1", "show");
+        Assert.Contains("/vue/wx-pay/byOrderNo -> 200", server.Console.Substring(from));
+        Assert.Contains("CodePayPanel/PayQRCode", shown);
+        server.Post("/test/orders/" + order + "/paid", "");
+        shown = game.Run("wait 3.1", "show");
+        Assert.Contains("TitleBar/PayStateText | Text \"已开通\"", shown);
+        Assert.DoesNotContain("CodePayPanel", shown);
+        Assert.DoesNotContain("PayButton", shown);
+    }
+
+    [Fact]
+    public void CouponMustBeGivenAndIsRefusedPriceStays()
+    {
+        using var game = new GameRun(ProjectEnum.PersonalFTD);
+        game.Run(Login.TrimEnd().Split('\n'));
+        game.Run("click PayButton", "click CutCodeButton", "wait 0.1");
+        Assert.Equal("请输入优惠券码", NetworkManager.Instance.returnInfo);
+        int from = server.Console.Length;
+        var shown = game.Run("type CutCodeInput SAVE50", "click CutCodeButton", "wait 0.2", "show");
+        Assert.Contains("/system/coupon/verifyCode -> 200", server.Console.Substring(from));
+        Assert.Equal("优惠券无效", NetworkManager.Instance.returnInfo);
+        Assert.False(NetworkManager.Instance.isUseCutCode);
+        Assert.Contains("PayPanel/CutCodeButton | Button \"使用优惠券\"\n", shown.Replace("\r", ""));
+        Assert.Contains("PayPanel/Product0 | Text \"VIP服务  ￥199.00", shown);
+    }
 }
