@@ -106,6 +106,6 @@ public static partial class Scenes
         // 竞赛模拟: the department and ProDLC editions' canvas
         Ui.Canvas(null, "竞赛模拟", 0f);
         var switcher = new GameObject("UISwitcher").AddComponent<UISwitcher_Login>();
-        switcher.departmentModeObj = Ui.Panel(pro.transform, "DepartmentMode", false);
+        switcher.departmentModeObj = DepartmentLauncher(pro.transform);
     }
 }

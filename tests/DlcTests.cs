@@ -211,4 +211,127 @@ public class DlcTests : IDisposable
         Assert.Contains("PayPanel/CutCodeButton | Button \"使用优惠券\"\n", shown.Replace("\r", ""));
         Assert.Contains("PayPanel/Product0 | Text \"VIP服务  ￥199.00", shown);
     }
+
+    // The department launcher reads its installed version from config.ini beside the program's folder.
+    static readonly string Config = Path.Combine(Path.GetDirectoryName(Application.dataPath), "config.ini");
+
+    static GameRun Department(string version = "1.0.0")
+    {
+        File.WriteAllText(Config, "[config]\nversion=" + version + "\n");
+        var game = new GameRun(ProjectEnum.ProDepartment);
+        game.Run("wait 0.5", "type DepartmentAccount pilot0001", "type DepartmentPassword secret123", "click DepartmentLoginButton", "wait 0.5");
+        return game;
+    }
+
+    [Fact]
+    public void DepartmentLauncherLogsInRegistersDeviceShowsModulesAndNewVersion()
+    {
+        server.Post("/test/version", "{\"versionName\":\"1.1.0\",\"address\":\"https://train.example/download/1.1.0.zip\"}");
+        var address = Path.Combine(Path.GetDirectoryName(Application.dataPath), "Address.txt");
+        try
+        {
+            using var game = Department();
+            var shown = game.Run("show");
+            Assert.True(shown.Contains("DepartmentMain/DepartmentUserName | Text \"pilot0001\""), shown + game.Output);
+            Assert.Contains("/system/device/editByClientVersionAndClientName -> 200", server.Console);
+            Assert.Contains("Titles/Title(Clone) | Button \"飞机设计\"", shown);
+            Assert.Contains("Titles/Title(Clone) | Button \"竞赛\"", shown);
+            Assert.Equal(2, Regex.Matches(shown, "Normal/Lock \\| Image").Count);
+            Assert.Contains("Modules/Module(Clone) | Button \"VR飞行工坊\"", shown);
+            Assert.DoesNotContain("我的机库", shown);
+            Assert.Contains("我的机库", game.Run("click ModuleRightArrow", "show"));
+            shown = game.Run("click OpenRefreshButton", "wait 0.2", "show");
+            Assert.Contains("UpdatePanel/CurrentVersionText | Text \"当前版本:1.0.0\"", shown);
+            Assert.Contains("UpdatePanel/NewestVersionText | Text \"最新版本:1.1.0\"", shown);
+            game.Run("click StartDownLoadButton");
+            Assert.Equal("https://train.example/download/1.1.0.zip", File.ReadAllText(address));
+            Assert.Contains("SlicenUpdata.exe", game.Output);
+        }
+        finally { File.Delete(Config); File.Delete(address); }
+    }
+
+    [Theory]
+    [InlineData("1.0.0", false, null)]
+    [InlineData("0.9.0", false, "最新版本:1.0.0")]
+    [InlineData("1.0.0", true, "该版本未完全下载完成，请继续更新")]
+    public void VersionCheckAgainstInstalledAndUnfinishedDownload(string installed, bool loading, string expected)
+    {
+        var marker = Path.Combine(Path.GetDirectoryName(Application.dataPath), "isLoading.txt");
+        if (loading) File.WriteAllText(marker, "");
+        try
+        {
+            using var game = Department(installed);
+            var shown = game.Run("show");
+            Assert.Equal(expected != null, shown.Contains("RefreshTip/OpenRefreshButton"));
+            if (expected != null) Assert.Contains("NewestVersionText | Text \"" + expected + "\"", game.Run("click OpenRefreshButton", "show"));
+        }
+        finally { File.Delete(Config); File.Delete(marker); }
+    }
+
+    [Theory]
+    [InlineData("ab c", "密码由8-20位字符组成，不能有空格！")]
+    [InlineData("wrongpass1", "密码错误")]
+    public void DepartmentLoginRefusedStaysOnLogin(string password, string tip)
+    {
+        File.WriteAllText(Config, "[config]\nversion=1.0.0\n");
+        try
+        {
+            using var game = new GameRun(ProjectEnum.ProDepartment);
+            var shown = game.Run("wait 0.5", "type DepartmentAccount pilot0001", "type DepartmentPassword " + password, "click DepartmentLoginButton", "wait 0.2", "show");
+            Assert.Contains("DepartmentTip/Text | Text \"" + tip + "\"", shown);
+            Assert.Contains("DepartmentLogin/DepartmentLoginButton", shown);
+            Assert.DoesNotContain("DepartmentMain", shown);
+        }
+        finally { File.Delete(Config); }
+    }
+
+    [Fact]
+    public void HeartbeatEveryTenSecondsUntilAccountIsChanged()
+    {
+        try
+        {
+            using var game = Department();
+            int from = server.Console.Length;
+            game.Run("wait 10.2");
+            Assert.Single(Regex.Matches(server.Console.Substring(from), "POST /dev-api/userOnline/detect -> 200"));
+            var shown = game.Run("click AccountSecurityButton", "click ChangeAccountButton", "wait 0.2", "show");
+            Assert.Contains("GET /dev-api/logout -> 200", server.Console.Substring(from));
+            Assert.Contains("DepartmentLogin/DepartmentLoginButton", shown);
+            from = server.Console.Length;
+            game.Run("wait 10.2");
+            Assert.DoesNotContain("userOnline", server.Console.Substring(from));
+        }
+        finally { File.Delete(Config); }
+    }
+
+    // A module is a scene of this program or an outside program given the login; the test's script stands for the latter.
+    [Fact]
+    public void DepartmentModulesOpenSceneOrStartProgramWithLogin()
+    {
+        var dir = Path.Combine(Root, "VRFlyingWorkshop");
+        Directory.CreateDirectory(Path.Combine(dir, "VRFlyingWorkshop_Data", "StreamingAssets"));
+        var exe = Path.Combine(dir, "VRFlyingWorkshop.exe");
+        File.WriteAllText(exe, "#!/bin/sh\ntouch \"$(dirname \"$0\")/started\"\n");
+        File.SetUnixFileMode(exe, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        try
+        {
+            using (var game = Department())
+            {
+                var modules = GameObject.FindObjectsOfType<UnityEngine.UI.Button>().Where(b => b.name == "Module(Clone)" && b.gameObject.activeInHierarchy).ToList();
+                UnityEngine.UI.UIPlayer.Click(modules.Single(b => b.GetComponentInChildren<UnityEngine.UI.Text>().text == "VR飞行工坊").gameObject);
+                var shown = game.Run("wait 0.2", "show");
+                var handOff = JsonUtility.FromJson<UUID1>(File.ReadAllText(Path.Combine(dir, "VRFlyingWorkshop_Data", "StreamingAssets", "uuId.json")));
+                Assert.Equal("pilot0001", handOff.username);
+                Assert.Equal("secret123", handOff.password);
+                Assert.False(string.IsNullOrEmpty(handOff.token) || string.IsNullOrEmpty(handOff.uuId));
+                for (int i = 0; i < 50 && !File.Exists(Path.Combine(dir, "started")); i++) Thread.Sleep(100);
+                Assert.True(File.Exists(Path.Combine(dir, "started")));
+                Assert.Contains("DepartmentMode | CanvasGroup alpha 0.7 (not interactable)", shown);
+                Assert.Contains("DepartmentSecurityMask | Image", shown);
+            }
+            using (var game = Department())
+                Assert.Contains("scene: EditPlane", game.Run("click Module(Clone)", "wait 0.1", "show"));
+        }
+        finally { File.Delete(Config); }
+    }
 }

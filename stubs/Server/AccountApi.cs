@@ -39,7 +39,7 @@ public static class AccountApi
 
     /// <summary>Login answer: LoginData (loginStatus "登录成功" completes the login) + EditorLoginData.token + user{} for the USB login.</summary>
     static IResult LoginOk(Account a) => R(200, "登录成功", ("token", Store.OpenSession(a)), ("loginStatus", "登录成功"),
-        ("userName", a.Username), ("account", a.Username), ("userPhone", a.Phone), ("userAvatar", a.Avatar),
+        ("userName", a.Username), ("account", a.Username), ("userPhone", a.Phone), ("userAvatar", a.Avatar), ("uuId", a.UuId), ("realName", a.RealName),
         ("userIntegral", a.Integral), ("userFlightTime", a.FlightTime), ("user", UserObject(a)));
 
     /// <summary>

@@ -137,6 +137,7 @@ public class DeparmentManage : MonoBehaviour
             mainUI.SetActive(true);
         }
         isServer = true;
+        physicAddress = SystemInfo.deviceUniqueIdentifier;
         Invoke("StartRun", 0.2f);
     }
     public void StartRun()
@@ -532,7 +533,7 @@ public class DeparmentManage : MonoBehaviour
         {
             StartCoroutine(LoadLocalImage(_departmentUI.highLightTitleImagePath, _highLightImage));
         }
-        if (_departmentUI.lockModulesImagePath != null)
+        if (_departmentUI.lockTitlesImagePath != null)
         {
             StartCoroutine(LoadLocalImage(_departmentUI.lockTitlesImagePath, _lockImage));
         }
