@@ -451,8 +451,8 @@ public class DeparmentManage : MonoBehaviour
     {
 
         DepartMentUser departMentUser = new DepartMentUser();
-        departMentUser.username = PlayerPrefs.GetString("userPhone");
-        departMentUser.password = PlayerPrefs.GetString("userpassword");
+        departMentUser.username = userName = PlayerPrefs.GetString("userPhone");
+        departMentUser.password = password = PlayerPrefs.GetString("userpassword");
         print(departMentUser.username);
         StartCoroutine(Get(Signin, JsonUtility.ToJson(departMentUser), 0));
 
