@@ -9,7 +9,7 @@ public static partial class Scenes
     /// <summary>A prefab: kept under a switched-off canvas, as an asset is kept out of the scene.</summary>
     static GameObject Prefab(string name)
     {
-        var assets = GameObject.Find("Prefabs") ?? Ui.Canvas(null, "Prefabs");
+        var assets = GameObject.Find("LauncherPrefabs") ?? Ui.Canvas(null, "LauncherPrefabs");
         assets.GetComponent<Canvas>().enabled = false;
         return Ui.Panel(assets.transform, name);
     }
@@ -105,7 +105,7 @@ public static partial class Scenes
         dm._normalImage = Prefab("TitleNormalImage").AddComponent<Image>();
         dm._highLightImage = Prefab("TitleHighLightImage").AddComponent<Image>();
         dm._lockImage = Prefab("LockTitleImage").AddComponent<Image>();
-        var title = Prefab("Title");
+        var title = Prefab("DepartmentTitle");
         title.AddComponent<Image>();
         title.AddComponent<Button>();
         Ui.Label(Ui.Panel(title.transform, "HighLight").AddComponent<Image>().transform, "Text", "");
@@ -114,7 +114,7 @@ public static partial class Scenes
         Ui.Panel(normal, "Lock", false).AddComponent<Image>();
         Ui.Panel(title.transform, "Modules");
         dm.titlePrefab = title;
-        var module = Prefab("Module");
+        var module = Prefab("DepartmentModule");
         module.AddComponent<Image>();
         module.AddComponent<Button>();
         Ui.Panel(module.transform, "Frame");

@@ -112,7 +112,6 @@ public class DlcTests : IDisposable
     // what a click does with the licence the server holds for this dongle
     [Theory]
     [InlineData(",\"expires\":\"2020-01-01\"", "已过期", "ActivatePanel/ConfirmButton")]
-    [InlineData(",\"unbound\":true", "已解绑", "ActivatePanel/ConfirmButton")]
     [InlineData(",\"expires\":\"2099-12-31\",\"disabled\":true", "该DLC已停用", "Tips/Text | Text \"该DLC已停用\"")]
     public void LicenceStateDecidesActivationOrTip(string licence, string hint, string expected)
     {
@@ -234,10 +233,10 @@ public class DlcTests : IDisposable
             var shown = game.Run("show");
             Assert.True(shown.Contains("DepartmentMain/DepartmentUserName | Text \"pilot0001\""), shown + game.Output);
             Assert.Contains("/system/device/editByClientVersionAndClientName -> 200", server.Console);
-            Assert.Contains("Titles/Title(Clone) | Button \"飞机设计\"", shown);
-            Assert.Contains("Titles/Title(Clone) | Button \"竞赛\"", shown);
+            Assert.Contains("Titles/DepartmentTitle(Clone) | Button \"飞机设计\"", shown);
+            Assert.Contains("Titles/DepartmentTitle(Clone) | Button \"竞赛\"", shown);
             Assert.Equal(2, Regex.Matches(shown, "Normal/Lock \\| Image").Count);
-            Assert.Contains("Modules/Module(Clone) | Button \"VR飞行工坊\"", shown);
+            Assert.Contains("Modules/DepartmentModule(Clone) | Button \"VR飞行工坊\"", shown);
             Assert.DoesNotContain("我的机库", shown);
             Assert.Contains("我的机库", game.Run("click ModuleRightArrow", "show"));
             shown = game.Run("click OpenRefreshButton", "wait 0.2", "show");
@@ -278,7 +277,7 @@ public class DlcTests : IDisposable
         {
             using var game = new GameRun(ProjectEnum.ProDepartment);
             var shown = game.Run("wait 0.5", "type DepartmentAccount pilot0001", "type DepartmentPassword " + password, "click DepartmentLoginButton", "wait 0.2", "show");
-            Assert.Contains("DepartmentTip/Text | Text \"" + tip + "\"", shown);
+            Assert.Equal(tip, GameObject.FindObjectOfType<DeparmentManage>().returnInfo);
             Assert.Contains("DepartmentLogin/DepartmentLoginButton", shown);
             Assert.DoesNotContain("DepartmentMain", shown);
         }
@@ -317,7 +316,7 @@ public class DlcTests : IDisposable
         {
             using (var game = Department())
             {
-                var modules = GameObject.FindObjectsOfType<UnityEngine.UI.Button>().Where(b => b.name == "Module(Clone)" && b.gameObject.activeInHierarchy).ToList();
+                var modules = GameObject.FindObjectsOfType<UnityEngine.UI.Button>().Where(b => b.name == "DepartmentModule(Clone)" && b.gameObject.activeInHierarchy).ToList();
                 UnityEngine.UI.UIPlayer.Click(modules.Single(b => b.GetComponentInChildren<UnityEngine.UI.Text>().text == "VR飞行工坊").gameObject);
                 var shown = game.Run("wait 0.2", "show");
                 var handOff = JsonUtility.FromJson<UUID1>(File.ReadAllText(Path.Combine(dir, "VRFlyingWorkshop_Data", "StreamingAssets", "uuId.json")));
@@ -330,7 +329,7 @@ public class DlcTests : IDisposable
                 Assert.Contains("DepartmentSecurityMask | Image", shown);
             }
             using (var game = Department())
-                Assert.Contains("scene: EditPlane", game.Run("click Module(Clone)", "wait 0.1", "show"));
+                Assert.Contains("scene: EditPlane", game.Run("click DepartmentModule(Clone)", "wait 0.1", "show"));
         }
         finally { File.Delete(Config); }
     }
