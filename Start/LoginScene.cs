@@ -91,6 +91,8 @@ public static partial class Scenes
             Ui.Field(f, "ForgotCode", manage.ForgetGetCode),
             Ui.Field(f, "ForgotPassword", manage.ForgetGetPassword, InputField.ContentType.Password),
         };
+        // the user name filled in from the dongle serial (NetworkManager, Adress.GetUserName) is handed on as it changes
+        manage.FogotPasswordIF[0].onValueChanged.AddListener(manage.ForgetUserName);
         var forgotCode = Ui.Button(f, "ForgotGetCodeButton", "获取验证码", manage.FogotPasswordRequestCodeBtn);
         Ui.Button(f, "ForgotConfirmButton", "确定", manage.ForgotGotit);
         Ui.Button(f, "ForgotBackButton", "返回", manage.GotItAgain);

@@ -143,14 +143,14 @@ public class LoginTests
     }
 
     [Fact]
-    public void ForgotPasswordRefusesWrongAndStaleCodesThenNewPasswordWorks()
+    public void ForgotPasswordWithTheFilledInNameRefusesWrongAndStaleCodesThenNewPasswordWorks()
     {
         using var game = new GameRun();
         var shown = game.Run("click ForgotPasswordButton", "wait 0.5", "show");
         Assert.Contains("ForgotUserName | InputField \"pilot0001\"", shown);
         game.Run("type ForgotPhone 13912345678", "click ForgotGetCodeButton", "wait 0.5");
         var code = server.SmsCode("13912345678");
-        game.Run("type ForgotCode 000000", "type ForgotPassword newsecret9", "type ForgotUserName pilot0001", "click ForgotConfirmButton", "wait 0.5");
+        game.Run("type ForgotCode 000000", "type ForgotPassword newsecret9", "click ForgotConfirmButton", "wait 0.5");
         Assert.Contains("ForgotPasswordPanel", game.Run("show"));
         server.Post("/test/sms/13912345678/expire", "");
         game.Run("type ForgotCode " + code, "click ForgotConfirmButton", "wait 0.5");
