@@ -130,7 +130,8 @@ namespace UnityEngine
     {
         internal Func<bool> doneCheck;
         public bool isDone => doneCheck == null || doneCheck();
-        public virtual float progress => isDone ? 1f : 0f;
+        internal float waitingProgress;   // a scene load waits at 0.9 until its activation, as in Unity
+        public virtual float progress => isDone ? 1f : waitingProgress;
         public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed

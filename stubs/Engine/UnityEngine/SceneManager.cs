@@ -70,7 +70,7 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             bool done = false;
-            var op = new AsyncOperation();
+            var op = new AsyncOperation { waitingProgress = 0.9f };
             op.doneCheck = () => done;
             Queue(sceneName, op);
             EngineLoop.WhenDone(() => ActiveSceneName == sceneName && !pending.Any(p => p.op == op), () => done = true);
