@@ -8,7 +8,7 @@ public static class AccountApi
 {
     public static void Map(WebApplication app)
     {
-        app.On("/professional/login", q => q.Has("password") ? Login(q, q["username"], q["password"], "用户未注册")
+        app.On("/professional/login", q => q.Has("groupName") ? RaceLoginApi.Login(q) : q.Has("password") ? Login(q, q["username"], q["password"], "用户未注册")
                                                              : SerialLogin(q));
         app.On("/personal/login", q => Login(q, q["username"], q["password"], "首次登录需完善信息"));
         app.On("/vue/user/login", q => Login(q, q["account"], q["password"], "用户未注册"));
