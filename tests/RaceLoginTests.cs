@@ -109,4 +109,20 @@ public class RaceLoginTests : IDisposable
         Assert.Equal("StartMenu2D", SceneManager.GetActiveScene().name);
         Assert.Equal("color01", Read("AircraftTexture/color01.png"));
     }
+
+    [Fact]
+    public void RaceResultPublishedAfterTheRaceIsUploaded()
+    {
+        using var game = LoggedIn();
+        Assert.Equal("StartMenu2D", SceneManager.GetActiveScene().name);
+        var result = new PlaneUploadData { id = 1, task = "钻圈", trackName = "雪山", drivingScore = "87.50", drivingTime = "123.40" };
+        EventManager.Instance.GetBroker<UploadResultEvent>().Publish(new UploadResultEvent(result));
+        game.Run("wait 0.1");
+        Assert.Equal(1, AppMain.Instance.resultId);
+        var uploaded = JArray.Parse(server.Get("/test/race/results")).Single();
+        Assert.Equal("racer01", uploaded["UserName"]);
+        Assert.Equal("初中组", uploaded["GroupName"]);
+        Assert.Equal("87.50", uploaded["DrivingScore"]);
+        Assert.Equal("123.40", uploaded["DrivingTime"]);
+    }
 }
