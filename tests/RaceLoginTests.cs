@@ -125,4 +125,18 @@ public class RaceLoginTests : IDisposable
         Assert.Equal("87.50", uploaded["DrivingScore"]);
         Assert.Equal("123.40", uploaded["DrivingTime"]);
     }
+
+    [Fact]
+    public void RefreshLoadsTheSceneThroughTheEventBusWithTheOverlay()
+    {
+        using var game = new GameRun(scene: "RaceLogin");
+        var shown = game.Run("wait 1.2", "click RaceLogin", "show");
+        Assert.Contains("AppMain/LoadingCanvas | CanvasGroup alpha 1", shown);
+        Assert.Contains("LoadingCanvas/SceneNameText | Text \"Loading: RaceLogin\"", shown);
+        Assert.Contains("LoadingCanvas/ProgressText | Text \"100%\"", game.Run("wait 0.1", "show"));
+        shown = game.Run("wait 1.2", "show");
+        Assert.DoesNotContain("LoadingCanvas", shown);
+        Assert.Contains("GroupDropdown | Dropdown 0: \"初中组\" [0 初中组 | 1 高中组]", shown);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<EventManager>());
+    }
 }
