@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
     /// <summary>The race server: the host of Address.API_URL_UploadResult (reached through SERVER_URL).</summary>
-    public const string RaceServerURL = "https://competition.flightsim.example/dev-api";
+    const string RaceServerURL = "https://competition.flightsim.example/dev-api";
 
     static void RaceLogin()
     {
