@@ -6,6 +6,7 @@ using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 namespace SingleDLCUpdateTool
 {
