@@ -107,5 +107,6 @@ public static partial class Scenes
         Ui.Canvas(null, "竞赛模拟", 0f);
         var switcher = new GameObject("UISwitcher").AddComponent<UISwitcher_Login>();
         switcher.departmentModeObj = Ui.Panel(pro.transform, "DepartmentMode", false);
+        UpdateIcon();   // the DLC edition's update icon: Start/UpdateIcon.cs
     }
 }

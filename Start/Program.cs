@@ -7,6 +7,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
+        if (Array.Exists(args, a => a.StartsWith("--program="))) return Scenes.Updater();   // the DLC updater (Start/UpdateIcon.cs)
         string scene = "Pre";
         for (int i = 0; i + 1 < args.Length; i++)
         {
