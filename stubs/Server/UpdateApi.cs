@@ -13,12 +13,12 @@ public class DlcModule
     public string Id = "", DlcCode = "", Version = "", SoftwareName = "", UpdateContent = "", IsUpdate = "1";
     public List<string> Regions = new();                 // regions allowed to update (a part of regionName); empty: all
     public Dictionary<string, string> Files = new();     // relative path -> text
-    public Dictionary<string, string> Md5 = new();       // an MD5 listed in place of the file's own (a stale entry)
+    public Dictionary<string, string> Md5 = new();       // an MD5 listed in place of the file's own, or for a file not here (stale entries)
 
     public string VersionJson() => JsonSerializer.Serialize(new
     {
         version = Version,
-        files = Files.ToDictionary(f => f.Key, f => Md5.GetValueOrDefault(f.Key) ?? Store.Md5(Encoding.UTF8.GetBytes(f.Value))),
+        files = Files.Keys.Union(Md5.Keys).ToDictionary(k => k, k => Md5.GetValueOrDefault(k) ?? Store.Md5(Encoding.UTF8.GetBytes(Files[k]))),
     }, new JsonSerializerOptions(Json) { WriteIndented = true });
 }
 
