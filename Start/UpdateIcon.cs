@@ -22,7 +22,6 @@ public static partial class Scenes
     /// <summary>The updater's start: its one scene holds UpdateSyncManager, which runs until it quits (no commands read).</summary>
     public static int Updater()
     {
-        SceneManager.ClearRegistrations();
         SceneManager.Register("SingleDLCUpdateTool", () => new GameObject("UpdateSyncManager").AddComponent<UpdateSyncManager>());
         TextPlayer.Start("SingleDLCUpdateTool");
         while (!TextPlayer.Quit) TextPlayer.Wait(1);
