@@ -1,6 +1,10 @@
 // Stand-in for the game's web servers: the DLC updater (version, eligibility, IP region, report, module files).
-// A module is put by a test or try (POST /test/update/modules); its version.json lists each file's MD5, and its full
-// zip holds the files and version.json. Eligibility: the module's own isUpdate flag, limited to its regions if any.
+// A module's version.json lists each file's MD5, and its full zip holds the files and version.json. Eligibility: the
+// module's own isUpdate flag, limited to its regions if any. Test hooks:
+//   POST /test/update/modules  {id (module folder = --program), dlcCode, version, files: {path: text}, md5: {path: md5}
+//                               (stale entries), isUpdate ("1"/"0", default "1"), regions: [part of regionName], ...}
+//   POST /test/update/region   {ip (default 127.0.0.1), prov, city}: what the IP service answers for that caller
+//   GET  /test/update          {asks: eligibility requests, reports: update reports}
 using System.IO.Compression;
 using System.Text;
 using System.Text.Json;
