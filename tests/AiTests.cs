@@ -10,12 +10,14 @@ using Xunit;
 public class AiTests
 {
     static ServerFixture server;
+    readonly int mark;   // where this test's part of the server's console begins
     const string Suggest = "你好，这是我的飞行数据，请帮我分析一下。";
     static readonly string Grade = Path.Combine(Application.streamingAssetsPath, "aircraftGrade.json");
 
     public AiTests(ServerFixture fixture)
     {
         server = fixture;
+        mark = server.Console.Length;
         server.Post("/test/reset", "");
         server.Post("/test/accounts", "{\"username\":\"pilot0001\",\"password\":\"secret123\",\"snCode\":\"1234\"}");
     }
@@ -34,7 +36,7 @@ public class AiTests
 
     static string[] Messages => DialogueManager.Instance.GetCurrentMessages().ToArray();
     static string[] Titles => DialogueManager.Instance.GetSortedDialogues().Select(d => d.title).ToArray();
-    static int Asked(string path) => server.Console.Split('\n').Count(l => l.Contains("POST " + path + " -> 200"));
+    int Asked(string path) => server.Console.Substring(mark).Split('\n').Count(l => l.Contains("POST " + path + " -> 200"));
 
     [Fact]
     public void AsksInSmallAndBigPanelTypesAnswerOutCopiesAndReplays()
@@ -63,5 +65,41 @@ public class AiTests
         shown = game.Run("wait 1", "show");
         Assert.Contains("SmallInfo-LLM(Clone)/Base/Text | Text \"你问的是：“什么是升力”。\"", shown);
         Assert.False(GlobalSetting.Locked);
+    }
+
+    static string[] Listed(string shown) =>
+        shown.Split('\n').Where(l => l.Contains("NormalView/TitleText | Button")).Select(l => l.Split('"')[1]).ToArray();
+
+    [Fact]
+    public void ConversationsNewRenameSearchDeleteKeptAcrossStartsAndLockedWhileAnswering()
+    {
+        string saved;
+        using (var game = MainPage())
+        {
+            Assert.Contains("Canvas-Chat/SmallChatPanel/Root/SendMsgBtn", game.Run("key M", "wait 0.1", "show"));
+            Assert.Equal(new[] { "新对话 1" }, Titles);
+            game.Run("type MsgInput 什么是升力", "click SendMsgBtn", "click SmallNewChatBtn", "click FullScreenBtn", "wait 0.1");
+            Assert.True(GlobalSetting.Locked && DialogueManager.Instance.IsAniPlaying);
+            Assert.Equal(new[] { "什么是升力" }, Titles);
+            Assert.Contains("SmallInfo-LLM(Clone)/Base/Text | Text \"你问的是：“什么是升力”。\"", game.Run("wait 1", "wait 3", "show"));
+            Assert.False(GlobalSetting.Locked);
+            game.Run("click SmallNewChatBtn");
+            Ask(game, "MsgInput", "SendMsgBtn", "机翼怎么设计");
+            Assert.Equal(new[] { "机翼怎么设计", "什么是升力" }, Titles);
+
+            var shown = game.Run("click FullScreenBtn", "wait 0.5", "click EditBtn", "wait 0.1", "type NameInput 机翼讨论", "show");
+            Assert.Equal(new[] { "机翼讨论", "什么是升力" }, Titles);
+            Assert.Equal(new[] { "机翼讨论", "什么是升力" }, Listed(shown));
+            Assert.Equal(new[] { "什么是升力" }, Listed(game.Run("type SearchInput 升力", "show")));
+            Assert.Equal(new[] { "机翼讨论" }, Listed(game.Run("type SearchInput 设计", "show")));   // found by content
+            Assert.Equal(2, Listed(game.Run("click ClearSearchBtn", "show")).Length);
+            shown = game.Run("click DeleteBtn", "show");
+            Assert.Equal(new[] { "什么是升力" }, Listed(shown));
+            saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "dialogueData.json"));
+        }
+        using var next = MainPage(saved);
+        var again = next.Run("click AiButton", "wait 0.5", "show");
+        Assert.Contains("SmallInfo-LLM(Clone)/Base/Text | Text \"你问的是：“什么是升力”。\"", again);
+        Assert.Equal(new[] { "U:什么是升力", "M:你问的是：“什么是升力”。" }, Messages);
     }
 }

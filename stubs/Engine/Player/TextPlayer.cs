@@ -40,6 +40,7 @@ namespace UnityEngine
         public static void Frame()
         {
             EngineLoop.RunFrame();
+            Input.EndFrame();
             Input.ReleaseAll();
         }
 
