@@ -102,4 +102,36 @@ public class AiTests
         Assert.Contains("SmallInfo-LLM(Clone)/Base/Text | Text \"你问的是：“什么是升力”。\"", again);
         Assert.Equal(new[] { "U:什么是升力", "M:你问的是：“什么是升力”。" }, Messages);
     }
+
+    /// <summary>Runs a job with a test flight's grade file in place (as the test flight writes it), then puts back what was there.</summary>
+    static void WithFlightGrade(System.Action job)
+    {
+        string original = File.Exists(Grade) ? File.ReadAllText(Grade) : null;
+        File.WriteAllText(Grade, "{\"account\":\"pilot0001\",\"propertyTotalScore\":\"86.5\",\"trialFlightTime\":\"42.10\",\"landingAngle\":\"3.2\",\"trackFlyTwice\":0}");
+        try { job(); }
+        finally { if (original != null) File.WriteAllText(Grade, original); else File.Delete(Grade); }
+    }
+    const string Data = "你上传的飞行数据有 4 项：account=pilot0001，propertyTotalScore=86.5，trialFlightTime=42.10，landingAngle=3.2。";
+
+    [Fact]
+    public void SuggestionSendsFlightDataToTheAgentAndFollowUpsAskIt()
+    {
+        using var game = MainPage();
+        game.Run("click AiButton");
+        WithFlightGrade(() =>
+        {
+            var shown = game.Run("click SuggestBtn", "wait 1", "wait 4", "show");
+            Assert.Contains("SmallInfo-LLM(Clone)/Base/Text | Text \"关于“" + Suggest + "”：" + Data + "\"", shown);
+            Assert.Equal(DialogueType.AI_Agent, DialogueManager.Instance.GetCurrentDialogueType());
+            Ask(game, "MsgInput", "SendMsgBtn", "着陆角合适吗");
+            Assert.Equal(new[] { "U:" + Suggest, "M:关于“" + Suggest + "”：" + Data, "U:着陆角合适吗", "M:关于“着陆角合适吗”：" + Data }, Messages);
+            Assert.Equal(2, Asked("/dev-api/system/aiInfo/analyze"));
+            Assert.Equal(0, Asked("/dev-api/chat/completions"));
+        });
+        // no test flight yet: told so, nothing sent
+        game.Run("click SuggestBtn", "wait 1", "wait 3");
+        Assert.Equal(new[] { "U:" + Suggest, "M:没有找到本地飞行数据，请先完成一次试飞再来分析。" }, Messages);
+        Assert.Equal(2, Asked("/dev-api/system/aiInfo/analyze"));
+        Assert.Equal(3, DialogueManager.Instance.GetSortedDialogues().Count);
+    }
 }
