@@ -134,4 +134,31 @@ public class AiTests
         Assert.Equal(2, Asked("/dev-api/system/aiInfo/analyze"));
         Assert.Equal(3, DialogueManager.Instance.GetSortedDialogues().Count);
     }
+
+    [Fact]
+    public void TtsChatPageSendsAsksForAnalysisAndSwitchesItsPages()
+    {
+        using var game = MainPage();
+        game.Run("click AiButton", "click FullScreenBtn", "wait 0.5");
+        var shown = Ask(game, "InputField", "SendButton", "什么是迎角");
+        Assert.Contains("Messages/Content/Info-LLM(Clone)/Base/Text | Text \"你问的是：“什么是迎角”。\"", shown);
+        game.Run("type InputField", "click SendButton", "wait 1");   // an empty question is not sent
+        Assert.Equal(2, Messages.Length);
+        Assert.False(GlobalSetting.Locked);
+        WithFlightGrade(() =>
+        {
+            shown = game.Run("click SuggestionButton", "wait 1", "wait 4", "show");
+            Assert.Contains("Messages/Content/Info-LLM(Clone)/Base/Text | Text \"关于“" + Suggest + "”：" + Data + "\"", shown);
+            Assert.Equal(new[] { Suggest.Substring(0, 15) + "...", "什么是迎角" }, Listed(shown));
+        });
+
+        var pages = Object.FindObjectOfType<Tea.Tea_TTS_UIControl>();
+        Assert.Contains("RightPage/LeftOpenBtn | Button \">\"", game.Run("click LeftOpenBtn", "wait 0.6", "show"));
+        Assert.Equal((0f, 0f), (pages.leftPage.anchoredPosition.x, pages.rightPage.sizeDelta.x));
+        Assert.Contains("RightPage/LeftOpenBtn | Button \"<\"", game.Run("click LeftOpenBtn", "wait 0.6", "show"));
+        Assert.Equal((150f, -300f), (pages.leftPage.anchoredPosition.x, pages.rightPage.sizeDelta.x));
+        Assert.DoesNotContain("RightPage", game.Run("click SwitchMainPageBtn", "show"));
+        Assert.Contains("RightPage/SendButton", game.Run("click SwitchMainPageBtn", "show"));
+        Assert.DoesNotContain("Canvas-Chat", game.Run("click CloseChatBtn", "show"));
+    }
 }
