@@ -161,4 +161,37 @@ public class AiTests
         Assert.Contains("RightPage/SendButton", game.Run("click SwitchMainPageBtn", "show"));
         Assert.DoesNotContain("Canvas-Chat", game.Run("click CloseChatBtn", "show"));
     }
+
+    // titles from the first question, rename kept on an empty name or Esc, search in titles and contents regardless of
+    // case, a question after deleting all starts a conversation, numbering goes on after a new start
+    [Fact]
+    public void StoreRulesTitlesRenameSearchDeleteAllNumbering()
+    {
+        string saved;
+        using (var game = MainPage())
+        {
+            game.Run("click AiButton");
+            Ask(game, "MsgInput", "SendMsgBtn", "How does LIFT change with airspeed");
+            game.Run("click FullScreenBtn", "wait 0.5", "click EditBtn", "wait 0.1", "type NameInput");
+            game.Run("click EditBtn", "wait 0.1");
+            Input.HoldKey(KeyCode.Escape);
+            game.Run("type NameInput 升力");
+            Assert.Equal(new[] { "How does LIFT c..." }, Titles);
+            Assert.Single(Listed(game.Run("type SearchInput AIRSPEED", "show")));
+            Assert.Empty(Listed(game.Run("type SearchInput drag", "show")));
+
+            var shown = game.Run("click ClearSearchBtn", "click DeleteAllBtn", "show");
+            Assert.Contains("RightPage/Title | TMP_Text \"无对话\"", shown);
+            Assert.Empty(Titles);
+            Ask(game, "InputField", "SendButton", "什么是失速以及怎样从失速中改出");
+            Assert.Equal(new[] { "什么是失速以及怎样从失速中改出" }, Titles);
+            Assert.Equal(new[] { "U:什么是失速以及怎样从失速中改出", "M:你问的是：“什么是失速以及怎样从失速中改出”。" }, Messages);
+            game.Run("click NewDialogueBtnLeft");
+            Assert.Equal("新对话 1", Titles[0]);
+            saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "dialogueData.json"));
+        }
+        using var next = MainPage(saved);
+        next.Run("click AiButton", "click SmallNewChatBtn");
+        Assert.Equal(new[] { "新对话 3", "新对话 1", "什么是失速以及怎样从失速中改出" }, Titles);
+    }
 }
