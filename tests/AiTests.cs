@@ -194,4 +194,16 @@ public class AiTests
         next.Run("click AiButton", "click SmallNewChatBtn");
         Assert.Equal(new[] { "新对话 3", "新对话 1", "什么是失速以及怎样从失速中改出" }, Titles);
     }
+
+    // the editor opens the chat with the M key; its editor login calls the dongle check, so it runs as a process
+    [Fact]
+    public void EditorOpensChatWithMKey()
+    {
+        var text = GameProcess.Run("type Account pilot0001\ntype Password secret123\nclick EditorLoginButton\nwait 1\nclick EditorPlaneButton\nwait 0.1\nshow\nkey M\nwait 0.1\nshow\n");
+        var shows = text.Split("scene: ");
+        Assert.True(shows.Length >= 3, text);
+        Assert.StartsWith("EditPlane", shows[^2]);
+        Assert.DoesNotContain("Canvas-Chat", shows[^2]);
+        Assert.Contains("chatRoot/Canvas-Chat/SmallChatPanel/Root/SendMsgBtn | Button \"发送\"", shows[^1]);
+    }
 }
