@@ -116,23 +116,31 @@ public class AiTests
     [Fact]
     public void SuggestionSendsFlightDataToTheAgentAndFollowUpsAskIt()
     {
-        using var game = MainPage();
-        game.Run("click AiButton");
-        WithFlightGrade(() =>
+        string saved;
+        using (var game = MainPage())
         {
-            var shown = game.Run("click SuggestBtn", "wait 1", "wait 4", "show");
-            Assert.Contains("SmallInfo-LLM(Clone)/Base/Text | Text \"关于“" + Suggest + "”：" + Data + "\"", shown);
-            Assert.Equal(DialogueType.AI_Agent, DialogueManager.Instance.GetCurrentDialogueType());
-            Ask(game, "MsgInput", "SendMsgBtn", "着陆角合适吗");
-            Assert.Equal(new[] { "U:" + Suggest, "M:关于“" + Suggest + "”：" + Data, "U:着陆角合适吗", "M:关于“着陆角合适吗”：" + Data }, Messages);
+            game.Run("click AiButton");
+            WithFlightGrade(() =>
+            {
+                var shown = game.Run("click SuggestBtn", "wait 1", "wait 4", "show");
+                Assert.Contains("SmallInfo-LLM(Clone)/Base/Text | Text \"关于“" + Suggest + "”：" + Data + "\"", shown);
+                Assert.Equal(DialogueType.AI_Agent, DialogueManager.Instance.GetCurrentDialogueType());
+                Ask(game, "MsgInput", "SendMsgBtn", "着陆角合适吗");
+                Assert.Equal(new[] { "U:" + Suggest, "M:关于“" + Suggest + "”：" + Data, "U:着陆角合适吗", "M:关于“着陆角合适吗”：" + Data }, Messages);
+                Assert.Equal(2, Asked("/dev-api/system/aiInfo/analyze"));
+                Assert.Equal(0, Asked("/dev-api/chat/completions"));
+            });
+            saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "dialogueData.json"));
+            // no test flight yet: told so, nothing sent
+            game.Run("click SuggestBtn", "wait 1", "wait 3");
+            Assert.Equal(new[] { "U:" + Suggest, "M:没有找到本地飞行数据，请先完成一次试飞再来分析。" }, Messages);
             Assert.Equal(2, Asked("/dev-api/system/aiInfo/analyze"));
-            Assert.Equal(0, Asked("/dev-api/chat/completions"));
-        });
-        // no test flight yet: told so, nothing sent
-        game.Run("click SuggestBtn", "wait 1", "wait 3");
-        Assert.Equal(new[] { "U:" + Suggest, "M:没有找到本地飞行数据，请先完成一次试飞再来分析。" }, Messages);
-        Assert.Equal(2, Asked("/dev-api/system/aiInfo/analyze"));
-        Assert.Equal(3, DialogueManager.Instance.GetSortedDialogues().Count);
+        }
+        // after a new start the analysis conversation asks on with the flight data it keeps
+        using var next = MainPage(saved);
+        next.Run("click AiButton");
+        Ask(next, "MsgInput", "SendMsgBtn", "爬升呢");
+        Assert.Equal("M:关于“爬升呢”：" + Data, Messages[5]);
     }
 
     [Fact]

@@ -1,7 +1,7 @@
 // Stand-in for the game's web servers: the AI assistant. The language model (chat/completions on the training
 // server, where ChatDeepSeek's SELF model posts) answers with a plain reply made from the question it received; the
-// flight-data agent (system/aiInfo/analyze, UploadJson) answers from the flight data it was sent, and follow-up
-// questions of the same session from the data that session uploaded. Each answer takes a moment, as a model's does.
+// flight-data agent (system/aiInfo/analyze, UploadJson) answers from the flight data it was sent. Each answer takes a
+// moment, as a model's does.
 using System.Text.Json;
 using static Server.Http;
 
@@ -9,12 +9,10 @@ namespace Server;
 
 public static class AiApi
 {
-    static readonly Dictionary<string, JsonElement> flights = new();   // by sessionId: the flight data uploaded
     const int ThinkingMs = 300;
 
     public static void Map(WebApplication app)
     {
-        Store.Resetting += () => flights.Clear();
         app.MapPost("/dev-api/chat/completions", Chat);
         app.MapPost("/dev-api/system/aiInfo/analyze", Analyze);
     }
@@ -45,18 +43,12 @@ public static class AiApi
     static async Task<IResult> Analyze(HttpRequest r)
     {
         var body = (await JsonDocument.ParseAsync(r.Body)).RootElement;
-        string session = Text(body, "sessionId"), query = Text(body, "query");
-        JsonElement data;
-        lock (Store.Gate)
-        {
-            if (body.TryGetProperty("flightData", out var f)) flights[session] = f.Clone();
-            if (!flights.TryGetValue(session, out data)) return R(500, "没有收到飞行数据，请先上传飞行数据");
-        }
+        if (!body.TryGetProperty("flightData", out var data)) return R(500, "没有收到飞行数据，请先上传飞行数据");
         await Task.Delay(ThinkingMs);
         var items = data.ValueKind != JsonValueKind.Object ? new List<string> { data.ToString() }
             : data.EnumerateObject().Where(p => p.Value.ValueKind is JsonValueKind.String or JsonValueKind.Number && p.Value.ToString() is not ("" or "0"))
                   .Select(p => p.Name + "=" + p.Value).ToList();
-        string answer = $"关于“{query}”：你上传的飞行数据有 {items.Count} 项：{string.Join("，", items)}。";
+        string answer = $"关于“{Text(body, "query")}”：你上传的飞行数据有 {items.Count} 项：{string.Join("，", items)}。";
         return R(200, "操作成功", ("data", new { answer }));
     }
 }

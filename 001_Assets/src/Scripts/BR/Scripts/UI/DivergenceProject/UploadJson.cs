@@ -10,7 +10,8 @@ using UnityEngine.Networking;
 /// <summary>
 /// AI 助手的「飞行数据分析」智能体（挂在 LogicAdd 上）：
 /// UploadLocalJson 把本地最近一次的飞行成绩（StreamingAssets/aircraftGrade.json）和当前飞机（currentAircraft.json）
-/// 连同提问发给训练服务器（与 Adress.aiInfo 同一后台）的分析接口；PostMsg 在同一会话里继续追问。
+/// 连同提问发给训练服务器（与 Adress.aiInfo 同一后台）的分析接口，飞行成绩记在该会话的 flight_result 里；
+/// PostMsg 在同一会话里继续追问，带上该会话的飞行成绩。
 /// </summary>
 public class UploadJson : MonoBehaviour
 {
@@ -34,6 +35,7 @@ public class UploadJson : MonoBehaviour
             onReply?.Invoke("没有找到本地飞行数据，请先完成一次试飞再来分析。");
             return;
         }
+        if (DialogueManager.Instance != null) DialogueManager.Instance.SetCurrentFlightResult(grade);
         var body = new Dictionary<string, object>
         {
             ["sessionId"] = DialogueManager.Instance != null ? DialogueManager.Instance.CurrentDialogueId : "",
@@ -45,7 +47,7 @@ public class UploadJson : MonoBehaviour
         StartCoroutine(Post(JsonConvert.SerializeObject(body), onReply));
     }
 
-    /// <summary>在当前分析会话里继续提问（带上会话历史），回调得到回复。</summary>
+    /// <summary>在当前分析会话里继续提问（带上会话历史和该会话的飞行成绩），回调得到回复。</summary>
     public void PostMsg(Action<string> onReply)
     {
         List<string> history = DialogueManager.Instance != null ? DialogueManager.Instance.GetCurrentMessages() : new List<string>();
@@ -62,6 +64,8 @@ public class UploadJson : MonoBehaviour
             ["query"] = LastUserMessage(),
             ["messages"] = messages,
         };
+        string flight = DialogueManager.Instance != null ? DialogueManager.Instance.GetCurrentFlightResult() : null;
+        if (!string.IsNullOrEmpty(flight)) body["flightData"] = ParseOrText(flight);
         StartCoroutine(Post(JsonConvert.SerializeObject(body), onReply));
     }
 
