@@ -19,10 +19,12 @@ public static partial class Scenes
         logic.transform.SetParent(root.transform, false);
         var prefabs = Ui.Panel(root.transform, "Prefabs", false).transform;
         var userMsg = Message(prefabs, "Info-User", "Info-User-Base", 900, 88.2f);
+        Ui.Button(userMsg.transform, "CopyBtn", "复制");
         userMsg.AddComponent<UserInfoHandler>();
         var llmMsg = Message(prefabs, "Info-LLM", "Base", 1382, 146.3435f);
         var smallUserMsg = Message(prefabs, "SmallInfo-User", "Base", 420, 131.8f);
         var smallLlmMsg = Message(prefabs, "SmallInfo-LLM", "Base", 460, 188.7188f);
+        Ui.Button(smallLlmMsg.transform, "CopyBtn", "复制");
         Ui.Button(smallLlmMsg.transform, "RefreshBtn", "重新输出");
         smallLlmMsg.AddComponent<SmallChatInfoHandle>();
         var item = Ui.Panel(prefabs, "DialogueItem");
@@ -119,7 +121,7 @@ public static partial class Scenes
         if (editor != null) editor.chatRoot = root;
     }
 
-    /// <summary>A message bubble: Base/Text (measured), Base/TEXDraw (shown) and a copy button.</summary>
+    /// <summary>A message bubble: Base/Text (measured) and Base/TEXDraw (shown).</summary>
     static GameObject Message(Transform parent, string name, string baseName, float width, float height)
     {
         var go = Ui.Panel(parent, name);
@@ -127,7 +129,6 @@ public static partial class Scenes
         var b = Ui.Panel(go.transform, baseName).transform;
         Rect(Ui.Label(b, "Text", "").gameObject, 0, width - 40, 30);
         Rect(Ui.Panel(b, "TEXDraw"), 0, width - 40, 30).gameObject.AddComponent<TEXDraw>();
-        Ui.Button(go.transform, "CopyBtn", "复制");
         return go;
     }
 
