@@ -1,6 +1,8 @@
-// The DLC panel of 飞机智造Pro (FlightWisdom) on the main page, after the account login behind the licence check: the
-// installed DLC programs under the build's PATH folder, their licences from the server stand-in, card-key activation
-// (always refused), launching one (a shell script of the test's own stands for the DLC program) and uninstalling.
+// The launchers' jobs against the server stand-in. The DLC panel of 飞机智造Pro (FlightWisdom) on the main page: the
+// installed DLC programs under the build's PATH folder with their licences, card-key activation (always refused),
+// launching one (a shell script of the test's own stands for the DLC program) and uninstalling; licences are bound to
+// the dongle serial, which only a run with the dongle check running holds (a process, in its three seconds). The title
+// bar's WeChat Pay purchase (personal edition). The department launcher 航空科创平台 (ProDepartment) in the login scene.
 using System;
 using System.IO;
 using System.Linq;
