@@ -118,6 +118,10 @@ namespace UnityEngine
             // Art, sound and prefabs are not in this repository: a blank placeholder of the asked type stands in.
             if (type == typeof(GameObject)) { var go = new GameObject(Path.GetFileName(path)); go.SetActive(false); return go; }
             if (type == typeof(Object) || type.IsAbstract) return null;
+            // a text asset the project ships (Resources/<path>.json|.txt next to the build) is read for real
+            foreach (var ext in new[] { ".json", ".txt" })
+                if (type == typeof(TextAsset) && File.Exists(Path.Combine(Application.dataPath, "Resources", path + ext)))
+                    return new TextAsset(File.ReadAllBytes(Path.Combine(Application.dataPath, "Resources", path + ext))) { name = Path.GetFileName(path) };
             var o = (Object)Activator.CreateInstance(type, true);
             o.name = Path.GetFileName(path);
             return o;

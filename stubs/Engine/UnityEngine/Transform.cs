@@ -6,6 +6,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum Space { World, Self }
+    internal enum RotationOrder { OrderXYZ, OrderXZY, OrderYZX, OrderYXZ, OrderZXY, OrderZYX }
 
     public class Transform : Component, IEnumerable
     {
@@ -98,6 +99,9 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+        // the Inspector's rotation, which scripts read by reflection (Unity's order: Z, X, Y)
+        internal RotationOrder rotationOrder => RotationOrder.OrderZXY;
+        internal Vector3 GetLocalEulerAngles(RotationOrder order) => localEulerAngles;
         public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
