@@ -53,6 +53,7 @@ public static partial class Scenes
             for (int part = 0; part < 6; part++) TestFlightParts.Hidden(model, "part" + part);
         }
         init.AddComponent<AircraftArchiveShareService>();
+        p.planeDataJson = TestFlightParts.SamplePlane();
         p.airInfo = new InitPlaneOld.AirInfo { aircraftParameters = new InitPlaneOld.AircraftParameters(), flightData = new InitPlaneOld.FlightData() };
         p.TexturesList = new System.Collections.Generic.List<Texture2D> { null, null, null, null };
         p._Effects = Enumerable.Range(0, 6).Select(i => TestFlightParts.Hidden(init.transform, "Effect" + i).gameObject).ToList();
@@ -141,6 +142,20 @@ static class TestFlightParts
         go.AddComponent<MeshFilter>();
         go.AddComponent<MeshRenderer>();
         return go;
+    }
+
+    /// <summary>The plane the scene holds for a start without the editor: prototype CJ-6, its textures on the server.</summary>
+    internal static string SamplePlane()
+    {
+        var d = new PlaneData { moduleIndex = new ModuleIndex { ThrustObjIndex = -1 }, totalWeight = 800f };
+        var parts = new[] { d.PlaneBody, d.LeftWing, d.RightWing, d.Tail_H_L, d.Tail_H_R, d.Tail_V };
+        var at = new[] { Vector3.zero, new Vector3(-0.5f, 0f, 0.3f), new Vector3(0.5f, 0f, 0.3f), new Vector3(-0.3f, 0.2f, -3.3f), new Vector3(0.3f, 0.2f, -3.3f), new Vector3(0f, 0.6f, -3.3f) };
+        for (int i = 0; i < 6; i++) PlaneDataManager.SetModifyTransData(parts[i], at[i], Quaternion.identity, Vector3.one);
+        d.planeTexture01 = "/profile/plane/1/1.png";
+        d.planeTexture02 = "/profile/plane/1/2.png";
+        d.planeTexture03 = "/profile/plane/1/3.png";
+        d.planeTexture04 = "/profile/plane/1/4.png";
+        return Newtonsoft.Json.JsonConvert.SerializeObject(d, new UnityTypeConverter());
     }
 
     internal static Transform Hidden(Transform parent, string name)

@@ -465,14 +465,14 @@ public partial class InitPlaneOld : MonoBehaviour
                 catch (Exception e) { Debug.LogWarning("[ArchiveShare] 刷新档案数据失败: " + e.Message); }
 
                 // Fill the player and plane name labels.
-                string realName = string.IsNullOrEmpty(StaticHolder.realName) ? netManager.username : netManager.realname;
+                string realName = string.IsNullOrEmpty(netManager.realname) ? netManager.username : netManager.realname;
                 string planeName = (airNameInputField != null && !string.IsNullOrEmpty(airNameInputField.text))
                     ? airNameInputField.text : "我的飞机";
                 if (aircraftInfoTextList.Count > 0 && aircraftInfoTextList[0] != null) aircraftInfoTextList[0].text = realName;
                 if (aircraftInfoTextList.Count > 12 && aircraftInfoTextList[12] != null) aircraftInfoTextList[12].text = planeName;
                 return aircraftInfoTextList;
             },
-            () => string.IsNullOrEmpty(StaticHolder.realName) ? netManager.username : netManager.realname,
+            () => string.IsNullOrEmpty(netManager.realname) ? netManager.username : netManager.realname,
             () => (airNameInputField != null && !string.IsNullOrEmpty(airNameInputField.text))
                                     ? airNameInputField.text : "我的飞机",
             // Stable per-design id derived from the saved plane data.

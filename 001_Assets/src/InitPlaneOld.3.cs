@@ -327,21 +327,20 @@ public partial class InitPlaneOld : MonoBehaviour
                 texture2D = ((DownloadHandlerTexture)request.downloadHandler).texture;
                 if (pathIndex == 0)
                 {
-                    PlaneDataManager.Instance.planeTexture01 = texture2D;
-                    SetMeshTexture(planeProtoTypes[1], texture2D);
-                    SetMeshTexture(planeProtoTypesCopy[1], texture2D);
+                    TexturesList[0] = texture2D;
+                    SetMeshTexture(planeProtoTypes[0], texture2D);
                 }
                 else if (pathIndex == 1)
                 {
-                    PlaneDataManager.Instance.planeTexture02 = texture2D;
+                    SetMeshTexture(planeProtoTypes[1], TexturesList[1] = texture2D);
                 }
                 else if (pathIndex == 2)
                 {
-                    PlaneDataManager.Instance.planeTexture03 = texture2D;
+                    SetMeshTexture(planeProtoTypes[2], TexturesList[2] = texture2D);
                 }
                 else if (pathIndex == 3)
                 {
-                    PlaneDataManager.Instance.planeTexture04 = texture2D;
+                    SetMeshTexture(planeProtoTypes[3], TexturesList[3] = texture2D);
                 }
             }
         }

@@ -1,11 +1,51 @@
-// Stand-in for the game's web servers: the test flight (flight data, scores, textures, hangar-slot save, practice grade).
+// Stand-in for the game's web servers: the test flight (flight data for the AI assistant, hangar-slot save, practice grade).
+// The plane's textures come from /dev-api/profile/** (MainPageApi). Test hook: GET /test/flight -> {aiInfo, grades, hangars}.
 using static Server.Http;
 
 namespace Server;
 
 public static class FlightApi
 {
+    /// <summary>What was uploaded, with the uploading account: AIPlaneInfo and AircraftGrade bodies.</summary>
+    static readonly List<Dictionary<string, string>> AiInfos = new(), Grades = new();
+
     public static void Map(WebApplication app)
     {
+        Store.Resetting += () => { AiInfos.Clear(); Grades.Clear(); };
+        // AIPlaneInfo {versionName, planInfo (PlaneData JSON), resultInfo (AirInfo JSON), version, rule}
+        app.On("/system/aiInfo/add", q => Keep(q, AiInfos, "planInfo", "resultInfo"));
+        // AircraftGrade of a practice flight {phase1..3, the 13 item scores, propertyTotalScore, trialFlightTime, dlcCode, ...}
+        app.On("/system/grade", q => Keep(q, Grades, "propertyTotalScore"));
+        app.On("/professional/service/upload/planeInfo", SaveToSlot);
+        app.On("/personal/service/upload/planeInfo", SaveToSlot);
+        app.MapGet("/test/flight", () =>
+        {
+            lock (Store.Gate) return Results.Json(new { aiInfo = AiInfos, grades = Grades, hangars = Store.Hangars }, Json);
+        });
+    }
+
+    static IResult Keep(Req q, List<Dictionary<string, string>> list, params string[] required)
+    {
+        if (q.User is not { } a) return Unauthorized(q);
+        if (required.Any(k => q[k] == "")) return R(500, "参数不完整");
+        list.Add(new Dictionary<string, string>(q.Args) { ["account"] = a.Username });
+        return R(200, "新增成功");
+    }
+
+    /// <summary>PlaneInfoData {uuid, name, chartlet, chartletName, planeInfo, slot}: the plane takes the slot, replacing the one there.</summary>
+    static IResult SaveToSlot(Req q)
+    {
+        if (q.User is not { } a) return Unauthorized(q);
+        if (q["uuid"] != "" && q["uuid"] != a.UuId) return R(500, "没有权限访问该机库");
+        if (!int.TryParse(q["slot"], out int slot) || slot < 1 || q["planeInfo"] == "") return R(500, "参数不完整");
+        var list = Store.Hangars.TryGetValue(a.UuId, out var l) ? l : Store.Hangars[a.UuId] = new();
+        var old = list.FirstOrDefault(p => p.Slot == slot);
+        list.RemoveAll(p => p.Slot == slot);
+        list.Add(new HangarPlane
+        {
+            Id = old?.Id ?? Store.Hangars.Values.Sum(x => x.Count) + 1, Slot = slot, Number = slot, Name = q["name"],
+            ChartletName = q["chartletName"], Chartlet = q["chartlet"], PlaneInfo = q["planeInfo"],
+        });
+        return R(200, "上传成功");
     }
 }

@@ -94,9 +94,9 @@ public partial class InitPlaneOld : MonoBehaviour
 
         isInUpTime = false;
 
-        isStall_L = false;
+        isStall_L = isStall_L1 = false;
 
-        isStall_R = false;
+        isStall_R = isStall_R1 = false;
 
 
         isJudgeStatll = false;
@@ -158,7 +158,7 @@ public partial class InitPlaneOld : MonoBehaviour
                 {
                     airInfoSureObj.gameObject.SetActive(true);
 
-                    if (string.IsNullOrEmpty(StaticHolder.realName))
+                    if (string.IsNullOrEmpty(netManager.realname))
                     {
                         userNameInputField.text = netManager.username;
                     }
