@@ -204,4 +204,146 @@ public class FlightTests : IDisposable
         if (ends) Assert.Equal("飞机超出可停机区域结束", Text("boomtip/StatuText"));
         if (ends) Assert.Equal("outOfBoundsTermination", Flight.airInfo.result);
     }
+
+    // T2: a flight started on its own (no editor before it) fetches the scene plane's four textures from the server;
+    // the fourth is missing there: that one is skipped and the others still arrive
+    [Fact]
+    public void StartedOnItsOwnDownloadsThePlaneTextures()
+    {
+        var colours = new[] { Color.red, Color.green, Color.blue };
+        var files = colours.Select(c =>
+        {
+            var t = new Texture2D(8, 4);
+            t.SetPixels(Enumerable.Repeat(c, 32).ToArray());
+            return "\"" + Convert.ToBase64String(t.EncodeToPNG()) + "\"";
+        });
+        server.Post("/test/planes", "{\"id\":1,\"files\":[" + string.Join(",", files) + "]}");
+        using var game = new GameRun(scene: SceneEnum.TestScene);
+        game.Run("wait 2");
+        for (int i = 0; i < 4; i++)
+        {
+            var texture = (Texture2D)Flight.planeProtoTypes[i].LeftWing.GetComponent<MeshRenderer>().material.mainTexture;
+            Assert.Equal(i < 3, texture?.width == 8);
+            if (i < 3) Assert.Equal(colours[i], texture.GetPixel(1, 1));
+        }
+        Assert.Contains("404", game.Output);
+    }
+
+    const string SaveName = "click Canvas/PlaneNamePanelbg/PlaneNamePanel/Save";
+
+    // T3 in the manager edition: a folder per plane name; the same name again asks first, then cancel keeps, cover replaces
+    [Fact]
+    public void SavesThePlaneToALocalFolderOverwritingOnlyAfterConfirmation()
+    {
+        using var game = new GameRun(ProjectEnum.ThirdParty);
+        PlaneDataSaveForFly.SaveThumb(new Texture2D(4, 4).EncodeToPNG());   // the editor's picture of the design
+        ToTestFlight(game);
+        game.Run("click StartButton", "wait 2", "contact CheckFloor 机身", "wait 1");
+        game.Run("click SaveToHanger", "type InputField 蓝鹰", SaveName);
+        string dir = Path.Combine(Application.streamingAssetsPath, "ManagerModeLocalAircraftInfo", "蓝鹰");
+        Assert.Contains("\"thrustType\":0", File.ReadAllText(Path.Combine(dir, "蓝鹰.txt")));
+        foreach (var name in new[] { "1.png", "2.png", "3.png", "4.png", "Screenshot.png" }) Assert.True(File.Exists(Path.Combine(dir, name)), name);
+        Assert.Null(GameObject.Find("Canvas/PlaneNamePanelbg"));
+
+        File.WriteAllText(Path.Combine(dir, "mark"), "");
+        game.Run("click SaveToHanger", "type InputField 蓝鹰", SaveName);
+        Assert.NotNull(GameObject.Find("Canvas/AlreadyExist"));
+        game.Run("click Cancel");
+        Assert.Null(GameObject.Find("Canvas/AlreadyExist"));
+        Assert.True(File.Exists(Path.Combine(dir, "mark")));
+        game.Run(SaveName, "click Cover");
+        Assert.False(File.Exists(Path.Combine(dir, "mark")));
+        Assert.True(File.Exists(Path.Combine(dir, "蓝鹰.txt")));
+    }
+
+    // T3 to the server: name, slot, the overwrite question, then the upload; behind the licence check the editions
+    // that offer it are not logged in, so the server refuses and the game goes back to the main page
+    [Fact]
+    public void SavingToAHangarSlotAsksBeforeOverwriting()
+    {
+        using var game = new GameRun();
+        ToTestFlight(game);
+        game.Run("click StartButton", "wait 2", "contact CheckFloor 机身", "wait 1");
+        game.Run("click SaveToHanger", "type InputField 蓝鹰", SaveName, "click Btn02", "click Canvas/SelectSlotPanelbg/SelectSlotPanel/Save");
+        Assert.NotNull(GameObject.Find("Canvas/SelectSlotPanelbg/SelectSlotPanel/AgreeSavebg"));
+        Assert.False(GameObject.Find("Canvas/SelectSlotPanelbg/SelectSlotPanel/Btn03").GetComponent<UnityEngine.UI.Button>().enabled);
+        var text = game.Run("click AgreeSave", "wait 1");
+        Assert.Contains("\"slot\":2", text);
+        Assert.Contains("\"name\":\"蓝鹰\"", text);
+        Assert.Contains("认证失败", text);
+        Assert.Equal(SceneEnum.MainPage, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    /// <summary>What the race page and the editor leave for a practice flight: the settings, a grade to fill and the
+    /// contest timer started in the editor and paused for the flight.</summary>
+    static void Practice(int seconds, string task, string task2 = "-")
+    {
+        var net = UnityEngine.Object.FindObjectOfType<NetworkManager>();
+        NetworkManager.isContest = true;
+        net.practiceSettings = new PracticeSettings { id = 7, mode = "练习", time = seconds, task = task, task2 = task2, trackName = "-" };
+        net.aircraftGrade = new AircraftGrade();
+        ContestTimerManager.Instance.InitializeTimer(seconds);
+        ContestTimerManager.Instance.PauseTimer();
+        Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath, "AircraftTexture"));   // MainEditorScript.SetLocalColor
+    }
+
+    // T4: the contest timer runs on in the flight; the grade is filled by the flight, saved and submitted
+    [Fact]
+    public void PracticeFlightRunsTheTimerAndSubmitsTheGrade()
+    {
+        using var game = LoggedIn();
+        Practice(600, "-");
+        ToTestFlight(game);
+        game.Run("click StartButton", "wait 2", "contact CheckFloor 机身", "wait 1");
+        Assert.StartsWith("09:5", Text("ContestTimerPanel/ContestTimerText"));
+        game.Run("click ContestSubmitBtn", "wait 1");
+        var grade = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "aircraftGrade.json"));
+        Assert.Contains("\"propertyTotalScore\":\"0.00\"", grade);
+        Assert.Contains("\"thrustType\":0", File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "currentAircraft.json")));
+        Assert.True(File.Exists(Path.Combine(Application.streamingAssetsPath, "AircraftTexture", "color04.png")));
+        var sent = Uploads.GetProperty("grades")[0];
+        Assert.Equal("pilot0001", sent.GetProperty("account").GetString());
+        Assert.Equal("-", sent.GetProperty("task").GetString());
+        Assert.Equal(SceneEnum.MainPage, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    // T4 when the time runs out during the flight: only the submit is left; a practice with tasks goes on to the 2D flights
+    [Fact]
+    public void WhenThePracticeTimeRunsOutOnlyTheSubmitRemains()
+    {
+        using var game = LoggedIn();
+        Practice(3, "绕圈", "穿环");
+        ToTestFlight(game);
+        game.Run("click StartButton", "wait 2", "contact CheckFloor 机身", "wait 2");
+        Assert.Equal("00:00", Text("ContestTimerPanel/ContestTimerText"));
+        Assert.False(Flight.completePanel.transform.Find("BackToEditor").GetComponent<UnityEngine.UI.Button>().interactable);
+        game.Run("click CloseButton");
+        Assert.False(GameObject.Find("Canvas/confirmExitPanel/Exit").GetComponent<UnityEngine.UI.Button>().interactable);
+        game.Run("click ContestSubmitBtn", "wait 1");
+        Assert.Equal(SceneEnum.StartMenu2D, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(2, StaticHolder.TotalDriveCount);
+        Assert.True(RaceManage.isSubmitGrade);
+        Assert.Equal(0, Uploads.GetProperty("grades").GetArrayLength());
+    }
+
+    // T5: the way back, from the exit dialog or the complete panel, by where the plane came from
+    [Theory]
+    [InlineData("", false, "click CloseButton|click Canvas/confirmExitPanel/Exit", "MainPage")]
+    [InlineData("", false, "click CloseButton|click Canvas/confirmExitPanel/BackToEditor", "EditPlane")]
+    [InlineData("", true, "click Canvas/completePanel/BackToEditor", "EditPlane")]
+    [InlineData("hanger", false, "click CloseButton", "MyHanger")]
+    [InlineData("new", false, "click CloseButton", "MyLocalHanger")]
+    [InlineData("hanger", true, "click Canvas/completePanel/BackToHanger_1", "MyHanger")]
+    [InlineData("hanger", true, "click Canvas/completePanel/BackToEditor_1", "EditPlane")]
+    public void GoesBackWhereThePlaneCameFrom(string from, bool crash, string clicks, string scene)
+    {
+        using var game = new GameRun();
+        PlaneDataManager.Instance.isFromHanger = from == "hanger";
+        PlaneDataManager.Instance.isFromnNewHanger = from == "new";
+        ToTestFlight(game);
+        if (crash) game.Run("click StartButton", "wait 2", "contact CheckFloor 机身", "wait 1");
+        game.Run(clicks.Split('|'));
+        game.Run("wait 0.1");
+        Assert.Equal(scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
 }
