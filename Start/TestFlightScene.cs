@@ -20,6 +20,7 @@ public static partial class Scenes
         var rb = aircraft.AddComponent<Rigidbody>();
         rb.isKinematic = true;
         rb.useGravity = false;                                    // CheckAirPlaneState adds the weight itself
+        rb.mass = 800f;                                           // the scene's plane; a handed-over one brings its weight
         var physics = aircraft.AddComponent<AircraftPhysics>();
         var controller = aircraft.AddComponent<AirplaneController>();
         physics.enabled = controller.enabled = false;             // StartFly switches them on

@@ -1099,7 +1099,7 @@ public partial class InitPlaneOld
             }
         }
 
-        airInfo.userAccount = netManager.userAccount;
+        airInfo.userAccount = netManager?.userAccount;
         airInfo.dateTime = string.Format("{0:yyyy/MM/dd}", DateTime.Now);
         airInfo.rule = "2";
 
@@ -1120,12 +1120,12 @@ public partial class InitPlaneOld
         airInfo.flightData.landingDistanceScore = landingDistanceScore;
 
         string planData =
-            Newtonsoft.Json.JsonConvert.SerializeObject(PlaneDataManager.Instance._PlaneData,
+            Newtonsoft.Json.JsonConvert.SerializeObject(_PlaneData,
                 new Newtonsoft.Json.JsonConverter[] {new UnityTypeConverter()});
         string resultData =
             Newtonsoft.Json.JsonConvert.SerializeObject(airInfo, new Newtonsoft.Json.JsonConverter[] { new UnityTypeConverter() });
         AIPlaneInfo aiPlaneInfo = new AIPlaneInfo();
-        if (netManager.version == 0 && !NetworkManager.isManageMode)
+        if (netManager == null) { } else if (netManager.version == 0 && !NetworkManager.isManageMode)
         {
             aiPlaneInfo.version = "0";
             aiPlaneInfo.versionName = "飞机智造ProE3.0.0";
