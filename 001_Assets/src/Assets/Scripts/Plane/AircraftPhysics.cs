@@ -88,7 +88,7 @@ public class AircraftPhysics : MonoBehaviour
         float sumL = 0f, sumR = 0f;
         foreach (var s in aerodynamicSurfaces)
         {
-            if (s == null || !s.gameObject.activeInHierarchy) continue;
+            if (s == null || !s.gameObject.activeInHierarchy || IsCentre(s)) continue;
             if (IsLeft(s)) sumL += s.Area; else sumR += s.Area;
         }
         float scaleL = planeAreaL > 0f && sumL > 0f ? planeAreaL / sumL : 1f;
@@ -101,7 +101,7 @@ public class AircraftPhysics : MonoBehaviour
             var s = aerodynamicSurfaces[i];
             if (s == null || !s.gameObject.activeInHierarchy) continue;
             Vector3 air = -rb.GetPointVelocity(s.transform.position);
-            s.CalculateForces(air, AirDensity, IsLeft(s) ? scaleL : scaleR, zhanxianbi, out Vector3 lift, out Vector3 drag);
+            s.CalculateForces(air, AirDensity, IsCentre(s) ? 1f : IsLeft(s) ? scaleL : scaleR, zhanxianbi, out Vector3 lift, out Vector3 drag);
             rb.AddForceAtPosition(lift + drag, s.transform.position);
             totalLift += lift;
             totalDrag += drag;
@@ -158,6 +158,12 @@ public class AircraftPhysics : MonoBehaviour
     private bool IsLeft(AeroSurface s)
     {
         return transform.InverseTransformPoint(s.transform.position).x < 0f;
+    }
+
+    /// <summary>垂尾等位于机身中线上的气动面不属于左右任一侧</summary>
+    private bool IsCentre(AeroSurface s)
+    {
+        return Mathf.Abs(transform.InverseTransformPoint(s.transform.position).x) < 0.05f;
     }
 
     /// <summary>按各气动面相对重心的位置估算转动惯量（Unity 会按飞机各部件的碰撞体算出）</summary>
