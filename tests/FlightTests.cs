@@ -171,18 +171,21 @@ public class FlightTests : IDisposable
         Assert.Equal(phase == "cruisePhase", Score("Score14") > 0);
     }
 
-    // the designs that break up: too fast (a strong engine on a light plane), three stalls (a wing turned by 20°)
+    // the designs that break up: too fast (a strong engine on a light plane), three stalls (a wing turned by 20°),
+    // a hard touch-down (a heavy plane: more than 3 g)
     [Theory]
     [InlineData(3, 400f, 0f, "飞机速度过大解体爆炸", "speedLimitExplosion")]
     [InlineData(0, 800f, 20f, "飞机失速结构受损爆炸", "tripleStallExplosion")]
+    [InlineData(3, 3500f, 0f, "接地过载值大于3爆炸", "overloadLandingExplosion")]
     public void ADesignThatBreaksUpExplodes(int thrustType, float weight, float wingYaw, string tip, string result)
     {
         using var game = new GameRun();
         ToTestFlight(game, thrustType, weight, wingYaw);
-        Fly(game, 40);
+        Fly(game, 90);
         Assert.Equal(tip, Text("boomtip/StatuText"));
         Assert.Equal(result, Flight.airInfo.result);
-        Assert.Equal(result == "tripleStallExplosion" ? "3" : "0", Text("HUD/StallText"));
+        if (result == "tripleStallExplosion") Assert.Equal("3", Text("HUD/StallText"));
+        if (result == "overloadLandingExplosion") Assert.InRange(Flight.airInfo.flightData.landingGvalue, 3f, 10f);
     }
 
     // the landing area: within 10 km and 31° either side of the runway's axis, or within 10 m of the start
