@@ -46,7 +46,6 @@ public static partial class Scenes
         string[] names = { "CJ-6", "P51", "BF109", "Huixing" };
         float[] sizes = { 1f, 1.1f, 0.95f, 1.05f };
         for (int i = 0; i < 4; i++) p.planeProtoTypes.Add(TestFlightParts.Prototype(planes, names[i], sizes[i]));
-        p.planeProtoTypesCopy = null;
         p.printObj = new GameObject("printObj");                  // the 3D-print model: per prototype its six parts
         for (int i = 0; i < 4; i++)
         {
