@@ -158,6 +158,7 @@ public class FlightTests : IDisposable
     [Theory]
     [InlineData(16, "takeoffClimbPhase", "Score03")]
     [InlineData(34, "cruisePhase", "Score07")]
+    [InlineData(42, "descentPreparationPhase", "Score09")]
     public void ACrashLaterKeepsTheFinishedPhase(float seconds, string phase, string firstBlank)
     {
         using var game = new GameRun();
@@ -167,8 +168,9 @@ public class FlightTests : IDisposable
         Assert.NotEqual("-", Text("completePanel/Score01"));
         Assert.Equal("-", Text("completePanel/" + firstBlank));
         Assert.Equal("0.00", Text("completePanel/Get" + firstBlank));
-        // in the climb the run's scores are lost too; once cruising they count
-        Assert.Equal(phase == "cruisePhase", Score("Score14") > 0);
+        // in the climb the run's scores are lost too; once cruising they count, and the cruise's once descending
+        Assert.Equal(phase != "takeoffClimbPhase", Score("Score14") > 0);
+        Assert.Equal(phase == "descentPreparationPhase", Score("Score15") > 0);
     }
 
     // the designs that break up: too fast (a strong engine on a light plane), three stalls (a wing turned by 20°),
