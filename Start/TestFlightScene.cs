@@ -78,6 +78,16 @@ public static partial class Scenes
         p.zhinengTiFenButtonB = Ui.Button(c, "zhinengTiFenButtonB", "智能提分");
         p.airInfoButton = Ui.Button(c, "airInfoButton", "飞机档案");
         p.airInfoButton.gameObject.SetActive(false);
+        p.AiButton = Ui.Button(c, "AiButton", "AI助手");
+        // the archive card's dialog (player and plane name), its star and QR code
+        p.airInfoSureObj = Ui.Panel(c, "airInfoSureObj", false);
+        p.userNameInputField = Ui.Field(p.airInfoSureObj.transform, "userNameInputField");
+        p.airNameInputField = Ui.Field(p.airInfoSureObj.transform, "airNameInputField");
+        p.airInfoSureButton = Ui.Button(p.airInfoSureObj.transform, "airInfoSureButton", "确认");
+        p.starObj = Ui.Panel(c, "starObj", false);
+        p.zxingObj = Ui.Panel(c, "zxingObj", false);
+        p.zxingObj.AddComponent<RawImage>();
+        p.zxingObj.AddComponent<BarcodeCam>();
         Ui.Panel(c, "Loadingbg", false);
         var tip = Ui.Panel(c, "boomtip", false);
         Ui.Label(tip.transform, "StatuText", "");
