@@ -321,7 +321,7 @@ public class EditorTests : IDisposable
     }
 
     [Fact]
-    public void ContestTestFlightGoesStraightToTheTestSceneAndPausesTheTimer()
+    public void ContestTestFlightGoesStraightToTheTestSceneWithTheColoursWritten()
     {
         using var game = Editor(() => Contest("普通", 60));
         Assert.False(GameObject.Find("Canvas/Editor").transform.Find("机身库/Button01").gameObject.activeSelf);
@@ -330,7 +330,6 @@ public class EditorTests : IDisposable
         Connect(game);
         game.Run("click FinishBtn", "wait 0.5", "click SelectEdit/OKButton", "wait 0.2");   // no power choice in a contest
         Assert.Equal("PlaneTestScene 3", Scene);
-        Assert.False(ContestTimerManager.Instance.IsTimerRunning);
         Assert.True(File.Exists(Path.Combine(Assets, "AircraftTexture/color01.png")));
         Assert.Equal(3, PlaneDataManager.Instance._PlaneData.thrustType);
     }

@@ -137,6 +137,7 @@ public class DeparmentManage : MonoBehaviour
             mainUI.SetActive(true);
         }
         isServer = true;
+        physicAddress = SystemInfo.deviceUniqueIdentifier;
         Invoke("StartRun", 0.2f);
     }
     public void StartRun()
@@ -450,8 +451,8 @@ public class DeparmentManage : MonoBehaviour
     {
 
         DepartMentUser departMentUser = new DepartMentUser();
-        departMentUser.username = PlayerPrefs.GetString("userPhone");
-        departMentUser.password = PlayerPrefs.GetString("userpassword");
+        departMentUser.username = userName = PlayerPrefs.GetString("userPhone");
+        departMentUser.password = password = PlayerPrefs.GetString("userpassword");
         print(departMentUser.username);
         StartCoroutine(Get(Signin, JsonUtility.ToJson(departMentUser), 0));
 
@@ -532,7 +533,7 @@ public class DeparmentManage : MonoBehaviour
         {
             StartCoroutine(LoadLocalImage(_departmentUI.highLightTitleImagePath, _highLightImage));
         }
-        if (_departmentUI.lockModulesImagePath != null)
+        if (_departmentUI.lockTitlesImagePath != null)
         {
             StartCoroutine(LoadLocalImage(_departmentUI.lockTitlesImagePath, _lockImage));
         }
