@@ -1,6 +1,7 @@
 // Set-up of the plane editor EditPlane: the four prototypes (CJ-6, P51, BF109, Huixing) with their parts, the part
 // libraries, the parameter and check panels, the palette, the dialogs, and MainEditorScript with the scripts beside it.
-// Meshes are blank placeholders whose bounds (metres) give the sizes, weights and volumes the editor reads.
+// Meshes are blank placeholders whose bounds (metres, as the test flight's prototypes) give the sizes, weights and
+// volumes the editor reads.
 using System.Linq;
 using RuntimeHandle;
 using UnityEngine;
@@ -9,8 +10,8 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
     static readonly string[] Protos = { "CJ-6", "P51", "BF109", "Huixing" };
-    // fuselage width, height, length of each prototype
-    static readonly Vector3[] BodySizes = { new Vector3(0.8f, 1f, 6f), new Vector3(0.9f, 1.2f, 7f), new Vector3(0.8f, 1.1f, 7.5f), new Vector3(0.7f, 0.9f, 5f) };
+    // each prototype's size against CJ-6's (as the test flight's prototypes)
+    static readonly float[] ProtoScales = { 1f, 1.1f, 0.95f, 1.05f };
 
     static void EditPlane()
     {
@@ -160,7 +161,8 @@ public static partial class Scenes
         e.ColorRestoreTexturesList.Add(tex);
         var pp = new PlaneProtoType { proto_type_name = Protos[i], proto_type_root = root.transform };
 
-        var body = Part(root, "机身", BodySizes[i], tex, false);
+        float k = ProtoScales[i];
+        var body = Part(root, "机身", new Vector3(1f, 1.2f, 7f) * k, tex, false);
         var mesh = body.GetComponent<MeshFilter>().sharedMesh;
         e.highMeshList.Add(mesh); e.lowMeshList.Add(mesh);
         body.AddComponent<MeshCollider>().sharedMesh = mesh;
@@ -197,11 +199,11 @@ public static partial class Scenes
             if (pole >= 0) { Pole(s, gear[pole]); Child(s, "point"); }
             return s.transform;
         }
-        pp.LeftWing = Surface("左机翼", new Vector3(4f, 0.3f, 1.6f), new Vector3(4f, 0.15f, 1.5f), 1);
-        pp.RightWing = Surface("右机翼", new Vector3(4f, 0.3f, 1.6f), new Vector3(4f, 0.15f, 1.5f), 2);
-        pp.Tail_H_L = Surface("左尾翼", new Vector3(1.5f, 0.1f, 0.8f), new Vector3(1.5f, 0.05f, 0.8f));
-        pp.Tail_H_R = Surface("右尾翼", new Vector3(1.5f, 0.1f, 0.8f), new Vector3(1.5f, 0.05f, 0.8f));
-        pp.Tail_V = Surface("垂直尾翼", new Vector3(0.1f, 1.2f, 1f), Vector3.zero);
+        pp.LeftWing = Surface("左机翼", new Vector3(4.5f, 0.2f, 1.6f) * k, new Vector3(4.5f, 0.15f, 1.6f) * k, 1);
+        pp.RightWing = Surface("右机翼", new Vector3(4.5f, 0.2f, 1.6f) * k, new Vector3(4.5f, 0.15f, 1.6f) * k, 2);
+        pp.Tail_H_L = Surface("左尾翼", new Vector3(1.6f, 0.1f, 0.9f) * k, new Vector3(1.6f, 0.1f, 0.9f) * k);
+        pp.Tail_H_R = Surface("右尾翼", new Vector3(1.6f, 0.1f, 0.9f) * k, new Vector3(1.6f, 0.1f, 0.9f) * k);
+        pp.Tail_V = Surface("垂直尾翼", new Vector3(0.1f, 1.4f, 1f) * k, Vector3.zero);
         var thrust = Part(root, "螺旋桨", new Vector3(1.8f, 1.8f, 0.3f), tex, false);
         thrust.AddComponent<BoxCollider>();
         thrust.AddComponent<Outline>().enabled = false;

@@ -122,7 +122,7 @@ public class EditorTests : IDisposable
         var wing = E.LeftWing;
         Assert.Equal("位置     <color=#FF0000>X:</color>-1.50，<color=#00FF00>Y:</color>2.10，<color=#0000FF>Z:</color>1.00", Text("ParameterPanel/pos"));
         Assert.Contains("<color=#00FF00>Y:</color>-10.00", Text("ParameterPanel/rot"));
-        Assert.Contains($"宽:</color>{4f * wing.lossyScale.x:0.00}", Text("ParameterPanel/sca"));
+        Assert.Contains($"宽:</color>{wing.GetComponent<MeshFilter>().sharedMesh.bounds.size.x * wing.lossyScale.x:0.00}", Text("ParameterPanel/sca"));
         Assert.Equal($"质量     左机翼 {Volume(wing, 50f):0.00}KG", Text("ParameterPanel/weight"));
         Point(game, E.PlaneBody, "Mouse0");                           // the fuselage clicked in the view: moved, never turned
         Assert.Equal(E.PlaneBody, E.rth.target);
