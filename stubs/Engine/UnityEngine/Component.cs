@@ -130,7 +130,7 @@ namespace UnityEngine
     {
         internal Func<bool> doneCheck;
         public bool isDone => doneCheck == null || doneCheck();
-        public virtual float progress => isDone ? 1f : 0f;
+        public virtual float progress => isDone ? 1f : allowSceneActivation ? 0f : 0.9f;
         public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed

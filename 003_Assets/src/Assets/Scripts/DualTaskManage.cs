@@ -374,7 +374,7 @@ public class DualTaskManage : MonoBehaviour
 
         if (StaticHolder.IsInSimulation)
         {
-            if (Information.sceneIndex == (int)SceneEnum.UnTimedejd_2D)
+            if (Information.sceneIndex == 7)
             {
                 track = _circleTrackList[Information.trackIndex];
                 aircraft.transform.position = spawns[Information.trackIndex].transform.position;
@@ -384,7 +384,7 @@ public class DualTaskManage : MonoBehaviour
         }
         else
         {
-            if (Information.sceneIndex == (int)SceneEnum.TimedDual_2D)
+            if (Information.sceneIndex == 6)
             {
                 track = _circleTrackList[Information.trackIndex];
                 aircraft.transform.position = spawns[Information.trackIndex].transform.position;

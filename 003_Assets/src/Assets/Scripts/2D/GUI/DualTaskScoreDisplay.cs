@@ -7,13 +7,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using Unity.VRTemplate;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using UnityEngine.XR;
-using static SimData;
 
 public class DualTaskScoreDisplay : MonoBehaviour
 {
