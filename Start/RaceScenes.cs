@@ -28,7 +28,7 @@ public static partial class Scenes
         ui.aircraftImage = Ui.Panel(m, "AircraftImage").AddComponent<RawImage>();
         ui.trackImage = Ui.Panel(m, "TrackImage").AddComponent<Image>();
         ui.startGameButton = Ui.Button(m, "StartButton", "开始", ui.StartGame).gameObject;
-        Ui.Button(m, "RuleButton", "规则", () => { ui.OnClickOpenRule(); ui.OnClickRule(); });
+        ui.ruleBt = Ui.Button(m, "RuleButton", "规则", () => { ui.OnClickOpenRule(); ui.OnClickRule(); });
         Ui.Button(m, "BackButton", "返回", ui.Quict);
         ui.menuList.Add(ui.menuCanvas);
         foreach (var (list, mode, n, task) in new[] {

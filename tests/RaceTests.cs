@@ -9,13 +9,19 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 [Collection("server")]
-public class RaceTests
+public class RaceTests : IDisposable
 {
     static ServerFixture server;
+    static readonly string[] HandOver = { "currentPracticeSetting.json", "currentAircraft.json", "aircraftGrade.json" };
     public RaceTests(ServerFixture fixture)
     {
         server = fixture;
         server.Post("/test/reset", "");
+        server.Post("/test/accounts", "{\"username\":\"pilot0001\",\"password\":\"secret123\",\"realName\":\"张飞行\"}");
+    }
+    public void Dispose()
+    {
+        foreach (var f in HandOver) File.Delete(Path.Combine(Application.streamingAssetsPath, f));
     }
 
     static ModifyTransData At(float x, float y, float z) => new ModifyTransData { localPosition = new Vector3(x, y, z), localRotation = Quaternion.identity, localScale = Vector3.one };
@@ -38,6 +44,30 @@ public class RaceTests
         SceneManager.LoadScene(SceneEnum.SelectMenu2D);
         StaticHolder.isClearRaceInformation = true;
         game.Run("wait 1");
+        return game;
+    }
+
+    /// <summary>The contest as the main page's RaceManage and the editor's test flight hand it over: logged in, the
+    /// practice setting, plane and property grade in StreamingAssets, the simulation flags; then StartMenu2D.</summary>
+    static GameRun Contest(string task, string track, string mode = "普通", int twice = 0, string task2 = "-")
+    {
+        var game = new GameRun();
+        var login = JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(
+            server.Post("/dev-api/professional/login", "{\"username\":\"pilot0001\",\"password\":\"secret123\"}"));
+        StaticHolder.token = login["token"].ToString();
+        StaticHolder.realName = "张飞行";
+        StaticHolder._PlaneData = Plane();
+        NetworkManager.isContest = true;
+        var setting = new PracticeSettings { mode = mode, flyMode = mode, task = task, trackName = track, account = "pilot0001", task2 = task2, trackFlyTwice = twice, time = 600 };
+        StaticHolder.FlyTwiceThisTime = twice == 1;
+        StaticHolder.TotalDriveCount = task2 == "-" ? 1 : 2;
+        StaticHolder.CurrentDriveIndex = 1;
+        string dir = Application.streamingAssetsPath;
+        File.WriteAllText(Path.Combine(dir, HandOver[0]), JsonUtility.ToJson(setting));
+        File.WriteAllText(Path.Combine(dir, HandOver[1]), JsonConvert.SerializeObject(Plane(), new UnityTypeConverter()));
+        File.WriteAllText(Path.Combine(dir, HandOver[2]), JsonConvert.SerializeObject(new AircraftGrade { account = "pilot0001", mode = mode, flyMode = mode, propertyTotalScore = "80.00", trialFlightTime = "30.00" }));
+        SceneManager.LoadScene(SceneEnum.StartMenu2D);
+        game.Run("wait 0.5");
         return game;
     }
 
@@ -64,5 +94,25 @@ public class RaceTests
         text = game.Run("wait 8", "show");
         File.WriteAllText("/tmp/wt10-data/out3.txt", game.Output);
         AssertScene(game, "RingScoreDisplay2D");
+    }
+
+    [Fact]
+    public void ContestRingRaceUploadsTheGrade()
+    {
+        using var game = Contest("极限钻圈", "E-RD05-小岛");
+        var text = game.Run("show");
+        Assert.Contains("TrackName | Text \"E-RD05-小岛\"", text);
+        game.Run("click StartButton", "wait 6", "key Space", "wait 0.5");
+        AssertScene(game, "Tejidao2D");
+        for (int i = 0; i < 10; i++) ThroughRing(game, new Vector3(0, i == 0 ? 20.75f : 0, 0));
+        text = game.Run("wait 8", "show");
+        AssertScene(game, "RingScoreDisplay2D");
+        File.WriteAllText("/tmp/wt10-data/out4.txt", game.Output + server.Console);
+        Assert.Contains("Score | Text \"98.00\"", text);
+        game.Run("click SubmitGrade", "wait 6");
+        File.WriteAllText("/tmp/wt10-data/out4.txt", game.Output + server.Console);
+        AssertScene(game, "MainPage");
+        var grade = server.Get("/test/grades");
+        Assert.Contains("\"pilotTotalScore\":\"98.00\"", grade);
     }
 }

@@ -363,7 +363,7 @@ public class InitPlane : MonoBehaviour
             if (!StaticHolder.IsInSimulation && !StaticHolder.isEditorToFly && !StaticHolder.isFromHanger && !StaticHolder.isFromNewHanger)
             {
                 string serverpath = "";
-                if (UIManage.clientType == 1)
+                if (SelectMenuManage.clientType == 1)
                 {
                     serverpath = "https://studio.example/dev-api";
                 }

@@ -178,7 +178,7 @@ public class NetCeShi : MonoBehaviour
         get => StaticHolder.token;
         set
         {
-            print("禁止设置 token");
+            StaticHolder.token = value;
         }
     }
     public string editor_Token = "1";//动态token

@@ -283,6 +283,7 @@ public class StuntRace : MonoBehaviour
                     Fail();
                 }
 
+                if (!isFail) _punishTime = _punishTime2 + _punishTime3 + _punishTime4 + _punishTime5;
                 _circleText.text = ColoredText("气柱罚时:", Color.white) + Mathf.FloorToInt((_punishTime / 60f) % 60).ToString("00") + ":" + (_punishTime % 60).ToString("00.00");
                 _FlightText.text = ColoredText("飞行时长:", Color.white) + Mathf.FloorToInt((FlightTime / 60f) % 60).ToString("00") + ":" + (FlightTime % 60).ToString("00.00");
 
