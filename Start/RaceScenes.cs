@@ -278,7 +278,7 @@ public static partial class Scenes
         var s = go.AddComponent<ThroughRingScoreDisplay>();
         var c = Score(go, out s._loadSceneManage);
         s.titleText = c.title; s._flightTimeText = c.time; s._scoreText = c.score;
-        s.submitGradeButton = c.submit; s.BackToEditor = c.backToEditor; s.SavePlane = c.savePlane; s.Back = c.back;
+        s.submitGradeButton = c.submit; s.BackToEditor = c.backToEditor; s.SavePlane = c.savePlane; s.Back = Ui.Button(c.root, "Back", "返回主页");
         s.PlaneNamePanelBG = c.namePanel; s.InputField_Name = c.nameField; s.SelectSlotPanel = c.slotPanel;
         s.RecordPanel = c.record; s.FirstTableBody = c.firstBody; s.SecondTableBody = c.secondBody;
         s.FirstPoint = c.firstPoint; s.SecondPoint = c.secondPoint; s.ItemPrefab = c.item;
@@ -303,7 +303,7 @@ public static partial class Scenes
         s._punishTimeText = Ui.Label(c.root, "PunishTime", "");
         s._failTimeText = Ui.Label(c.root, "FailTime", "");
         s.accountText = Ui.Label(c.root, "Account", "");
-        s.submitGradeButton = c.submit; s.BackToEditor = c.backToEditor; s.SavePlane = c.savePlane; s.Back = c.back;
+        s.submitGradeButton = c.submit; s.BackToEditor = c.backToEditor; s.SavePlane = c.savePlane; s.Back = Ui.Button(c.root, "Back", "返回主页");
         s.PlaneNamePanelBG = c.namePanel; s.InputField_Name = c.nameField; s.SelectSlotPanel = c.slotPanel;
         s.RecordPanel = c.record; s.FirstTableBody = c.firstBody; s.SecondTableBody = c.secondBody;
         s.FirstPoint = c.firstPoint; s.SecondPoint = c.secondPoint; s.ItemPrefab = c.item;
@@ -450,7 +450,7 @@ public static partial class Scenes
     {
         public Transform root;
         public Text title, time, score, scoreFirst, scoreSecond, timeFirst, timeSecond;
-        public Button submit, backToEditor, savePlane, back;
+        public Button submit, backToEditor, savePlane;
         public GameObject namePanel, slotPanel, record, item;
         public InputField nameField;
         public Transform firstBody, secondBody, firstPoint, secondPoint;
@@ -466,7 +466,6 @@ public static partial class Scenes
         c.submit = Ui.Button(r, "SubmitGrade", "提交成绩");
         c.backToEditor = Ui.Button(r, "BackToEditor", "返回编辑器");
         c.savePlane = Ui.Button(r, "SavePlane", "保存到机库");
-        c.back = Ui.Button(r, "Back", "返回主页");
         c.namePanel = Ui.Panel(r, "PlaneNamePanelBG", false);
         var namePanel = Ui.Panel(c.namePanel.transform, "PlaneNamePanel").transform;
         c.nameField = Ui.Field(namePanel, "PlaneName");

@@ -115,4 +115,32 @@ public class RaceTests : IDisposable
         var grade = server.Get("/test/grades");
         Assert.Contains("\"pilotTotalScore\":\"98.00\"", grade);
     }
+
+    /// <summary>Reads the question, works it out, and flies through the hoop of the answer (or the next one when `wrong`).</summary>
+    static void Answer(GameRun game, bool wrong)
+    {
+        var panel = GameObject.Find("Circle2Panel").transform;
+        var q = panel.Find("que").GetComponent<UnityEngine.UI.Text>().text.Split('、')[1].Split(' ');
+        int a = int.Parse(q[0]), b = int.Parse(q[2]);
+        int result = q[1] switch { "+" => a + b, "-" => a - b, "×" => a * b, _ => a / b };
+        int hoop = Enumerable.Range(0, 2).First(i => panel.Find("number" + (i + 1)).GetComponent<UnityEngine.UI.Text>().text == result.ToString());
+        if (wrong) hoop = 1 - hoop;
+        var ring = GameObject.Find("Circle2(Clone)");
+        GameObject.Find("Aircraft").transform.position = ring.transform.GetChild(hoop).position;
+        game.Run("contact 机身 Circle2(Clone)", "wait 1.2");
+    }
+
+    [Fact]
+    public void FreePracticeDualTask()
+    {
+        using var game = FromEditorDrive();
+        game.Run("choose TaskDropdown 2", "click StartButton", "wait 6", "key Space", "wait 1.2");
+        AssertScene(game, "ShaMo");
+        for (int i = 0; i < 10; i++) Answer(game, i == 3);
+        var text = game.Run("wait 8", "show");
+        File.WriteAllText("/tmp/wt10-data/out5.txt", game.Output);
+        AssertScene(game, "DualTaskScoreDisplay2D");
+        Assert.Contains("Score | Text \"90.00\"", text);
+        Assert.Contains("QuestionPoint4 | Text \"0.00\"", text);
+    }
 }

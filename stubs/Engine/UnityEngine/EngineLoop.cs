@@ -26,6 +26,8 @@ namespace UnityEngine
 
         public static int FrameCount { get; private set; }
         public static float GameTime { get; private set; }
+        /// <summary>Game time scaled by Time.timeScale, as Invoke and WaitForSeconds count it.</summary>
+        public static float ScaledTime { get; private set; }
         public static bool QuitRequested { get; internal set; }
         /// <summary>Web requests still running (the player's `wait` waits for them).</summary>
         public static bool RequestsPending => pendingRequests > 0 || waiters.Count > 0;
@@ -42,6 +44,7 @@ namespace UnityEngine
             pendingStart.Clear(); coroutines.Clear(); timers.Clear(); destroyQueue.Clear(); waiters.Clear();
             SceneManagement.SceneManager.ResetEvents();
             QuitRequested = false;
+            Time.timeScale = 1f;
             InstallContext();
         }
 
@@ -66,6 +69,7 @@ namespace UnityEngine
             if (SceneManagement.SceneManager.ProcessPendingLoads()) RunStarts();
             FrameCount++;
             GameTime += FrameTime;
+            ScaledTime += FrameTime * Time.timeScale;
         }
 
         static List<MonoBehaviour> Live()
@@ -260,13 +264,13 @@ namespace UnityEngine
         {
             var m = FindMethod(b.GetType(), name);
             if (m == null) { Debug.LogError("Trying to Invoke method: " + b.GetType().Name + "." + name + " couldn't be called."); return; }
-            timers.Add((GameTime + Math.Max(0, delay), () => { if (!b.destroyed) Call(b, name); }, b, name, repeat));
+            timers.Add((ScaledTime + Math.Max(0, delay), () => { if (!b.destroyed) Call(b, name); }, b, name, repeat));
         }
         internal static void CancelInvoke(MonoBehaviour b, string name) => timers.RemoveAll(t => t.owner == b && (name == null || t.name == name));
         internal static bool IsInvoking(MonoBehaviour b, string name) => timers.Any(t => t.owner == b && (name == null || t.name == name));
         static void RunTimers()
         {
-            var due = timers.Where(t => t.at <= GameTime + 1e-4f).ToList();
+            var due = timers.Where(t => t.at <= (t.owner != null ? ScaledTime : GameTime) + 1e-4f).ToList();
             foreach (var t in due)
             {
                 if (!timers.Remove(t)) continue;
@@ -308,7 +312,7 @@ namespace UnityEngine
             {
                 if (c.done || !phase(c)) continue;
                 if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { StopCoroutine(c.owner, c); continue; }
-                if (c.waiting is WaitForSeconds && GameTime + 1e-4f < c.waitUntil) continue;
+                if (c.waiting is WaitForSeconds && ScaledTime + 1e-4f < c.waitUntil) continue;
                 if (c.waiting is Coroutine inner && !inner.done) continue;
                 if (c.waiting is AsyncOperation op && !op.isDone) continue;
                 Step(c);
@@ -327,7 +331,7 @@ namespace UnityEngine
                 var y = top.Current;
                 if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
                 c.waiting = y;
-                if (y is WaitForSeconds w) c.waitUntil = GameTime + w.seconds;
+                if (y is WaitForSeconds w) c.waitUntil = ScaledTime + w.seconds;
                 if (y is Coroutine inner && inner.done) continue;
                 return;
             }
