@@ -143,4 +143,35 @@ public class RaceTests : IDisposable
         Assert.Contains("Score | Text \"90.00\"", text);
         Assert.Contains("QuestionPoint4 | Text \"0.00\"", text);
     }
+
+    /// <summary>Flies the plane through an air-column gate of the course (offset, heading and bank given) and reports it.</summary>
+    static void ThroughGate(GameRun game, string gate, Vector3 off, float yaw = 0, float roll = 0)
+    {
+        string path = "Hongkong_Air column_2/Course1/Columns/Track/Set6/" + gate;
+        var plane = GameObject.Find("Aircraft").transform;
+        plane.position = GameObject.Find(path).transform.position + off;
+        plane.rotation = Quaternion.Euler(0, yaw, roll);
+        game.Run("contact 机身 " + path + "/collider", "wait 0.6");
+    }
+
+    [Fact]
+    public void FreePracticeStuntRace()
+    {
+        using var game = FromEditorDrive();
+        game.Run("choose TaskDropdown 1", "click StartButton", "wait 6", "key Space", "wait 0.5");
+        AssertScene(game, "Stunt2");
+        ThroughGate(game, "1", Vector3.zero);
+        ThroughGate(game, "2", new Vector3(-10, 0, 0));           // D zone: the wrong side of the column
+        ThroughGate(game, "3", new Vector3(0, 20, 0));            // C zone: too high
+        ThroughGate(game, "4", Vector3.zero, 0, 30);              // banked 30°
+        game.Run("contact 机身 Pillar5", "wait 0.6");                // hits the column before gate 5
+        ThroughGate(game, "5", Vector3.zero);
+        ThroughGate(game, "sky", Vector3.zero);
+        foreach (var g in new[] { "5", "4", "3", "2", "1" }) ThroughGate(game, g, Vector3.zero, 180);
+        var text = game.Run("wait 8", "show");
+        File.WriteAllText("/tmp/wt10-data/out6.txt", game.Output);
+        AssertScene(game, "StuntScoreDisplay2D");
+        Assert.Contains("Title | Text \"得分:73.00\"", text);
+        Assert.Contains("PunishTime | Text \"00:10.00\"", text);
+    }
 }
