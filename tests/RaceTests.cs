@@ -34,7 +34,7 @@ public class RaceTests : IDisposable
     };
 
     /// <summary>The editor's Drive: the plane in StaticHolder, isEditorToFly, then SelectMenu2D (the editor was the last menu).</summary>
-    static GameRun FromEditorDrive()
+    internal static GameRun FromEditorDrive()
     {
         var game = new GameRun();
         StaticHolder._PlaneData = Plane();

@@ -55,8 +55,11 @@ namespace UnityEngine
             SceneManagement.SceneManager.ProcessPendingLoads();
             RunStarts();
             Physics.Step(FrameTime);
-            foreach (var b in Live()) if (b.enabled) Call(b, "FixedUpdate");
-            RunCoroutines(c => c.waiting is WaitForFixedUpdate);
+            if (Time.timeScale > 0f)   // as in Unity, no fixed step while the game is paused
+            {
+                foreach (var b in Live()) if (b.enabled) Call(b, "FixedUpdate");
+                RunCoroutines(c => c.waiting is WaitForFixedUpdate);
+            }
             RunStarts();
             foreach (var b in Live()) if (b.enabled && b.started) Call(b, "Update");
             RunTimers();

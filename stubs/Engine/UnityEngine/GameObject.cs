@@ -82,6 +82,8 @@ namespace UnityEngine
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             var c = (Component)Activator.CreateInstance(type, true);
             c.AttachTo(this);
+            // as in Unity, a box collider added next to a mesh fits the mesh's bounds
+            if (c is BoxCollider box && GetComponent<MeshFilter>()?.sharedMesh is Mesh mesh) { box.center = mesh.bounds.center; box.size = mesh.bounds.size; }
             components.Add(c);
             EngineLoop.Added(c);
             return c;
