@@ -44,7 +44,11 @@ public static partial class Scenes
         {
             var rule = new UIManage.Rule { ruleObj = Ui.Panel(r, name + "规则", false) };
             rule.pageParent = Ui.Panel(rule.ruleObj.transform, "Pages");
-            for (int p = 0; p < pages; p++) rule.rulePageList.Add(Ui.Panel(rule.pageParent.transform, $"{name}第{p + 1}页", p == 0));
+            for (int p = 0; p < pages; p++)
+            {
+                rule.rulePageList.Add(Ui.Panel(rule.pageParent.transform, $"Page{p + 1}", p == 0));
+                Ui.Label(rule.rulePageList[p].transform, "RuleText", $"{name}规则 第{p + 1}页");
+            }
             rule.pageText = Ui.Label(rule.ruleObj.transform, "PageText", "");
             ui.rules.Add(rule);
             ui.ruleObjects.Add(rule.ruleObj);
@@ -96,7 +100,11 @@ public static partial class Scenes
         for (int i = 0; i < 4; i++) menu.BaseTexturesList.Add(new Texture2D(64, 64) { name = "color0" + (i + 1) });
         menu.rulePanel = Ui.Panel(canvas, "RulePanel", false);
         foreach (var name in new[] { "极限钻圈", "穿越气柱", "双重任务" })
-            menu.ruleObjects.Add(Ui.Panel(menu.rulePanel.transform, name + "规则", false));
+        {
+            var rule = Ui.Panel(menu.rulePanel.transform, name + "规则", false);
+            Ui.Label(rule.transform, "RuleText", name + "规则");
+            menu.ruleObjects.Add(rule);
+        }
         Ui.Button(menu.rulePanel.transform, "CloseRule", "关闭", () => menu.rulePanel.SetActive(false));
     }
 

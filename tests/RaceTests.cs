@@ -174,4 +174,28 @@ public class RaceTests : IDisposable
         Assert.Contains("Title | Text \"得分:73.00\"", text);
         Assert.Contains("PunishTime | Text \"00:10.00\"", text);
     }
+
+    [Fact]
+    public void FreePracticeFromTheHangarSlotsAndRules()
+    {
+        string plane = JsonConvert.SerializeObject(JsonConvert.SerializeObject(Plane(), new UnityTypeConverter()));
+        server.Post("/test/hangar", "{\"username\":\"pilot0001\",\"slot\":1,\"name\":\"坏飞机\",\"planeInfo\":\"{}\"}");
+        server.Post("/test/hangar", "{\"username\":\"pilot0001\",\"slot\":2,\"name\":\"蓝鹰\",\"planeInfo\":" + plane + "}");
+        using var game = new GameRun();
+        var login = JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(
+            server.Post("/dev-api/professional/login", "{\"username\":\"pilot0001\",\"password\":\"secret123\"}"));
+        StaticHolder.token = login["token"].ToString();
+        StaticHolder.UUID = JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(server.Get("/test/accounts/pilot0001"))["uuId"].ToString();
+        SceneManager.LoadScene(SceneEnum.SelectMenu2D);
+        var text = game.Run("wait 1", "wait 0.5", "click SelectAircraftButton", "click Slot1/Item", "show");
+        File.WriteAllText("/tmp/wt10-data/out7.txt", game.Output + server.Console);
+        Assert.Contains("Slot1/Item | Button \"坏飞机\"", text);
+        Assert.Equal(1, SelectMenuManage.slotIndex);          // the broken plane (no body) is skipped
+        text = game.Run("click SureButton", "choose ModeDropdown 2", "choose TaskDropdown 1", "click RuleButton", "show");
+        Assert.Contains("穿越气柱规则", text);
+        Assert.DoesNotContain("极限钻圈规则", text);
+        text = game.Run("click CloseRule", "click StartButton", "wait 6");
+        AssertScene(game, "Stunt2");
+        Assert.Equal(2, Information.mode);
+    }
 }

@@ -23,6 +23,7 @@ public static class RaceApi
         app.On("/system/settings/list", q => List(q, Settings));
         app.On("/system/settings/listPracticeSettings", q => List(q, Settings));
         app.On("/system/settings/delPracticeSettings", q => Delete(q, Settings));
+        app.On("/vue/user/getHangarList", HangarList);
         // test hook: every grade uploaded, as stored
         app.MapGet("/test/grades", () => { lock (Store.Gate) return Results.Json(Grades.Select(Shape).ToList(), Json); });
     }
@@ -59,6 +60,16 @@ public static class RaceApi
     {
         if (q.User is not { } a) return Unauthorized(q);
         return rows.RemoveAll(r => r.Id.ToString() == q["id"] && r.UserId == a.UserId) > 0 ? R(200, "删除成功") : R(500, "记录不存在");
+    }
+
+    /// <summary>SelectMenuManage's plane slots, form {uuId}: data [{slot, name, chartletName, chartlet, planeInfo}].</summary>
+    static IResult HangarList(Req q)
+    {
+        if (q.User is not { } a) return Unauthorized(q);
+        if (q["uuId"] != a.UuId) return R(500, "没有权限访问该机库");
+        var rows = Store.Hangars.GetValueOrDefault(a.UuId, new()).OrderBy(p => p.Slot)
+            .Select(p => new { slot = p.Slot, name = p.Name, chartletName = p.ChartletName, chartlet = p.Chartlet, planeInfo = p.PlaneInfo }).ToList();
+        return R(200, "查询成功", ("data", rows));
     }
 
     /// <summary>The row as the client's DTO reads it: id, time and trackFlyTwice as numbers, the rest as text.</summary>

@@ -318,7 +318,7 @@ public class InitPlane : MonoBehaviour
     public IEnumerator DelayCoroutine()
     {
 
-        if (PlaneDataManager.Instance != null)
+        if (PlaneDataManager.Instance != null && string.IsNullOrEmpty(planeDataJson))
         {
             _PlaneData = PlaneDataManager.Instance._PlaneData;
         }
@@ -349,7 +349,7 @@ public class InitPlane : MonoBehaviour
     }
     public void InitPlane1()
     {
-        if (PlaneDataManager.Instance != null)
+        if (PlaneDataManager.Instance != null && string.IsNullOrEmpty(planeDataJson))
         {
             _PlaneData = PlaneDataManager.Instance._PlaneData;
         }
