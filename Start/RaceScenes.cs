@@ -189,33 +189,47 @@ public static partial class Scenes
     }
 
     /// <summary>One air-column gate n at z = 100 + 80(n-1); gates 2, 5 and 8 are flown the other way on the way out.
-    /// A gate has its trigger "collider" (tag LeftSingle for gates 1-2, else Double), the zone heights, a pillar, its mark.</summary>
+    /// A gate has its trigger "collider" (tag LeftSingle for gates 1-2, else Double; gate 4 is a Quarter gate whose four
+    /// quarter triggers collider1..4 sit under "collider"), the zone heights, a column with its penalty zone, its marks.</summary>
     static void Gate(Transform set, int n, bool sky)
     {
-        var gate = Obj(set, sky ? "sky" : n.ToString(), new Vector3(0, 30, 100 + 80 * (n - 1)));
+        bool quarter = n == 4;
+        var gate = Obj(set, sky ? "sky" : quarter ? "4Quarter" : n.ToString(), new Vector3(0, 30, 100 + 80 * (n - 1)));
         var collider = Obj(gate.transform, "collider", Vector3.zero);
-        if (n == 2 || n == 5 || n == 8) collider.transform.localRotation = Quaternion.identity;
-        else collider.transform.localRotation = Quaternion.Euler(0, 180, 0);
-        collider.tag = n <= 2 ? "LeftSingle" : "Double";
-        var box = collider.AddComponent<BoxCollider>();
-        box.isTrigger = true; box.size = new Vector3(60, 60, 2); box.enabled = n == 1;
-        collider.AddComponent<ThroughEvents>();
+        collider.transform.localRotation = n == 2 || n == 5 || n == 8 ? Quaternion.identity : Quaternion.Euler(0, 180, 0);
+        collider.tag = quarter ? "Quarter" : n <= 2 ? "LeftSingle" : "Double";
+        for (int q = 1; q <= (quarter ? 4 : 0); q++)
+        {
+            var part = Obj(collider.transform, "collider" + q, new Vector3(q % 2 == 0 ? 15 : -15, q <= 2 ? 15 : -15, 0));
+            part.tag = "Quarter";
+            Trigger(part, new Vector3(30, 30, 2), false).gameObject.AddComponent<ThroughEvents>();
+        }
+        if (!quarter) Trigger(collider, new Vector3(60, 60, 2), n == 1).gameObject.AddComponent<ThroughEvents>();
         if (!sky)
         {
             Obj(gate.transform, "height1", new Vector3(0, 15, 0));
             Obj(gate.transform, "height2", new Vector3(0, -15, 0));
             var pillar = Obj(gate.transform, "Pillar" + n, new Vector3(-20, 0, 0));
-            var zone = pillar.AddComponent<BoxCollider>();
-            zone.isTrigger = true; zone.size = new Vector3(10, 200, 10);
+            Trigger(pillar, new Vector3(10, 200, 10), true);
             pillar.AddComponent<TriggerEvent>();
             var core = Obj(pillar.transform, "PillarCore" + n, Vector3.zero);
             core.AddComponent<BoxCollider>().size = new Vector3(3, 200, 3);
             core.AddComponent<CheckPlaneCrackBuild>();
         }
-        var mark = Obj(gate.transform, "Mark", new Vector3(0, 25, 0));
-        Ui.Label(mark.transform, "Text", "");
-        mark.AddComponent<MeshRenderer>();
-        mark.SetActive(false);
+        foreach (var name in quarter ? new[] { "Mark", "Mark1", "Mark2" } : new[] { "Mark" })
+        {
+            var mark = Obj(gate.transform, name, new Vector3(0, 25, 0));
+            Ui.Label(mark.transform, "Text", "");
+            mark.AddComponent<MeshRenderer>();
+            mark.SetActive(false);
+        }
+    }
+
+    static BoxCollider Trigger(GameObject go, Vector3 size, bool enabled)
+    {
+        var box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true; box.size = size; box.enabled = enabled;
+        return box;
     }
 
     /// <summary>The dual-task desert: 3 tracks of 10 question rings; each ring gets the 2/3/4-hoop prefab of the mode.</summary>

@@ -20,12 +20,12 @@ public static partial class Scenes
         // the race maps and score screens: RaceScenes.cs
         foreach (var s in new[] { "XueShan", "Tejidao", "HaiDaoJiDi", "XueShan2D", "Tejidao2D", "HaiDaoJiDi2D" })
             SceneManager.Register(s, RingMap);
-        SceneManager.Register("Stunt1", () => StuntMap(("Japan_Air column_2", 1)));
-        SceneManager.Register("Stunt2", () => StuntMap(("Hongkong_Air column_2", 1)));
-        SceneManager.Register("Stunt3", () => StuntMap(("Singapore_Air column_2", 1)));
-        SceneManager.Register("Stunt12D", () => StuntMap(("Japan_Air column", 3)));
-        SceneManager.Register("Stunt22D", () => StuntMap(("Hongkong_Air column", 5)));
-        SceneManager.Register("Stunt32D", () => StuntMap(("Singapore_Air column", 4)));
+        SceneManager.Register("Stunt1", () => StuntMap(("Japan_Air column", 3), ("Japan_Air column_2", 1)));
+        SceneManager.Register("Stunt2", () => StuntMap(("Hongkong_Air column", 5), ("Hongkong_Air column_2", 1)));
+        SceneManager.Register("Stunt3", () => StuntMap(("Singapore_Air column", 4), ("Singapore_Air column_2", 1)));
+        SceneManager.Register("Stunt12D", () => StuntMap(("Japan_Air column", 3), ("Japan_Air column_2", 1)));
+        SceneManager.Register("Stunt22D", () => StuntMap(("Hongkong_Air column", 5), ("Hongkong_Air column_2", 1)));
+        SceneManager.Register("Stunt32D", () => StuntMap(("Singapore_Air column", 4), ("Singapore_Air column_2", 1)));
         SceneManager.Register("KusaiLake2D", () => StuntMap(("Little Kusai Lake_Air column", 2)));
         SceneManager.Register("ShaMo", DualTaskMap);
         SceneManager.Register("RingScoreDisplay2D", RingScore);

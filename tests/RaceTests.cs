@@ -145,13 +145,13 @@ public class RaceTests : IDisposable
     }
 
     /// <summary>Flies the plane through an air-column gate of the course (offset, heading and bank given) and reports it.</summary>
-    static void ThroughGate(GameRun game, string gate, Vector3 off, float yaw = 0, float roll = 0)
+    static void ThroughGate(GameRun game, string gate, Vector3 off, float yaw = 0, float roll = 0, string collider = "collider")
     {
         string path = "Hongkong_Air column_2/Course1/Columns/Track/Set6/" + gate;
         var plane = GameObject.Find("Aircraft").transform;
         plane.position = GameObject.Find(path).transform.position + off;
         plane.rotation = Quaternion.Euler(0, yaw, roll);
-        game.Run("contact 机身 " + path + "/collider", "wait 0.6");
+        game.Run("contact 机身 " + path + "/" + collider, "wait 0.6");
     }
 
     [Fact]
@@ -163,11 +163,13 @@ public class RaceTests : IDisposable
         ThroughGate(game, "1", Vector3.zero);
         ThroughGate(game, "2", new Vector3(-10, 0, 0));           // D zone: the wrong side of the column
         ThroughGate(game, "3", new Vector3(0, 20, 0));            // C zone: too high
-        ThroughGate(game, "4", Vector3.zero, 0, 30);              // banked 30°
+        ThroughGate(game, "4Quarter", Vector3.zero, 0, 30, "collider/collider1");   // a quarter gate banked 30°: two hits
+        ThroughGate(game, "4Quarter", Vector3.zero, 0, 0, "collider/collider3");
         game.Run("contact 机身 Pillar5", "wait 0.6");                // hits the column before gate 5
         ThroughGate(game, "5", Vector3.zero);
         ThroughGate(game, "sky", Vector3.zero);
-        foreach (var g in new[] { "5", "4", "3", "2", "1" }) ThroughGate(game, g, Vector3.zero, 180);
+        foreach (var (g, c) in new[] { ("5", ""), ("4Quarter", "/collider2"), ("4Quarter", "/collider4"), ("3", ""), ("2", ""), ("1", "") })
+            ThroughGate(game, g, Vector3.zero, 180, 0, "collider" + c);
         var text = game.Run("wait 8", "show");
         File.WriteAllText("/tmp/wt10-data/out6.txt", game.Output);
         AssertScene(game, "StuntScoreDisplay2D");

@@ -841,17 +841,6 @@ public class StuntRaceScoreDisplay : MonoBehaviour
 		{
 			if (UIManage.isVR)
 			{
-				_loadSceneManage.loadingScene("Stunt1VR");
-			}
-			else
-			{
-				_loadSceneManage.loadingScene("Stunt12D");
-			}
-		}
-		else if (Information.sceneIndex == 4)
-		{
-			if (UIManage.isVR)
-			{
 				_loadSceneManage.loadingScene("Stunt2VR");
 			}
 			else
@@ -859,7 +848,7 @@ public class StuntRaceScoreDisplay : MonoBehaviour
 				_loadSceneManage.loadingScene("Stunt22D");
 			}
 		}
-		else if (Information.sceneIndex == 5)
+		else if (Information.sceneIndex == 4)
 		{
 			if (UIManage.isVR)
 			{
@@ -868,6 +857,17 @@ public class StuntRaceScoreDisplay : MonoBehaviour
 			else
 			{
 				_loadSceneManage.loadingScene("Stunt32D");
+			}
+		}
+		else if (Information.sceneIndex == 5)
+		{
+			if (UIManage.isVR)
+			{
+				_loadSceneManage.loadingScene("Stunt1VR");
+			}
+			else
+			{
+				_loadSceneManage.loadingScene("Stunt12D");
 			}
 		}
 		else if (Information.sceneIndex == 6)

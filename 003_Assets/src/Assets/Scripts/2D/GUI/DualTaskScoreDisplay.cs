@@ -300,7 +300,7 @@ public class DualTaskScoreDisplay : MonoBehaviour
             string settingJson = File.ReadAllText(settingFilePath);
             var settingData = JsonConvert.DeserializeObject<Dictionary<string, object>>(settingJson);
 
-            if (StaticHolder.CurrentDriveIndex == 1)
+            if (StaticHolder.CurrentDriveIndex == 1 || StaticHolder.FlyTwiceThisTime)
             {
                 //填充task字段（包含航线名）
                 if (settingData.ContainsKey("task"))
@@ -420,6 +420,8 @@ public class DualTaskScoreDisplay : MonoBehaviour
             currentGrade.pilotTotalScore = DualTaskManage.Point.ToString("F2");
 
         }
+        planeUploadData.drivingTime = currentGrade.pilotTotalTime;
+        planeUploadData.drivingScore = currentGrade.pilotTotalScore;
 
         Debug.Log("填充成绩数据: task=" + currentGrade.task + ", trackName=" + currentGrade.trackName +
             ", pilotTotalTime=" + currentGrade.pilotTotalTime + ", pilotTotalScore=" + currentGrade.pilotTotalScore);

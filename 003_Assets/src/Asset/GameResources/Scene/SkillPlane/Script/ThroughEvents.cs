@@ -159,15 +159,15 @@ public class ThroughEvents : MonoBehaviour
                             _StuntRace._punishTime5 += 2f;
                             if (Information.mode == 0)
                             {
-                                StuntRace.PerPointList[_StuntRace.pointIndex - 1] -= 2;
+                                StuntRace.PerPointList[_StuntRace.pointIndex] -= 2;
                             }
                             else if (Information.mode == 1)
                             {
-                                StuntRace.PerPointList[_StuntRace.pointIndex - 1] -= 1;
+                                StuntRace.PerPointList[_StuntRace.pointIndex] -= 1;
                             }
                             else
                             {
-                                StuntRace.PerPointList[_StuntRace.pointIndex - 1] -= 1;
+                                StuntRace.PerPointList[_StuntRace.pointIndex] -= 1;
                             }
 
                             punishTimeIndex += 2;
@@ -201,15 +201,15 @@ public class ThroughEvents : MonoBehaviour
                             _StuntRace._punishTime5 += 2f;
                             if (Information.mode == 0)
                             {
-                                StuntRace.PerPointList[_StuntRace.pointIndex - 1] -= 2;
+                                StuntRace.PerPointList[_StuntRace.pointIndex] -= 2;
                             }
                             else if (Information.mode == 1)
                             {
-                                StuntRace.PerPointList[_StuntRace.pointIndex - 1] -= 1;
+                                StuntRace.PerPointList[_StuntRace.pointIndex] -= 1;
                             }
                             else
                             {
-                                StuntRace.PerPointList[_StuntRace.pointIndex - 1] -= 1;
+                                StuntRace.PerPointList[_StuntRace.pointIndex] -= 1;
                             }
 
                             punishTimeIndex += 2;
