@@ -49,7 +49,7 @@ public class RaceTests : IDisposable
 
     /// <summary>The contest as the main page's RaceManage and the editor's test flight hand it over: logged in, the
     /// practice setting, plane and property grade in StreamingAssets, the simulation flags; then StartMenu2D.</summary>
-    static GameRun Contest(string task, string track, string mode = "普通", int twice = 0, string task2 = "-")
+    static GameRun Contest(string task, string track, string mode = "普通", int twice = 0, string task2 = "-", string track2 = "")
     {
         var game = new GameRun();
         var login = JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(
@@ -58,7 +58,7 @@ public class RaceTests : IDisposable
         StaticHolder.realName = "张飞行";
         StaticHolder._PlaneData = Plane();
         NetworkManager.isContest = true;
-        var setting = new PracticeSettings { mode = mode, flyMode = mode, task = task, trackName = track, account = "pilot0001", task2 = task2, trackFlyTwice = twice, time = 600 };
+        var setting = new PracticeSettings { mode = mode, flyMode = mode, task = task, trackName = track, account = "pilot0001", task2 = task2, trackName2 = track2, flyMode2 = mode, trackFlyTwice = twice, time = 600 };
         StaticHolder.FlyTwiceThisTime = twice == 1;
         StaticHolder.TotalDriveCount = task2 == "-" ? 1 : 2;
         StaticHolder.CurrentDriveIndex = 1;
@@ -199,5 +199,52 @@ public class RaceTests : IDisposable
         text = game.Run("click CloseRule", "click StartButton", "wait 6");
         AssertScene(game, "Stunt2");
         Assert.Equal(2, Information.mode);
+    }
+
+    /// <summary>Starts the race from the menu, passes the 10 rings (the first `off` metres off centre), waits for the score screen.</summary>
+    static string FlyRings(GameRun game, float off)
+    {
+        game.Run("click StartButton", "wait 6", "key Space", "wait 0.5");
+        for (int i = 0; i < 10; i++) ThroughRing(game, new Vector3(0, i == 0 ? off + 0.75f : 0, 0));
+        return game.Run("wait 8", "show");
+    }
+
+    [Fact]
+    public void ContestFlownTwiceUploadsTheBetterRun()
+    {
+        using var game = Contest("极限钻圈", "E-RD01-雪山", twice: 1);
+        var text = FlyRings(game, 20);                        // 98 points
+        Assert.Contains("SubmitGrade | Button \"再飞一次\"", text);
+        game.Run("click SubmitGrade", "wait 6");
+        AssertScene(game, "StartMenu2D");
+        Assert.Equal(2, StaticHolder.CurrentDriveIndex);
+        text = FlyRings(game, 60);                           // 94 points
+        Assert.Contains("SubmitGrade | Button \"提交完成\"", text);
+        text = game.Run("click SubmitGrade", "wait 1", "show");
+        Assert.Contains("RecordPanel/ScoreFirst | Text \"98.00\"", text);
+        Assert.Contains("RecordPanel/ScoreSecond | Text \"94.00\"", text);
+        var grade = server.Get("/test/grades");
+        Assert.Contains("\"pilotTotalScore\":\"98.00\"", grade);
+        Assert.Contains("\"trackFlyTwice\":1", grade);
+    }
+
+    [Fact]
+    public void ContestSecondFlightIsTheDualTask()
+    {
+        using var game = Contest("极限钻圈", "E-RD01-雪山", task2: "双重任务", track2: "E-DT01-荒漠");
+        FlyRings(game, 0);
+        game.Run("click SubmitGrade", "wait 6");
+        AssertScene(game, "StartMenu2D");
+        var text = game.Run("click StartButton", "wait 6", "key Space", "wait 1.2");
+        AssertScene(game, "ShaMo");
+        for (int i = 0; i < 10; i++) Answer(game, i < 2);
+        game.Run("wait 8");
+        AssertScene(game, "DualTaskScoreDisplay2D");
+        game.Run("click SubmitGrade", "wait 6");
+        AssertScene(game, "MainPage");
+        var grade = server.Get("/test/grades");
+        Assert.Contains("\"pilotTotalScore\":\"100.00\"", grade);
+        Assert.Contains("\"task2\":\"双重任务\"", grade);
+        Assert.Contains("\"pilotTotalScore2\":\"80.00\"", grade);
     }
 }
