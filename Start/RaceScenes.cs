@@ -456,7 +456,7 @@ public static partial class Scenes
     {
         var hud = new RaceHud { canvas = Ui.Canvas(null, "Canvas2D") };
         var c = hud.canvas.transform;
-        loading = Loading(manager, c);
+        loading = Loading(manager, Ui.Canvas(null, "LoadingCanvas").transform);
         hud.anyKey = Ui.Panel(c, "AnyKey");
         Ui.Label(hud.anyKey.transform, "AnyKeyText", "按任意键开始");
         hud.countdown = Ui.Label(c, "Countdown", "");

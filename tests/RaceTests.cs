@@ -247,4 +247,60 @@ public class RaceTests : IDisposable
         Assert.Contains("\"task2\":\"双重任务\"", grade);
         Assert.Contains("\"pilotTotalScore2\":\"80.00\"", grade);
     }
+
+    [Fact]
+    public void RingRulesFarRingTimeOutAndCrash()
+    {
+        using var game = FromEditorDrive();
+        game.Run("click StartButton", "wait 6", "key Space", "wait 0.5");
+        ThroughRing(game, new Vector3(0, 101, 0));            // more than 100 m from the centre: not passed
+        Assert.Equal(0, ThroughRingManage.PerPointList.Count);
+        ThroughRing(game, Vector3.zero);
+        ThroughRingManage.FlightTime = 299.9f;                 // five minutes are up
+        var text = game.Run("wait 0.2", "show");
+        Assert.Contains("失败,飞行时间超过5分钟", text);
+        game.Run("wait 8");
+        AssertScene(game, "RingScoreDisplay2D");
+        Assert.Contains("挑战失败", game.Output);
+
+        game.Run("click BackToEditor", "wait 6");            // back the way the driver came: the editor
+        AssertScene(game, "EditPlane");
+        Assert.True(StaticHolder.isBackToEditor);
+    }
+
+    [Fact]
+    public void StuntRulesWrongWayGroundCrashAndBackToTheMenu()
+    {
+        using var game = FromEditorDrive();
+        game.Run("choose TaskDropdown 1", "click StartButton", "wait 6", "key Space", "wait 0.5");
+        ThroughGate(game, "1", Vector3.zero, 180);             // flown the wrong way: no pass
+        Assert.Equal(0, FindStunt()._trackIndex);
+        ThroughGate(game, "1", Vector3.zero);
+        Assert.Equal(1, FindStunt()._trackIndex);
+        var text = game.Run("contact 机身 PillarCore2", "wait 0.2", "show");   // into the column itself
+        Assert.Contains("飞机已经坠毁", text);
+        game.Run("wait 8");
+        AssertScene(game, "StuntScoreDisplay2D");
+        text = game.Run("show");
+        Assert.Contains("FailTime | Text \"03:20.00\"", text);
+
+        using var again = FromEditorDrive();
+        again.Run("choose TaskDropdown 1", "click StartButton", "wait 6", "key Space", "wait 0.5");
+        again.Run("axis MainMenu 1");                          // the controller's menu button: back, with the loading bar
+        text = again.Run(Enumerable.Repeat("axis Roll 0", 40).Append("show").ToArray());
+        Assert.Matches("LoadingText \\| Text \"[1-9][0-9]?%\"", text);
+        again.Run("wait 5");
+        AssertScene(again, "SelectMenu2D");
+    }
+
+    static StuntRace FindStunt() => GameObject.Find("RaceManage").GetComponent<StuntRace>();
+
+    [Fact]
+    public void ContestHandOverWithAnUnknownTrackStaysOnTheMenu()
+    {
+        using var game = Contest("穿越气柱", "E-AD99-月球");
+        var text = game.Run("show");
+        Assert.Contains("在难度列表中找不到 trackName: E-AD99-月球", game.Output);
+        Assert.Contains("TaskName | Text \"穿越气柱\"", text);
+    }
 }
