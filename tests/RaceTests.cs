@@ -302,5 +302,19 @@ public class RaceTests : IDisposable
         var text = game.Run("show");
         Assert.Contains("在难度列表中找不到 trackName: E-AD99-月球", game.Output);
         Assert.Contains("TaskName | Text \"穿越气柱\"", text);
+        game.Run("click BackButton", "wait 6");
+        AssertScene(game, "MainPage");
+    }
+
+    [Fact]
+    public void DualTaskGroundCrashEndsTheRace()
+    {
+        using var game = FromEditorDrive();
+        game.Run("choose TaskDropdown 2", "click StartButton", "wait 6", "key Space", "wait 1.2");
+        Answer(game, false);
+        var text = game.Run("contact 机身 Ground", "wait 8", "show");
+        AssertScene(game, "DualTaskScoreDisplay2D");
+        Assert.Contains("挑战失败", game.Output);
+        Assert.Contains("Score | Text \"10.00\"", text);
     }
 }
