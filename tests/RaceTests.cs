@@ -252,10 +252,14 @@ public class RaceTests : IDisposable
     public void RingRulesFarRingTimeOutAndCrash()
     {
         using var game = FromEditorDrive();
-        game.Run("click StartButton", "wait 6", "key Space", "wait 0.5");
+        Assert.DoesNotContain("LoseSpeed", game.Run("click StartButton", "wait 6", "key Space", "wait 0.5", "show"));   // on the runway: no stall
         ThroughRing(game, new Vector3(0, 101, 0));            // more than 100 m from the centre: not passed
         Assert.Equal(0, ThroughRingManage.PerPointList.Count);
         ThroughRing(game, Vector3.zero);
+        var plane = GameObject.Find("Aircraft");               // slow and nose high up in the air: the wings stall
+        plane.transform.rotation = Quaternion.Euler(-40, 0, 0);
+        plane.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 20);
+        Assert.Contains("LoseSpeedPanel/LoseSpeed | Text \"失速\"", game.Run("wait 0.1", "show"));
         ThroughRingManage.FlightTime = 299.9f;                 // five minutes are up
         var text = game.Run("wait 0.2", "show");
         Assert.Contains("失败,飞行时间超过5分钟", text);
