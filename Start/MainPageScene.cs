@@ -74,6 +74,7 @@ public static partial class Scenes
         Ui.Button(page.raceCanvas.transform, "BackFromRaceButton", "返回", page.BackFromRaceCanvas);
         page.newRaceContestCanvas = Ui.Panel(root.transform, "NewRaceContestCanvas", false);
         page.raceManage = page.newRaceContestCanvas.AddComponent<RaceManage>();
+        RaceContestCanvas(page.raceManage);
 
         // base/advanced choice page shown by UISwitcher_MainPage (the server product's canvas is named 飞机智造)
         var choice = Ui.Canvas(null, StaticHolder.projectEnum == ProjectEnum.Server ? "飞机智造" : "飞机智造Pro");

@@ -354,6 +354,46 @@ public static partial class Scenes
         Ui.Button(c.root, "Signout", "退出", s.OnClickQuit);
     }
 
+    /// <summary>The main page's contest canvas (RaceManage): its menu, the grade records and the practice settings lists
+    /// with their row prefabs, the record detail, the delete prompt.</summary>
+    public static void RaceContestCanvas(RaceManage rm)
+    {
+        var c = rm.transform;
+        rm.mainUI = Ui.Panel(c, "RaceMainUI");
+        var m = rm.mainUI.transform;
+        rm.userNameText = Ui.Label(m, "RaceUserName", "");
+        rm.practiceBt = Ui.Button(m, "PracticeButton", "模拟训练");
+        rm.recordBt = Ui.Button(m, "RecordButton", "成绩记录");
+        rm.txt_versionCode = Ui.Panel(m, "VersionCode").AddComponent<TMPro.TextMeshProUGUI>();
+        rm.recordPanel = Ui.Panel(c, "RecordPanel", false);
+        var r = rm.recordPanel.transform;
+        rm.recordContent = Ui.Panel(r, "RecordContent");
+        rm.recordPageText = Ui.Label(r, "RecordPage", "");
+        rm.recordLeftArrow = Ui.Button(r, "RecordLeft", "上一页");
+        rm.recordRightArrow = Ui.Button(r, "RecordRight", "下一页");
+        rm.recordReturnBt = Ui.Button(r, "RecordReturn", "返回");
+        rm.detailRecordPanel = Ui.Panel(c, "DetailRecordPanel", false);
+        rm.detailRecordPanel.AddComponent<GradeDetailInformation>();
+        rm.detailRecordReturnBt = Ui.Button(rm.detailRecordPanel.transform, "DetailReturn", "返回");
+        rm.practicePanel = Ui.Panel(c, "PracticePanel", false);
+        var p = rm.practicePanel.transform;
+        rm.practiceContent = Ui.Panel(p, "PracticeContent");
+        rm.pageText = Ui.Label(p, "PracticePage", "");
+        rm.leftArrow = Ui.Button(p, "PracticeLeft", "上一页");
+        rm.rightArrow = Ui.Button(p, "PracticeRight", "下一页");
+        rm.addPracticeBt = Ui.Button(p, "AddPractice", "新建训练");
+        rm.practiceReturnBt = Ui.Button(p, "PracticeReturn", "返回");
+        rm.deletePrompt = Ui.Panel(c, "DeletePrompt", false);
+        rm.deletePromptText = Ui.Label(rm.deletePrompt.transform, "DeletePromptText", "");
+        rm.deleteSureButton = Ui.Button(rm.deletePrompt.transform, "DeleteSure", "确定");
+        var prefabs = Ui.Panel(c, "Prefabs", false).transform;
+        rm.recordModulePrefab = Ui.Panel(prefabs, "GradeRow");
+        rm.recordModulePrefab.AddComponent<GradeInformation>();
+        rm.modulePrefab = Ui.Panel(prefabs, "SettingRow");
+        rm.modulePrefab.AddComponent<ModuleInformation>();
+        foreach (var mode in new[] { "普通", "中等", "困难" }) rm.modeImageSpriteList.Add(Art(mode, 64, 64));
+    }
+
     // ------------------------------------------------------------------ parts
 
     /// <summary>The plane of a race scene: "Aircrafts"/"Aircraft" with its rigid body, flight model, controls, crash probes

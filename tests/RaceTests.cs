@@ -321,4 +321,39 @@ public class RaceTests : IDisposable
         Assert.Contains("挑战失败", game.Output);
         Assert.Contains("Score | Text \"10.00\"", text);
     }
+
+    /// <summary>A row the account keeps on the server (a grade or a practice setting), posted with its own login.</summary>
+    static void Keep(string path, object row)
+    {
+        var login = JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(
+            server.Post("/dev-api/professional/login", "{\"username\":\"pilot0001\",\"password\":\"secret123\"}"));
+        var post = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, server.Url + "/dev-api" + path)
+        { Content = new System.Net.Http.StringContent(JsonUtility.ToJson(row), System.Text.Encoding.UTF8, "application/json") };
+        post.Headers.TryAddWithoutValidation("Authorization", login["token"].ToString());
+        server.Http.SendAsync(post).Wait();
+    }
+    const string MainPage = "type Account pilot0001\ntype Password secret123\nclick EditorLoginButton\nwait 1\nclick RaceButton\n";
+
+    [Fact]
+    public void MainPageGradeRecords()
+    {
+        Keep("/system/grade", new AircraftGrade { date = "2026/12/10", mode = "普通", flyMode = "普通", task = "极限钻圈", trackName = "E-RD01-雪山", pilotTotalTime = "65.20", pilotTotalScore = "98.00", propertyTotalScore = "80.00", trialFlightTime = "30.00" });
+        var text = GameProcess.Run(MainPage + "click RecordButton\nwait 0.5\nshow\nclick deleteButton\nclick DeleteSure\nwait 0.5\nshow\n");
+        Assert.Contains("GradeRow(Clone)/trackNameText | Text \"E-RD01-雪山\"", text);
+        Assert.Contains("GradeRow(Clone)/totalScore | Text \"178.00\"", text);     // design 80 + flight 98
+        Assert.Contains("POST /dev-api/system/grade/del -> 200", server.Console);
+        Assert.Equal("[]", server.Get("/test/grades"));
+    }
+
+    [Fact]
+    public void MainPagePracticeSettingStartsTheContest()
+    {
+        Keep("/system/settings", new PracticeSettings { mode = "普通", flyMode = "中等", task = "穿越气柱", trackName = "M-AD01-香港", time = 600, task2 = "-", flyMode2 = "-", trackName2 = "-" });
+        var text = GameProcess.Run(MainPage + "click PracticeButton\nwait 0.2\nshow\nclick startButton\nwait 0.5\nshow\n");
+        Assert.Contains("SettingRow(Clone)/trackNameText | Text \"M-AD01-香港\"", text);
+        Assert.Contains("scene: EditPlane", text);                  // on to the editor: the contest's plane
+        string handOver = Path.Combine(GameProcess.StreamingAssets, HandOver[0]);
+        Assert.Contains("\"trackName\":\"M-AD01-香港\"", File.ReadAllText(handOver));
+        File.Delete(handOver);
+    }
 }
