@@ -92,8 +92,13 @@ public class RaceTests : IDisposable
         ThroughRing(game, new Vector3(30, 0, 0));
         for (int i = 2; i < 10; i++) ThroughRing(game, Vector3.zero);
         text = game.Run("wait 8", "show");
-        File.WriteAllText("/tmp/wt10-data/out3.txt", game.Output);
         AssertScene(game, "RingScoreDisplay2D");
+        Assert.Contains("EasyImage/Point/Point2 | Text \"7.08\"", text);    // 29.25 m off centre: (5 - 29.25 x 0.05) x 2
+        Assert.Contains("Score | Text \"97.08\"", text);
+        Assert.DoesNotContain("SubmitGrade", text);                           // free practice: nothing to upload
+        text = game.Run("click Restart", "wait 6", "key Space", "wait 0.5", "show");   // fly again
+        Assert.Contains("钻圈进度:0/10", text);
+        Assert.Empty(ThroughRingManage.PerPointList);
     }
 
     [Fact]
@@ -107,10 +112,8 @@ public class RaceTests : IDisposable
         for (int i = 0; i < 10; i++) ThroughRing(game, new Vector3(0, i == 0 ? 20.75f : 0, 0));
         text = game.Run("wait 8", "show");
         AssertScene(game, "RingScoreDisplay2D");
-        File.WriteAllText("/tmp/wt10-data/out4.txt", game.Output + server.Console);
         Assert.Contains("Score | Text \"98.00\"", text);
         game.Run("click SubmitGrade", "wait 6");
-        File.WriteAllText("/tmp/wt10-data/out4.txt", game.Output + server.Console);
         AssertScene(game, "MainPage");
         var grade = server.Get("/test/grades");
         Assert.Contains("\"pilotTotalScore\":\"98.00\"", grade);
@@ -138,7 +141,6 @@ public class RaceTests : IDisposable
         AssertScene(game, "ShaMo");
         for (int i = 0; i < 10; i++) Answer(game, i == 3);
         var text = game.Run("wait 8", "show");
-        File.WriteAllText("/tmp/wt10-data/out5.txt", game.Output);
         AssertScene(game, "DualTaskScoreDisplay2D");
         Assert.Contains("Score | Text \"90.00\"", text);
         Assert.Contains("QuestionPoint4 | Text \"0.00\"", text);
@@ -171,7 +173,6 @@ public class RaceTests : IDisposable
         foreach (var (g, c) in new[] { ("5", ""), ("4Quarter", "/collider2"), ("4Quarter", "/collider4"), ("3", ""), ("2", ""), ("1", "") })
             ThroughGate(game, g, Vector3.zero, 180, 0, "collider" + c);
         var text = game.Run("wait 8", "show");
-        File.WriteAllText("/tmp/wt10-data/out6.txt", game.Output);
         AssertScene(game, "StuntScoreDisplay2D");
         Assert.Contains("Title | Text \"得分:73.00\"", text);
         Assert.Contains("PunishTime | Text \"00:10.00\"", text);
@@ -190,7 +191,6 @@ public class RaceTests : IDisposable
         StaticHolder.UUID = JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(server.Get("/test/accounts/pilot0001"))["uuId"].ToString();
         SceneManager.LoadScene(SceneEnum.SelectMenu2D);
         var text = game.Run("wait 1", "wait 0.5", "click SelectAircraftButton", "click Slot1/Item", "show");
-        File.WriteAllText("/tmp/wt10-data/out7.txt", game.Output + server.Console);
         Assert.Contains("Slot1/Item | Button \"坏飞机\"", text);
         Assert.Equal(1, SelectMenuManage.slotIndex);          // the broken plane (no body) is skipped
         text = game.Run("click SureButton", "choose ModeDropdown 2", "choose TaskDropdown 1", "click RuleButton", "show");
