@@ -12,7 +12,7 @@ using Xunit;
 public class RaceTests : IDisposable
 {
     static ServerFixture server;
-    static readonly string[] HandOver = { "currentPracticeSetting.json", "currentAircraft.json", "aircraftGrade.json" };
+    static readonly string[] HandOver = { "currentPracticeSetting.json", "currentAircraft.json", "aircraftGrade.json", "uuId.json" };
     public RaceTests(ServerFixture fixture)
     {
         server = fixture;
@@ -54,7 +54,6 @@ public class RaceTests : IDisposable
         var game = new GameRun();
         var login = JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(
             server.Post("/dev-api/professional/login", "{\"username\":\"pilot0001\",\"password\":\"secret123\"}"));
-        StaticHolder.token = login["token"].ToString();
         StaticHolder.realName = "张飞行";
         StaticHolder._PlaneData = Plane();
         NetworkManager.isContest = true;
@@ -65,6 +64,7 @@ public class RaceTests : IDisposable
         string dir = Application.streamingAssetsPath;
         File.WriteAllText(Path.Combine(dir, HandOver[0]), JsonUtility.ToJson(setting));
         File.WriteAllText(Path.Combine(dir, HandOver[1]), JsonConvert.SerializeObject(Plane(), new UnityTypeConverter()));
+        File.WriteAllText(Path.Combine(dir, HandOver[3]), JsonUtility.ToJson(new UUID1 { username = "pilot0001", token = login["token"].ToString() }));
         File.WriteAllText(Path.Combine(dir, HandOver[2]), JsonConvert.SerializeObject(new AircraftGrade { account = "pilot0001", mode = mode, flyMode = mode, propertyTotalScore = "80.00", trialFlightTime = "30.00" }));
         SceneManager.LoadScene(SceneEnum.StartMenu2D);
         game.Run("wait 0.5");
@@ -188,11 +188,13 @@ public class RaceTests : IDisposable
         var login = JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(
             server.Post("/dev-api/professional/login", "{\"username\":\"pilot0001\",\"password\":\"secret123\"}"));
         StaticHolder.token = login["token"].ToString();
+        StaticHolder.version = 1;                               // the personal edition's hangar and paint server
         StaticHolder.UUID = JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(server.Get("/test/accounts/pilot0001"))["uuId"].ToString();
         SceneManager.LoadScene(SceneEnum.SelectMenu2D);
         var text = game.Run("wait 1", "wait 0.5", "click SelectAircraftButton", "click Slot1/Item", "show");
         Assert.Contains("Slot1/Item | Button \"坏飞机\"", text);
         Assert.Equal(1, SelectMenuManage.slotIndex);          // the broken plane (no body) is skipped
+        Assert.Contains("GET /dev-api -> 404 (studio.example)", server.Console);   // paint textures of a personal plane
         text = game.Run("click SureButton", "choose ModeDropdown 2", "choose TaskDropdown 1", "click RuleButton", "show");
         Assert.Contains("穿越气柱规则", text);
         Assert.DoesNotContain("极限钻圈规则", text);
