@@ -176,6 +176,10 @@ public class RaceTests : IDisposable
         AssertScene(game, "StuntScoreDisplay2D");
         Assert.Contains("Title | Text \"得分:73.00\"", text);
         Assert.Contains("PunishTime | Text \"00:10.00\"", text);
+        Assert.Contains("GatePoint3 | Text \"5\"", text);
+        Assert.Contains("GatePoint4 | Text \"8\"", text);          // the quarter gate's own bank penalty
+        game.Run("click Restart", "wait 6");                    // fly again: the same course
+        AssertScene(game, "Stunt22D");
     }
 
     [Fact]
@@ -357,5 +361,22 @@ public class RaceTests : IDisposable
         string handOver = Path.Combine(GameProcess.StreamingAssets, HandOver[0]);
         Assert.Contains("\"trackName\":\"M-AD01-香港\"", File.ReadAllText(handOver));
         File.Delete(handOver);
+    }
+
+    [Fact]
+    public void ContestDualTaskFlownTwice()
+    {
+        using var game = Contest("双重任务", "E-DT01-荒漠", twice: 1);
+        for (int run = 0; run < 2; run++)
+        {
+            game.Run("click StartButton", "wait 6", "key Space", "wait 1.2");
+            AssertScene(game, "ShaMo");
+            for (int i = 0; i < 10; i++) Answer(game, i < run + 1);
+            game.Run("wait 8", "click SubmitGrade", "wait 6");
+        }
+        var grade = server.Get("/test/grades");
+        Assert.Contains("\"pilotTotalScore\":\"80.00\"", grade);     // the second run's own score
+        Assert.Contains("\"task\":\"双重任务\"", grade);
+        Assert.Contains("\"trackFlyTwice\":1", grade);
     }
 }
