@@ -1,5 +1,4 @@
-// Set-ups of the 2D races: StartMenu2D, SelectMenu2D, the race maps and the score screens.
-using System;
+// Set-ups of the 2D races: StartMenu2D, SelectMenu2D, the race maps, the score screens, and the main page's contest canvas.
 using System.Collections.Generic;
 using RuntimeHandle;
 using UnityEngine;
