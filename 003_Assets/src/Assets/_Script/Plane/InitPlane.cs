@@ -318,7 +318,7 @@ public class InitPlane : MonoBehaviour
     public IEnumerator DelayCoroutine()
     {
 
-        if (PlaneDataManager.Instance != null)
+        if (PlaneDataManager.Instance != null && string.IsNullOrEmpty(planeDataJson))
         {
             _PlaneData = PlaneDataManager.Instance._PlaneData;
         }
@@ -349,7 +349,7 @@ public class InitPlane : MonoBehaviour
     }
     public void InitPlane1()
     {
-        if (PlaneDataManager.Instance != null)
+        if (PlaneDataManager.Instance != null && string.IsNullOrEmpty(planeDataJson))
         {
             _PlaneData = PlaneDataManager.Instance._PlaneData;
         }
@@ -363,7 +363,7 @@ public class InitPlane : MonoBehaviour
             if (!StaticHolder.IsInSimulation && !StaticHolder.isEditorToFly && !StaticHolder.isFromHanger && !StaticHolder.isFromNewHanger)
             {
                 string serverpath = "";
-                if (UIManage.clientType == 1)
+                if (SelectMenuManage.clientType == 1)
                 {
                     serverpath = "https://studio.example/dev-api";
                 }
