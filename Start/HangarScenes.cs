@@ -1,15 +1,230 @@
 // Set-ups of the cloud hangar MyHanger, the local hangar MyLocalHanger and the wind-tunnel menu PlaneTestMenu.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    static void MyHanger()
+    static void MyHanger() => Hangar();
+    // the same scene: MyHangerScript reads the local folders when PlaneDataManager.isFromnNewHanger is set
+    static void MyLocalHanger() => Hangar();
+
+    static readonly string[] ProtoNames = { "CJ-6", "P51", "BF109", "Huixing" };
+    static readonly string[] ArchiveLabels = { "机师姓名", "建档日期", "总翼展", "翼弦", "展弦比", "机翼面积", "长", "宽", "高", "质量", "尾翼横向面积", "垂直尾翼面积", "飞机名称" };
+
+    /// <summary>MyHangerScript on "MainScript" (NetworkManager finds it by that name) with its plane strip, the four
+    /// part prototypes it shows a plane with, the parameter panel, the delete dialogs and the archive card.</summary>
+    static void Hangar()
     {
+        var camGo = new GameObject("Main Camera");
+        camGo.tag = "MainCamera";
+        camGo.AddComponent<Camera>();
+        camGo.transform.position = new Vector3(0, 1, -20);
+
+        var main = Ui.Canvas(null, "MainScript");
+        var m = main.transform;
+        var h = main.AddComponent<MyHangerScript>();
+        main.AddComponent<HangerObjClick>();
+        h.username = Ui.Label(m, "UserName", "");
+        h.planename = Ui.Label(m, "PlaneName", "");
+        h.LeftButton = Ui.Button(m, "LeftButton", "<");
+        h.RightButton = Ui.Button(m, "RightButton", ">");
+        h.itemsParent = Ui.Panel(m, "Items").transform;
+        var item = Ui.Panel(m, "ItemTemplate", false);
+        Ui.Label(item.transform, "name", "");
+        Ui.Label(item.transform, "number", "");
+        Ui.Toggle(item.transform, "Toggle", "导入");
+        Ui.Panel(item.transform, "corrcet", false);
+        Ui.Button(item.transform, "remove", "删除");
+        item.AddComponent<RawImage>();
+        item.AddComponent<Button>();
+        item.AddComponent<ItemID>();
+        h.itemPrefab = item;
+
+        h.dpdn = Ui.Panel(m, "ThrustDropdown").AddComponent<Dropdown>();
+        h.dpdn.captionText = Ui.Label(h.dpdn.transform, "Label", "");
+        h.dpdn.AddOptions(new List<string> { "3000N", "5000N", "6000N", "7000N", "8000N", "10000N", "12000N", "15000N" });
+        h.FinishButton = Ui.Button(m, "FinishButton", "试飞");
+        h.EditorButton = Ui.Button(m, "EditorButton", "继续创作");
+        h.ExportButton = Ui.Button(m, "ExportButton", "导出");
+        h.BackButton = Ui.Button(m, "BackButton", "返回");
+        h.ManageHangerButton = Ui.Button(m, "ManageHangerButton", "管理机库");
+        h.ClearHangerButton = Ui.Button(m, "ClearHangerButton", "清空机库");
+        h.ClearHangerButton.gameObject.SetActive(false);
+        main.AddComponent<MyHangerScriptAdd>().DriveBtn = Ui.Button(m, "DriveButton", "驾驶");
+        h.HelpButton = Ui.Button(m, "HelpButton", "帮助");
+        var help = Ui.Panel(m, "HelpPanel", false);
+        Ui.Label(help.transform, "Text", "点击飞机部件查看参数，点击空白处查看整机参数");
+        h.CloseHelpButton = Ui.Button(help.transform, "CloseHelpButton", "关闭");
+        h.ClearAllPlanePanel = Dialog(m, "ClearAllPlanePanel", "确定清空机库中的所有飞机？");
+        h.ClearOnePlanePanel = Dialog(m, "ClearOnePlanePanel", "确定删除这架飞机？");
+        h.ParameterPanel = Ui.Panel(m, "ParameterPanel");
+        foreach (var n in new[] { "sca", "weight", "pole", "thrust" }) Ui.Label(h.ParameterPanel.transform, n, "");
+
+        // the archive card (rendered views and the 13 archive texts), its popup and the QR code
+        h.RenderCanvas = Ui.Panel(m, "RenderCanvas", false);
+        var card = h.RenderCanvas.transform;
+        foreach (var l in ArchiveLabels) h.aircraftInfoTextList.Add(Ui.Label(card, l, ""));
+        h.shotCameras = new Camera[3];
+        h.rawImages = new RawImage[3];
+        for (int i = 0; i < 3; i++)
+        {
+            var shot = new GameObject("ShotCamera" + i);
+            shot.transform.position = new Vector3(i * 6 - 6, 3, -15);
+            h.shotCameras[i] = shot.AddComponent<Camera>();
+            h.rawImages[i] = Ui.Panel(card, "View" + i).AddComponent<RawImage>();
+        }
+        h.uiCamera = new GameObject("UICamera").AddComponent<Camera>();
+        h.airInfoButton = Ui.Button(m, "AirInfoButton", "飞机档案");
+        h.airInfoButton.gameObject.SetActive(false);
+        h.airInfoSureObj = Ui.Panel(m, "AirInfoPanel", false);
+        var a = h.airInfoSureObj.transform;
+        h.userNameInputField = Ui.Field(a, "UserNameInput");
+        h.airNameInputField = Ui.Field(a, "AirNameInput");
+        h.airInfoSureButton = Ui.Button(a, "AirInfoSureButton", "确认");
+        h.zxingObj = Ui.Panel(m, "QRCode", false);
+        h.zxingObj.AddComponent<RawImage>();
+        h.zxingObj.AddComponent<BarcodeCam>();
+        h.AiButton = Ui.Button(m, "AiButton", "AI助手");
+        ShareUi(main, h);
+
+        // the part prototypes (CJ-6, P51, BF109, Huixing) and the print copy of the plane
+        var planes = new GameObject("Planes").transform;
+        var print = new GameObject("PrintPlane");
+        print.transform.SetParent(planes, false);
+        h.printObj = print;
+        h.planeProtoTypes = new List<PlaneProtoType>();
+        for (int i = 0; i < ProtoNames.Length; i++)
+        {
+            h.planeProtoTypes.Add(Prototype(planes, ProtoNames[i], 1f + 0.25f * i));
+            var p = new GameObject(ProtoNames[i]).transform;
+            p.SetParent(print.transform, false);
+            for (int j = 0; j < 6; j++) Solid(p, "Print" + j, Vector3.one).gameObject.SetActive(false);
+        }
+        h.TexturesList = new List<Texture2D> { null, null, null, null };
+        for (int i = 0; i < 4; i++) h.BaseTexturesList.Add(new Texture2D(64, 64) { name = "color0" + (i + 1) });
     }
-    static void MyLocalHanger()
+
+    /// <summary>The share service with the custom UI its Inspector holds: the two entry buttons in the archive popup,
+    /// the post editor, the QR page, the tips box and the password check before binding WeChat.</summary>
+    static void ShareUi(GameObject main, MyHangerScript h)
     {
+        var m = main.transform;
+        var s = main.AddComponent<AircraftArchiveShareService>();
+        h.shareService = s;
+        s.uiMomentsEntryButton = Ui.Button(h.airInfoSureObj.transform, "ShareToMomentsButton", "分享到朋友圈");
+        s.uiShareEntryButton = Ui.Button(h.airInfoSureObj.transform, "ShareToCommunityButton", "分享到社区");
+
+        s.uiSharePanel = Ui.Panel(m, "ShareToCommunityPanel", false);
+        var p = s.uiSharePanel.transform;
+        s.uiShareTitleText = Ui.Label(p, "ShareTitle", "分享到社区");
+        s.uiTitleLabelText = Ui.Label(p, "TitleLabel", "帖子标题");
+        s.uiTitleInput = Ui.Field(p, "TitleInput");
+        s.uiIntroLabelText = Ui.Label(p, "IntroLabel", "飞机介绍");
+        s.uiIntroInput = Ui.Field(p, "IntroInput");
+        s.uiThumbRoot = Ui.Panel(p, "ThumbRoot");
+        s.uiThumbTitleText = Ui.Label(p, "ThumbTitle", "");
+        s.uiThumbHintText = Ui.Label(p, "ThumbHint", "");
+        s.uiStatusText = Ui.Label(p, "ShareStatus", "");
+        s.uiPublishButton = Ui.Button(p, "PublishButton", "发布到社区");
+        s.uiCancelButton = Ui.Button(p, "ShareCancelButton", "取消");
+
+        s.uiMomentsPanel = Ui.Panel(m, "ShareToMomentsPanel", false);
+        p = s.uiMomentsPanel.transform;
+        s.uiMomentsTitleText = Ui.Label(p, "MomentsTitle", "分享到朋友圈");
+        s.uiMomentsQrBackdrop = (RectTransform)Ui.Panel(p, "QrBackdrop").transform;
+        s.uiMomentsQrImage = Ui.Panel(p, "QrImage").AddComponent<RawImage>();
+        s.uiMomentsHintTexts = new[] { Ui.Label(p, "Hint1", ""), Ui.Label(p, "Hint2", ""), Ui.Label(p, "Hint3", "") };
+        s.uiMomentsTimerText = Ui.Label(p, "MomentsTimer", "");
+        s.uiMomentsStatusText = Ui.Label(p, "MomentsStatus", "");
+        s.uiMomentsRefreshButton = Ui.Button(p, "MomentsRefreshButton", "刷新二维码");
+        s.uiMomentsCloseButton = Ui.Button(p, "MomentsCloseButton", "关闭");
+
+        s.uiTipsPanel = Ui.Panel(m, "ShareTipsPanel", false);
+        s.uiTipsText = Ui.Label(s.uiTipsPanel.transform, "TipsText", "");
+        s.uiTipsOkButton = Ui.Button(s.uiTipsPanel.transform, "TipsOkButton", "知道了");
+
+        // private [SerializeField] fields, as the scene file's serializer sets them
+        var v = Ui.Panel(m, "WechatVerifyPanel", false).transform;
+        Serialized(s, "wechatVerifyPanel", v.gameObject);
+        Ui.Label(v, "Text", "绑定微信前请验证账号密码");
+        Serialized(s, "wechatVerifyUserName", Ui.Field(v, "VerifyUserName"));
+        Serialized(s, "wechatVerifyPassword", Ui.Field(v, "VerifyPassword", null, InputField.ContentType.Password));
+        Serialized(s, "wechatVerifyStatusText", Ui.Label(v, "VerifyStatus", ""));
+        Serialized(s, "wechatVerifyConfirmButton", Ui.Button(v, "VerifyConfirmButton", "验证并绑定微信"));
+        Serialized(s, "wechatVerifyCancelButton", Ui.Button(v, "VerifyCancelButton", "取消"));
     }
+
+    static void Serialized(object c, string field, object value) =>
+        c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(c, value);
+
+    static GameObject Dialog(Transform parent, string name, string prompt)
+    {
+        var d = Ui.Panel(parent, name, false);
+        Ui.Label(d.transform, "Text", prompt);
+        Ui.Button(d.transform, "OKButton", "确定");
+        Ui.Button(d.transform, "CancelButton", "取消");
+        return d;
+    }
+
+    /// <summary>One plane type: body, wings (with the span marks Left/Right and their section mesh), tails, the
+    /// landing gear poles and wheels, each part clickable (collider, outline) and with its size in its mesh bounds.</summary>
+    static PlaneProtoType Prototype(Transform parent, string name, float f)
+    {
+        var root = new GameObject(name).transform;
+        root.SetParent(parent, false);
+        var gear = new Dictionary<string, Transform>();
+        foreach (var g in new[] { "起落架_前", "起落架_左", "起落架_右", "前轮", "左轮", "右轮" })
+            (gear[g] = Solid(root, g, new Vector3(0.1f, 1f, 0.1f))).gameObject.SetActive(false);
+        var p = new PlaneProtoType { proto_type_name = name, proto_type_root = root };
+        p.PlaneBody = PlanePart(root, "机身", new Vector3(1f, 1.2f, 7f) * f);
+        Leg(p.PlaneBody, gear["起落架_前"], gear["前轮"]);
+        p.LeftWing = Wing(root, "左机翼", "Left", new Vector3(4f, 0.2f, 1.5f) * f, gear["起落架_左"], gear["左轮"]);
+        p.RightWing = Wing(root, "右机翼", "Right", new Vector3(4f, 0.2f, 1.5f) * f, gear["起落架_右"], gear["右轮"]);
+        p.Tail_H_L = Wing(root, "左尾翼", "Edge", new Vector3(1.5f, 0.1f, 0.8f) * f, null, null);
+        p.Tail_H_R = Wing(root, "右尾翼", "Edge", new Vector3(1.5f, 0.1f, 0.8f) * f, null, null);
+        p.Tail_V = PlanePart(root, "垂直尾翼", new Vector3(0.1f, 1.5f, 1f) * f);
+        Solid(p.Tail_V, "Edge", Vector3.one);
+        Solid(p.Tail_V, "Rudder", Vector3.one);
+        p.ThrustObj = Solid(root, "发动机", Vector3.one);
+        foreach (var part in new[] { p.PlaneBody, p.LeftWing, p.RightWing, p.Tail_H_L, p.Tail_H_R, p.Tail_V }) part.gameObject.SetActive(false);
+        return p;
+    }
+
+    static Transform Wing(Transform root, string name, string mark, Vector3 size, Transform pole, Transform wheel)
+    {
+        var w = PlanePart(root, name, size);
+        Solid(w, mark, Vector3.one * 0.1f);
+        Solid(Solid(w, "Section", Vector3.one), "Mesh", size);
+        if (pole != null) Leg(w, pole, wheel);
+        return w;
+    }
+
+    static void Leg(Transform part, Transform pole, Transform wheel)
+    {
+        var c = new GameObject("CubeJ").AddComponent<RuntimeHandle.CheckTouchDistance>();
+        c.transform.SetParent(part, false);
+        c.pole = pole;
+        c.wheel = wheel;
+    }
+
+    static Transform PlanePart(Transform parent, string name, Vector3 size)
+    {
+        var t = Solid(parent, name, size);
+        t.gameObject.AddComponent<BoxCollider>().size = size;
+        t.gameObject.AddComponent<Outline>().enabled = false;
+        return t;
+    }
+
+    static Transform Solid(Transform parent, string name, Vector3 size)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = name, bounds = new Bounds(Vector3.zero, size) };
+        go.AddComponent<MeshRenderer>();
+        return go.transform;
+    }
+
     static void PlaneTestMenu()
     {
     }

@@ -194,7 +194,7 @@ public class PlaneTestMenuManage : MonoBehaviour
     {
         //先重新抓一次，确保进风洞场景前是当前选中的测试名称
         CaptureWindTunnelTestName();
-        SceneLoader.Instance.LoadScene(SceneEnum.TestScene, GetImageIndexBySceneIndex((int)SceneEnum.TestMenu));
+        SceneLoader.Instance.LoadScene(SceneEnum.TestScene, GetImageIndexBySceneIndex(4));
     }
 
 
@@ -208,17 +208,17 @@ public class PlaneTestMenuManage : MonoBehaviour
 
             //标记返回编辑器
             PlaneDataManager.Instance.isBackToEditor = true;
-            SceneLoader.Instance.LoadScene(SceneEnum.EditPlane, GetImageIndexBySceneIndex((int)SceneEnum.EditPlane));
+            SceneLoader.Instance.LoadScene(SceneEnum.EditPlane, GetImageIndexBySceneIndex(2));
         }
         else
         {
             if (PlaneDataManager.Instance.isFromHanger == true)
             {
-                SceneLoader.Instance.LoadScene(SceneEnum.MyHanger, GetImageIndexBySceneIndex((int)SceneEnum.MyHanger));
+                SceneLoader.Instance.LoadScene(SceneEnum.MyHanger, GetImageIndexBySceneIndex(3));
             }
             else if (PlaneDataManager.Instance.isFromnNewHanger == true)
             {
-                SceneLoader.Instance.LoadScene(SceneEnum.MyLocalHanger, GetImageIndexBySceneIndex((int)SceneEnum.MyLocalHanger));
+                SceneLoader.Instance.LoadScene(SceneEnum.MyLocalHanger, GetImageIndexBySceneIndex(5));
             }
 
         }
