@@ -90,6 +90,9 @@ public static partial class Scenes
 
         // the part prototypes (CJ-6, P51, BF109, Huixing) and the print copy of the plane
         var planes = new GameObject("Planes").transform;
+        var floor = new GameObject("Floor");
+        floor.transform.position = new Vector3(30, -1, 0);
+        floor.AddComponent<BoxCollider>().size = new Vector3(40, 0.2f, 100);
         var print = new GameObject("PrintPlane");
         print.transform.SetParent(planes, false);
         h.printObj = print;

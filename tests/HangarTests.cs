@@ -1,0 +1,81 @@
+// The hangars, the wind-tunnel menu and sharing a plane's archive, reached from the main page after the editor login.
+// That login calls the dongle check itself, so each job runs as the README starts the game, in the three seconds of
+// game time before the refusal ends it (GameProcess), against the server stand-in.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[Collection("server")]
+public class HangarTests
+{
+    static ServerFixture server;
+    const string Login = "type Account pilot0001\ntype Password secret123\nclick EditorLoginButton\nwait 0.3\n";
+
+    public HangarTests(ServerFixture fixture)
+    {
+        server = fixture;
+        server.Post("/test/reset", "");
+        server.Post("/test/accounts", "{\"username\":\"pilot0001\",\"password\":\"secret123\",\"phone\":\"13912345678\",\"snCode\":\"1234\"}");
+    }
+
+    static string Part(string x) => "{\"localPosition\":{\"x\":" + x + ",\"y\":0,\"z\":0},\"localRotation\":{\"x\":0,\"y\":0,\"z\":0,\"w\":1},\"localScale\":{\"x\":1,\"y\":1,\"z\":1}}";
+    /// <summary>A plane of prototype type (0 CJ-6 … 3 Huixing) as the editor saves it.</summary>
+    static string PlaneInfo(int type, int weight) =>
+        "{\"moduleIndex\":{\"BodyIndex\":" + type + ",\"LeftWingIndex\":" + type + ",\"RightWingIndex\":" + type + ",\"TailHLIndex\":" + type +
+        ",\"TailHRIndex\":" + type + ",\"TailVIndex\":" + type + "},\"thrustType\":1,\"totalWeight\":" + weight + ",\"PolesWeight\":12.5,\"BodyWeight\":150," +
+        "\"LwingWeight\":40.5,\"RwingWeight\":40.5,\"PlaneBody\":" + Part("0") + ",\"LeftWing\":" + Part("-2.5") + ",\"RightWing\":" + Part("2.5") +
+        ",\"Tail_H_L\":" + Part("-1") + ",\"Tail_H_R\":" + Part("1") + ",\"Tail_V\":" + Part("0") + "}";
+    static byte[] Png(int w, int h) { var t = new Texture2D(w, h); return t.EncodeToPNG(); }
+    static void CloudPlane(int slot, string name, int type, int weight)
+    {
+        server.Http.PostAsync(server.Url + "/test/files/profile/thumb" + slot + ".png", new System.Net.Http.ByteArrayContent(Png(40 + slot, 30))).Wait();
+        server.Post("/test/hangar", "{\"username\":\"pilot0001\",\"slot\":" + slot + ",\"name\":\"" + name + "\",\"chartlet\":\"/profile/thumb" + slot +
+            ".png\",\"planeInfo\":" + PlaneInfo(type, weight) + "}");
+    }
+    static string Run(string commands, string edition = "", string dataDir = null) =>
+        GameProcess.Run(Login + commands, edition == "" ? "" : "--edition " + edition, dataDir);
+    static string After(string text, string mark) => text.Substring(text.LastIndexOf(mark));
+
+    [Theory]
+    [InlineData("", "professional")]
+    [InlineData("PersonalFTD", "personal")]
+    public void CloudHangarListsPlanesWithThumbnails(string edition, string api)
+    {
+        CloudPlane(1, "蓝鹰", 0, 300);
+        CloudPlane(2, "红隼", 1, 420);
+        var text = Run("click MyHangerButton\nwait 0.3\nshow\n", edition);
+        var shown = After(text, "scene: ");
+        Assert.Contains("scene: MyHanger", shown);
+        Assert.Contains("POST /dev-api/" + api + "/service/getHangarByUUID -> 200", server.Console);
+        Assert.Contains("Items/0 | Button \"蓝鹰\"", shown);
+        Assert.Contains("Items/1 | Button \"红隼\"", shown);
+        Assert.Contains("下载了图片：https://editor-api.example/dev-api/profile/thumb1.png", text);
+        Assert.Contains("下载了图片：https://editor-api.example/dev-api/profile/thumb2.png", text);
+        Assert.Contains("PlaneName | Text \"蓝鹰\"", shown);
+        Assert.Contains("weight | Text \"质量   飞机总重 300.00KG\"", shown);
+    }
+
+    // the local hangar lists the planes the main page synced into StreamingAssets/LocalAircraftInfo, in sort.txt's order
+    [Fact]
+    public void LocalHangarListsSyncedPlanesWithThumbnails()
+    {
+        string root = Path.Combine(GameProcess.StreamingAssets, "LocalAircraftInfo");
+        foreach (var (id, number, name) in new[] { (7, 2, "银燕"), (8, 1, "雪鸮") })
+            server.Post("/test/planes", "{\"id\":" + id + ",\"name\":\"" + name + "\",\"number\":" + number + ",\"files\":[" +
+                string.Join(",", Enumerable.Range(0, 5).Select(i => "\"" + Convert.ToBase64String(Png(16 + i, 16)) + "\"")) +
+                "],\"dataText\":" + System.Text.Json.JsonSerializer.Serialize(PlaneInfo(id - 7, 200 + id)) + "}");
+        try
+        {
+            var text = Run("wait 0.3\nclick LocalHangerButton\nwait 0.3\nshow\n");
+            var shown = After(text, "scene: ");
+            Assert.Contains("scene: MyLocalHanger", shown);
+            Assert.Contains("Items/0 | Button \"雪鸮\"", shown);
+            Assert.Contains("Items/1 | Button \"银燕\"", shown);
+            Assert.Contains("weight | Text \"质量   飞机总重 208.00KG\"", shown);
+            Assert.DoesNotContain("加载本地纹理失败", text);
+        }
+        finally { if (Directory.Exists(root)) Directory.Delete(root, true); }
+    }
+}
