@@ -78,4 +78,23 @@ public class HangarTests
         }
         finally { if (Directory.Exists(root)) Directory.Delete(root, true); }
     }
+
+    // H2: a part shows its own size and mass, anything else the plane's totals; another plane its own
+    [Fact]
+    public void InspectPartThenTotalsThenOtherPlane()
+    {
+        CloudPlane(1, "蓝鹰", 0, 300);
+        CloudPlane(2, "红隼", 2, 420);
+        var text = Run("click MyHangerButton\nwait 0.3\nclick CJ-6/左机翼\nshow\nclick Floor\nshow\nwait 0.2\nclick Items/1\nwait 0.1\nshow\n");
+        var shows = text.Split("scene: ").Skip(1).ToArray();
+        Assert.Contains("sca | Text \"尺寸 宽:4.00，高:0.20，长:1.50\"", shows[0]);
+        Assert.Contains("weight | Text \"质量   左机翼 40.50KG\"", shows[0]);
+        Assert.Contains("weight | Text \"质量   飞机总重 300.00KG\"", shows[1]);
+        Assert.Contains("pole | Text \"起落架 12.50KG\"", shows[1]);
+        Assert.Contains("PlaneName | Text \"红隼\"", shows[2]);
+        Assert.Contains("weight | Text \"质量   飞机总重 420.00KG\"", shows[2]);
+        Assert.Contains("sca | Text \"尺寸 宽:13.50，高:4.05，长:10.50\"", shows[2]);
+        Assert.Contains("总翼展 | Text \"13.50m\"", shows[2]);
+        Assert.Contains("展弦比 | Text \"6.75\"", shows[2]);   // span² / wing area
+    }
 }

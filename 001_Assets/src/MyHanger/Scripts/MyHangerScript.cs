@@ -630,7 +630,7 @@ public class MyHangerScript : MonoBehaviour
         float lwSideLength = GetSize(tagLW).x * GetSize(tagLW).z;
         float rwSideLength = GetSize(tagRW).x * GetSize(tagRW).z;
         float dimArea = lwSideLength + rwSideLength;
-        aircraftInfoTextList[4].text = ((dimH * dimH) / dimArea).ToString("0.00");
+        aircraftInfoTextList[4].text = ((dim * dim) / dimArea).ToString("0.00");
         //总机翼面积
         aircraftInfoTextList[5].text = dimArea.ToString("0.00") + "㎡";
         
