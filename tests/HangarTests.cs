@@ -97,4 +97,28 @@ public class HangarTests
         Assert.Contains("总翼展 | Text \"13.50m\"", shows[2]);
         Assert.Contains("展弦比 | Text \"6.75\"", shows[2]);   // span² / wing area
     }
+
+    // H3: cancel keeps the plane; OK deletes that slot and reloads; clearing empties the hangar
+    [Fact]
+    public void DeleteOnePlaneThenClearHangar()
+    {
+        CloudPlane(1, "蓝鹰", 0, 300);
+        CloudPlane(2, "红隼", 1, 420);
+        CloudPlane(3, "白鹭", 2, 380);
+        var text = Run("click MyHangerButton\nwait 0.3\nclick ManageHangerButton\nclick Items/1/remove\nclick ClearOnePlanePanel/CancelButton\nshow\n" +
+            "click Items/1/remove\nclick ClearOnePlanePanel/OKButton\nwait 0.3\nshow\n");
+        var shows = text.Split("scene: ").Skip(1).ToArray();
+        Assert.Contains("Items/1 | Button \"红隼\"", shows[0]);
+        Assert.Contains("POST /dev-api/professional/service/delhangar -> 200", server.Console);
+        Assert.Contains("Items/0 | Button \"蓝鹰\"", shows[1]);
+        Assert.Contains("Items/1 | Button \"白鹭\"", shows[1]);
+        Assert.DoesNotContain("红隼", shows[1]);
+        Assert.DoesNotContain("ClearOnePlanePanel", shows[1]);
+
+        text = Run("click MyHangerButton\nwait 0.3\nclick ManageHangerButton\nclick ClearHangerButton\nclick ClearAllPlanePanel/OKButton\nwait 0.3\nshow\n");
+        var shown = After(text, "scene: ");
+        Assert.DoesNotContain("Items/", shown);
+        Assert.Contains("FinishButton | Button \"试飞\" (not interactable)", shown);
+        Assert.Contains("\"data\":[]", server.Get("/test/hangar/pilot0001").Replace(" ", ""));
+    }
 }

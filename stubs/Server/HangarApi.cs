@@ -3,6 +3,7 @@
 // check, bind QR, scan poll, bind), with the WeChat side played from this store.
 //
 // Test hooks:
+//   GET  /test/hangar/{username}        {data: [{slot, name}]} the account's cloud hangar
 //   POST /test/files/{**address}        raw body stored at /{address} (served under /dev-api/profile/...)
 //   POST /test/wechat/{username}/scan   {openid, confirmed (default true), expired} the user's last bind QR is scanned
 //   POST /test/share/down               {down} the share website answers no connection while down
@@ -66,6 +67,13 @@ public static class HangarApi
             return R(200, "绑定成功");
         });
 
+        app.MapGet("/test/hangar/{username}", (string username) =>
+        {
+            lock (Store.Gate)
+                return Store.Find(username) is { } a
+                    ? Results.Json(new { data = Store.Hangars.GetValueOrDefault(a.UuId, new()).OrderBy(p => p.Slot).Select(p => new { slot = p.Slot, name = p.Name }) })
+                    : Results.NotFound();
+        });
         app.MapPost("/test/files/{**address}", async (string address, HttpRequest r) =>
         {
             using var ms = new MemoryStream();
