@@ -228,7 +228,34 @@ public static partial class Scenes
         return go.transform;
     }
 
+    /// <summary>The wind-tunnel menu: the test's name, its rule pages (each picture opens large), the plane's name and
+    /// thumbnail, start and back.</summary>
     static void PlaneTestMenu()
     {
+        var root = Ui.Canvas(null, "PlaneTestMenu");
+        var r = root.transform;
+        var menu = root.AddComponent<PlaneTestMenuManage>();
+        menu.testTypeText = Ui.Label(Ui.Panel(r, "TestType").transform, "Text", "风洞测试");
+        menu.maxImage = Ui.Panel(r, "MaxImage", false).AddComponent<Image>();
+        Ui.Button(menu.maxImage.transform, "MaxImageClose", "关闭", menu.Exit);
+        string[] rules = { "1. 飞机放入风洞，逐级加大风速", "2. 记录升力、阻力与姿态", "3. 按各项指标计算得分" };
+        for (int i = 0; i < rules.Length; i++)
+        {
+            int page = i;
+            var p = Ui.Panel(r, "RulePage" + (i + 1), i == 0);
+            Ui.Label(p.transform, "Text", rules[i]);
+            Ui.Button(p.transform, "RuleImage", "查看大图", () => menu.changeMaxImage(page));
+            menu.rulesList.Add(p);
+            var sprite = Sprite.Create(new Texture2D(64, 36), new Rect(0, 0, 64, 36), Vector2.zero);
+            sprite.name = "rule" + (i + 1);
+            menu.sprites.Add(sprite);
+        }
+        menu.leftArrowButton = Ui.Button(r, "LeftArrowButton", "<");
+        menu.rightArrowButton = Ui.Button(r, "RightArrowButton", ">");
+        menu.rawImage = Ui.Panel(r, "Thumbnail").AddComponent<RawImage>();
+        menu.nameImage = Ui.Panel(r, "NameImage", false);
+        menu.nameText = Ui.Label(menu.nameImage.transform, "NameText", "");
+        menu.startGameButton = Ui.Button(r, "StartGameButton", "开始测试");
+        menu.closeButton = Ui.Button(r, "CloseButton", "返回");
     }
 }

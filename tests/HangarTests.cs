@@ -36,6 +36,8 @@ public class HangarTests
     }
     static string Run(string commands, string edition = "", string dataDir = null) =>
         GameProcess.Run(Login + commands, edition == "" ? "" : "--edition " + edition, dataDir);
+    // the plane's four paint textures load one after the other (one request per wait): until then the strip is locked
+    const string Settle = "wait 0.05\nwait 0.05\nwait 0.05\nwait 0.05\nwait 0.05\n";
     static string After(string text, string mark) => text.Substring(text.LastIndexOf(mark));
 
     [Theory]
@@ -68,9 +70,9 @@ public class HangarTests
                 "],\"dataText\":" + System.Text.Json.JsonSerializer.Serialize(PlaneInfo(id - 7, 200 + id)) + "}");
         try
         {
-            var text = Run("wait 0.3\nclick LocalHangerButton\nwait 0.3\nshow\n");
+            var text = Run(Settle + "click LocalHangerButton\n" + Settle + "show\n");
             var shown = After(text, "scene: ");
-            Assert.Contains("scene: MyLocalHanger", shown);
+            Assert.True(shown.Contains("scene: MyLocalHanger"), text);
             Assert.Contains("Items/0 | Button \"雪鸮\"", shown);
             Assert.Contains("Items/1 | Button \"银燕\"", shown);
             Assert.Contains("weight | Text \"质量   飞机总重 208.00KG\"", shown);
@@ -85,7 +87,7 @@ public class HangarTests
     {
         CloudPlane(1, "蓝鹰", 0, 300);
         CloudPlane(2, "红隼", 2, 420);
-        var text = Run("click MyHangerButton\nwait 0.3\nclick CJ-6/左机翼\nshow\nclick Floor\nshow\nwait 0.2\nclick Items/1\nwait 0.1\nshow\n");
+        var text = Run("click MyHangerButton\n" + Settle + "click CJ-6/左机翼\nshow\nclick Floor\nshow\n" + Settle + "click Items/1\nwait 0.1\nshow\n");
         var shows = text.Split("scene: ").Skip(1).ToArray();
         Assert.Contains("sca | Text \"尺寸 宽:4.00，高:0.20，长:1.50\"", shows[0]);
         Assert.Contains("weight | Text \"质量   左机翼 40.50KG\"", shows[0]);
@@ -120,5 +122,30 @@ public class HangarTests
         Assert.DoesNotContain("Items/", shown);
         Assert.Contains("FinishButton | Button \"试飞\" (not interactable)", shown);
         Assert.Contains("\"data\":[]", server.Get("/test/hangar/pilot0001").Replace(" ", ""));
+    }
+
+    // H4/H6: the chosen plane goes to the wind-tunnel menu (its name and thumbnail, rule pages, start) or back to the editor
+    [Fact]
+    public void TestFlyThroughWindTunnelMenuOrEditPlane()
+    {
+        CloudPlane(1, "蓝鹰", 0, 300);
+        CloudPlane(2, "红隼", 1, 420);
+        var text = Run("click MyHangerButton\n" + Settle + "click Items/1\n" + Settle + "choose ThrustDropdown 2\nclick FinishButton\nwait 0.2\nshow\n" +
+            "click LeftArrowButton\nclick RightArrowButton\nclick RuleImage\nshow\nclick StartGameButton\nwait 0.1\nshow\n");
+        var shows = text.Split("scene: ").Skip(1).ToArray();
+        Assert.StartsWith("PlaneTestMenu", shows[0]);
+        Assert.Contains("NameImage/NameText | Text \"红隼\"", shows[0]);
+        Assert.Contains("RulePage1/Text", shows[0]);
+        Assert.Contains("下载了图片：https://server.example/dev-api/profile/thumb2.png", text);
+        Assert.Contains("RulePage2/Text", shows[1]);
+        Assert.Contains("MaxImage/MaxImageClose | Button", shows[1]);
+        Assert.StartsWith("PlaneTestScene 3", shows[2]);
+
+        text = Run("click MyHangerButton\n" + Settle + "click FinishButton\nwait 0.1\nclick CloseButton\n" + Settle + "show\nclick EditorButton\nwait 0.1\nshow\n");
+        shows = text.Split("scene: ").Skip(1).ToArray();
+        Assert.StartsWith("MyHanger", shows[0]);
+        Assert.Contains("PlaneName | Text \"蓝鹰\"", shows[0]);
+        Assert.StartsWith("EditPlane", shows[1]);
+        Assert.Contains("跳转场景MyHanger->EditPlane", text);
     }
 }
