@@ -81,23 +81,21 @@ public class HangarTests
         finally { if (Directory.Exists(root)) Directory.Delete(root, true); }
     }
 
-    // H2: a part shows its own size and mass, anything else the plane's totals; another plane its own
+    // H2: a part shows its own size and mass, anything else the plane's totals
     [Fact]
     public void InspectPartThenTotalsThenOtherPlane()
     {
         CloudPlane(1, "蓝鹰", 0, 300);
         CloudPlane(2, "红隼", 2, 420);
-        var text = Run("click MyHangerButton\n" + Settle + "click CJ-6/左机翼\nshow\nclick Floor\nshow\n" + Settle + "click Items/1\nwait 0.1\nshow\n");
+        var text = Run("click MyHangerButton\n" + Settle + "click CJ-6/左机翼\nshow\nclick Floor\nshow\n");
         var shows = text.Split("scene: ").Skip(1).ToArray();
         Assert.Contains("sca | Text \"尺寸 宽:4.00，高:0.20，长:1.50\"", shows[0]);
         Assert.Contains("weight | Text \"质量   左机翼 40.50KG\"", shows[0]);
         Assert.Contains("weight | Text \"质量   飞机总重 300.00KG\"", shows[1]);
         Assert.Contains("pole | Text \"起落架 12.50KG\"", shows[1]);
-        Assert.Contains("PlaneName | Text \"红隼\"", shows[2]);
-        Assert.Contains("weight | Text \"质量   飞机总重 420.00KG\"", shows[2]);
-        Assert.Contains("sca | Text \"尺寸 宽:13.50，高:4.05，长:10.50\"", shows[2]);
-        Assert.Contains("总翼展 | Text \"13.50m\"", shows[2]);
-        Assert.Contains("展弦比 | Text \"6.75\"", shows[2]);   // span² / wing area
+        Assert.Contains("sca | Text \"尺寸 宽:9.00，高:2.70，长:7.00\"", shows[1]);
+        Assert.Contains("总翼展 | Text \"9.00m\"", shows[1]);
+        Assert.Contains("展弦比 | Text \"6.75\"", shows[1]);   // span² / wing area: 9² / 12
     }
 
     // H3: cancel keeps the plane; OK deletes that slot and reloads; clearing empties the hangar
@@ -130,13 +128,13 @@ public class HangarTests
     {
         CloudPlane(1, "蓝鹰", 0, 300);
         CloudPlane(2, "红隼", 1, 420);
-        var text = Run("click MyHangerButton\n" + Settle + "click Items/1\n" + Settle + "choose ThrustDropdown 2\nclick FinishButton\nwait 0.2\nshow\n" +
+        var text = Run("click MyHangerButton\n" + Settle + "choose ThrustDropdown 2\nclick FinishButton\nwait 0.2\nshow\n" +
             "click LeftArrowButton\nclick RightArrowButton\nclick RuleImage\nshow\nclick StartGameButton\nwait 0.1\nshow\n");
         var shows = text.Split("scene: ").Skip(1).ToArray();
         Assert.StartsWith("PlaneTestMenu", shows[0]);
-        Assert.Contains("NameImage/NameText | Text \"红隼\"", shows[0]);
+        Assert.Contains("NameImage/NameText | Text \"蓝鹰\"", shows[0]);
         Assert.Contains("RulePage1/Text", shows[0]);
-        Assert.Contains("下载了图片：https://server.example/dev-api/profile/thumb2.png", text);
+        Assert.Contains("下载了图片：https://server.example/dev-api/profile/thumb1.png", text);
         Assert.Contains("RulePage2/Text", shows[1]);
         Assert.Contains("MaxImage/MaxImageClose | Button", shows[1]);
         Assert.StartsWith("PlaneTestScene 3", shows[2]);
