@@ -146,4 +146,25 @@ public class HangarTests
         Assert.StartsWith("EditPlane", shows[1]);
         Assert.Contains("跳转场景MyHanger->EditPlane", text);
     }
+
+    // H5: the archive card is filled, rendered and uploaded; its page address comes back as a QR code
+    [Fact]
+    public void ArchiveCardUploadedAndShownAsQrCode()
+    {
+        CloudPlane(1, "蓝鹰", 0, 300);
+        var text = Run("click MyHangerButton\nwait 0.1\nclick AirInfoButton\ntype AirNameInput \nshow\n" +
+            "type AirNameInput 蓝鹰二号\nclick AirInfoSureButton\nwait 0.7\nshow\n");
+        var shows = text.Split("scene: ").Skip(1).ToArray();
+        Assert.Contains("UserNameInput | InputField \"pilot0001\"", shows[0]);
+        Assert.Contains("AirInfoSureButton | Button \"确认\" (not interactable)", shows[0]);
+        Assert.Contains("POST /dev-api/system/file/planPath -> 200", server.Console);
+        var url = System.Text.RegularExpressions.Regex.Match(text, @"\[BarcodeCam\] 二维码已生成: (https://pro-api\.example(/dev-api/profile/plan/pilot0001/\w+\.png))");
+        Assert.True(url.Success, text);
+        var card = new Texture2D(2, 2);
+        Assert.True(card.LoadImage(server.Http.GetByteArrayAsync(server.Url + url.Groups[2].Value).Result));
+        Assert.Equal((1920, 1080), (card.width, card.height));
+        Assert.Contains("QRCode | RawImage", shows[1]);
+        Assert.Contains("飞机名称 | Text \"蓝鹰二号\"", shows[1]);
+        Assert.Contains("机师姓名 | Text \"pilot0001\"", shows[1]);
+    }
 }
