@@ -44,8 +44,8 @@ public static class HangarApi
                 ? R(200, "查询成功", ("data", new { account = q["account"], planUrl = "https://" + Host(q.Ctx) + "/dev-api" + a }))
                 : R(500, "该账号没有飞机档案"));
 
-        app.MapPost("/api/archive/draft", c => Share(c, "draft"));
-        app.MapPost("/api/archive/moments", c => Share(c, "moments"));
+        app.MapPost("/api/archive/draft", (HttpRequest r) => Share(r.HttpContext, "draft"));
+        app.MapPost("/api/archive/moments", (HttpRequest r) => Share(r.HttpContext, "moments"));
         app.MapGet("/p/{key}", (string key) => { lock (Store.Gate) return drafts.Any(d => d.Key == key) ? Results.Content("<h1>飞机档案 " + key + "</h1>", "text/html") : Results.NotFound(); });
 
         app.On("/personal/verifyPassword", q =>
