@@ -167,4 +167,62 @@ public class HangarTests
         Assert.Contains("飞机名称 | Text \"蓝鹰二号\"", shows[1]);
         Assert.Contains("机师姓名 | Text \"pilot0001\"", shows[1]);
     }
+
+    // S1: the personal edition shares the archive to the community: images captured, title and introduction typed,
+    // multipart upload, the returned publish page opened; no title is refused, an upload repeated at once is rate limited
+    const string SharePanel = "click MyHangerButton\n" + Settle + "click AirInfoButton\nwait 0.1\nclick ShareToCommunityButton\nwait 0.1\nwait 0.1\n";
+    [Fact]
+    public void ShareToCommunityOpensPublishPage()
+    {
+        CloudPlane(1, "蓝鹰", 0, 300);
+        var text = Run(SharePanel + "type TitleInput \nclick PublishButton\nshow\ntype TitleInput 蓝鹰试飞\ntype IntroInput 双翼设计\nclick PublishButton\nwait 0.1\nshow\n" +
+            "click PublishButton\nwait 0.1\nshow\n", "PersonalFTD");
+        var shows = text.Split("scene: ").Skip(1).ToArray();
+        Assert.Contains("ShareStatus | Text \"请先填写帖子标题\"", shows[0]);
+        var draft = System.Text.Json.JsonDocument.Parse(server.Get("/test/share")).RootElement.EnumerateArray().Single();
+        Assert.Contains("Application.OpenURL: https://test.share-api.example/p/" + draft.GetProperty("Key").GetString(), text);
+        Assert.Contains("ShareStatus | Text \"已上传，请在浏览器里登录后完成发布\"", shows[1]);
+        Assert.Equal(4, draft.GetProperty("Images").GetInt32());   // cover, two more views, the archive card
+        var payload = System.Text.Json.JsonDocument.Parse(draft.GetProperty("Payload").GetString()).RootElement;
+        Assert.Equal("蓝鹰试飞", payload.GetProperty("title").GetString());
+        Assert.Equal("双翼设计", payload.GetProperty("intro").GetString());
+        Assert.Equal(draft.GetProperty("ArchiveId").GetString(), payload.GetProperty("archiveId").GetString());
+        var fields = payload.GetProperty("fields").EnumerateArray().ToDictionary(f => f.GetProperty("label").GetString(), f => f.GetProperty("value").GetString() + "|" + f.GetProperty("unit").GetString());
+        Assert.Equal("9.00|m", fields["总翼展"]);
+        Assert.Equal("6.75|", fields["展弦比"]);
+        Assert.Equal("300.00|kg", fields["质量"]);
+        Assert.Matches("ShareStatus \\| Text \"操作太频繁，请 (29|30) 秒后再试\"", shows[2]);
+    }
+
+    // S1/S5: offline the archive is previewed locally; an upload that meets no server is queued and sent on the next start
+    [Fact]
+    public void OfflinePreviewThenQueuedUploadResentOnNextStart()
+    {
+        CloudPlane(1, "蓝鹰", 0, 300);
+        var data = Directory.CreateTempSubdirectory("workshop-share-").FullName;
+        try
+        {
+            File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{\"ArchiveShare_Offline\":\"1\"}");
+            var text = Run(SharePanel + "click PublishButton\nwait 0.1\nshow\n", "PersonalFTD", data);
+            var page = Directory.GetFiles(Path.Combine(data, "ArchiveShare", "preview"), "index.html", SearchOption.AllDirectories).Single();
+            Assert.Contains("<h1>蓝鹰</h1>", File.ReadAllText(page));
+            Assert.Contains("Application.OpenURL: file://" + page, text);
+            Assert.Contains("ShareStatus | Text \"未连接网站，已生成本地预览\"", text);
+
+            File.Delete(Path.Combine(data, "playerprefs.json"));
+            server.Post("/test/share/down", "{\"down\":true}");
+            text = Run(SharePanel + "click PublishButton\nwait 0.1\nshow\n", "PersonalFTD", data);
+            Assert.Contains("ShareStatus | Text \"网络异常，已保存到本地，下次进入时自动重新上传\"", text);
+            var queue = Path.Combine(data, "ArchiveShare", "queue");
+            Assert.Single(Directory.GetDirectories(queue));
+            Assert.Equal("[]", server.Get("/test/share"));
+
+            server.Post("/test/share/down", "{\"down\":false}");
+            text = Run("click MyHangerButton\nwait 0.2\n", "PersonalFTD", data);
+            Assert.Contains("[ArchiveShare] 重传成功", text);
+            Assert.Empty(Directory.GetDirectories(queue));
+            Assert.Contains("\"Kind\":\"draft\"", server.Get("/test/share"));
+        }
+        finally { Directory.Delete(data, true); }
+    }
 }
