@@ -115,6 +115,7 @@ public static partial class Scenes
         var m = main.transform;
         var s = main.AddComponent<AircraftArchiveShareService>();
         h.shareService = s;
+        s.wechatPollSeconds = 1;
         s.uiMomentsEntryButton = Ui.Button(h.airInfoSureObj.transform, "ShareToMomentsButton", "分享到朋友圈");
         s.uiShareEntryButton = Ui.Button(h.airInfoSureObj.transform, "ShareToCommunityButton", "分享到社区");
 

@@ -225,4 +225,63 @@ public class HangarTests
         }
         finally { Directory.Delete(data, true); }
     }
+
+    // S2: a bound WeChat shares to Moments: the post goes to the Moments page and its address comes back as a QR code
+    [Fact]
+    public void BoundWechatSharesToMomentsWithQrCode()
+    {
+        CloudPlane(1, "蓝鹰", 0, 300);
+        server.Post("/test/accounts/pilot0001", "{\"wechatOpenid\":\"wx-openid-1\"}");
+        var text = Run("click MyHangerButton\n" + Settle + "click AirInfoButton\nwait 0.1\nclick ShareToMomentsButton\nwait 0.1\nwait 0.1\n" +
+            "click PublishButton\nwait 0.1\nshow\n", "PersonalFTD");
+        var page = System.Text.Json.JsonDocument.Parse(server.Get("/test/share")).RootElement.EnumerateArray().Single();
+        Assert.Equal("moments", page.GetProperty("Kind").GetString());
+        Assert.Equal("wx-openid-1", page.GetProperty("WxOpenid").GetString());
+        Assert.Contains("[ArchiveShare] 朋友圈二维码地址: https://test.share-api.example/p/" + page.GetProperty("Key").GetString(), text);
+        var shown = After(text, "scene: ");
+        Assert.Contains("MomentsTitle | Text \"分享到朋友圈\"", shown);
+        Assert.Contains("MomentsStatus | Text \"请用手机微信扫码打开分享页\"", shown);
+    }
+
+    /// <summary>Opens the bind QR after the password check, lets the test's WeChat scan it, then runs on.</summary>
+    static string Bind(string firstPassword, string scan, string after)
+    {
+        using var game = new GameProcess("--edition PersonalFTD");
+        game.Send(Login + "click MyHangerButton\nwait 0.1\nclick AirInfoButton\nclick ShareToMomentsButton\nshow\n" +
+            (firstPassword == null ? "" : "type VerifyPassword " + firstPassword + "\nclick VerifyConfirmButton\nwait 0.05\nwait 0.05\nshow\n") +
+            "type VerifyPassword secret123\nclick VerifyConfirmButton\nwait 0.05\nwait 0.05\nshow\n");
+        for (int i = 0; i < 200 && !server.Post("/test/wechat/pilot0001/scan", scan).Contains("ticket"); i++) System.Threading.Thread.Sleep(50);
+        game.Send(after);
+        return game.Finish();
+    }
+
+    // S3: not bound: the password is checked, the bind QR shown, the scan polled, the WeChat bound, then shared to Moments
+    [Fact]
+    public void UnboundWechatIsBoundFirstThenShares()
+    {
+        CloudPlane(1, "蓝鹰", 0, 300);
+        var text = Bind("wrong1234", "{\"openid\":\"wx-openid-9\"}", "wait 1\nwait 0.1\nwait 0.1\nshow\n");
+        var shows = text.Split("scene: ").Skip(1).ToArray();
+        Assert.Contains("VerifyUserName | InputField \"pilot0001\" (not interactable)", shows[0]);
+        Assert.Contains("VerifyStatus | Text \"账号或密码错误\"", shows[1]);
+        Assert.Contains("MomentsTitle | Text \"绑定微信\"", shows[2]);
+        Assert.Contains("MomentsStatus | Text \"请用手机微信扫码，并在手机上确认绑定\"", shows[2]);
+        Assert.Contains("\"wechatOpenid\":\"wx-openid-9\"", server.Get("/test/accounts/pilot0001"));
+        Assert.Contains("\"WxOpenid\":\"wx-openid-9\"", server.Get("/test/share"));
+        Assert.Contains("MomentsStatus | Text \"请用手机微信扫码打开分享页\"", shows[3]);
+    }
+
+    // the bind poll: scanned but not yet confirmed waits on; a WeChat bound to another account gets a new QR code
+    [Theory]
+    [InlineData("{\"openid\":\"wx-openid-9\",\"confirmed\":false}", "已扫码，请在手机上确认绑定…", 1)]
+    [InlineData("{\"openid\":\"wx-taken\"}", "请用手机微信扫码，并在手机上确认绑定", 2)]
+    public void BindPollStates(string scan, string status, int qrCodes)
+    {
+        CloudPlane(1, "蓝鹰", 0, 300);
+        server.Post("/test/accounts", "{\"username\":\"other0001\",\"password\":\"secret123\",\"wechatOpenid\":\"wx-taken\"}");
+        var text = Bind(null, scan, "wait 1\nwait 0.1\nshow\n");
+        Assert.Contains("MomentsStatus | Text \"" + status + "\"", After(text, "scene: "));
+        Assert.Equal(qrCodes, text.Split("/personal/wechat/qrcode →").Length - 1);
+        Assert.DoesNotContain("wx-openid-9", server.Get("/test/accounts/pilot0001"));
+    }
 }
