@@ -153,7 +153,7 @@ public class HangarTests
     {
         CloudPlane(1, "蓝鹰", 0, 300);
         var text = Run("click MyHangerButton\nwait 0.1\nclick AirInfoButton\ntype AirNameInput \nshow\n" +
-            "type AirNameInput 蓝鹰二号\nclick AirInfoSureButton\nwait 0.7\nshow\n");
+            "type AirNameInput 蓝鹰二号\nclick AirInfoSureButton\nwait 0.1\nwait 0.6\nshow\n");
         var shows = text.Split("scene: ").Skip(1).ToArray();
         Assert.Contains("UserNameInput | InputField \"pilot0001\"", shows[0]);
         Assert.Contains("AirInfoSureButton | Button \"确认\" (not interactable)", shows[0]);
@@ -283,5 +283,30 @@ public class HangarTests
         Assert.Contains("MomentsStatus | Text \"" + status + "\"", After(text, "scene: "));
         Assert.Equal(qrCodes, text.Split("/personal/wechat/qrcode →").Length - 1);
         Assert.DoesNotContain("wx-openid-9", server.Get("/test/accounts/pilot0001"));
+    }
+
+    // the payload's value/unit split of the archive texts and the stable archive id
+    [Theory]
+    [InlineData("9.00m", "9.00", "m")]
+    [InlineData("-1.5㎡", "-1.5", "㎡")]
+    [InlineData("6.75", "6.75", "")]
+    [InlineData(" 321.50kg ", "321.50", "kg")]
+    [InlineData("NaN", "NaN", "")]
+    [InlineData("", "", "")]
+    public void ArchiveTextSplitsIntoValueAndUnit(string raw, string value, string unit)
+    {
+        AircraftArchiveShareService.SplitValueAndUnit(raw, out var v, out var u);
+        Assert.Equal((value, unit), (v, u));
+    }
+
+    [Fact]
+    public void ArchiveIdIsStablePerPlane()
+    {
+        string a = PlaneInfo(0, 300), b = PlaneInfo(1, 300);
+        var id = AircraftArchiveShareService.MakeStableArchiveId(a);
+        Assert.Matches("^AC[0-9a-f]{16}$", id);
+        Assert.Equal(id, AircraftArchiveShareService.MakeStableArchiveId(a));
+        Assert.NotEqual(id, AircraftArchiveShareService.MakeStableArchiveId(b));
+        Assert.Matches("^AC[0-9]{14}$", AircraftArchiveShareService.MakeStableArchiveId(null));
     }
 }
