@@ -5,6 +5,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("server")]
@@ -308,5 +309,27 @@ public class HangarTests
         Assert.Equal(id, AircraftArchiveShareService.MakeStableArchiveId(a));
         Assert.NotEqual(id, AircraftArchiveShareService.MakeStableArchiveId(b));
         Assert.Matches("^AC[0-9]{14}$", AircraftArchiveShareService.MakeStableArchiveId(null));
+    }
+
+    // S4: the test flight's result page blocks sharing after a crash (issue 9 starts it there): both entries are hidden,
+    // an entry still reached says why, and unblocking shows them again
+    [Fact]
+    public void CrashBlocksSharing()
+    {
+        using var game = new GameRun();
+        var go = new GameObject("ShareHost");
+        var s = go.AddComponent<AircraftArchiveShareService>();
+        Button Entry(string name) { var b = new GameObject(name).AddComponent<Button>(); b.transform.SetParent(go.transform); return b; }
+        s.uiShareEntryButton = Entry("Community");
+        s.uiMomentsEntryButton = Entry("Moments");
+        s.uiTipsPanel = new GameObject("Tips");
+        s.uiTipsText = s.uiTipsPanel.AddComponent<UnityEngine.UI.Text>();
+        s.Setup(null, null, null, () => new System.Collections.Generic.List<UnityEngine.UI.Text>(), () => "pilot0001", () => "蓝鹰", () => "AC1", null, new Camera[0], null);
+        s.SetShareBlocked(true, "本次试飞飞机已碰撞爆炸，无法分享");
+        Assert.False(s.uiShareEntryButton.gameObject.activeSelf || s.uiMomentsEntryButton.gameObject.activeSelf);
+        s.uiMomentsEntryButton.onClick.Invoke();
+        Assert.StartsWith("本次试飞飞机已碰撞爆炸", s.uiTipsText.text);
+        s.SetShareBlocked(false);
+        Assert.True(s.uiShareEntryButton.gameObject.activeSelf && s.uiMomentsEntryButton.gameObject.activeSelf);
     }
 }
