@@ -60,24 +60,29 @@ public class HangarTests
         Assert.Contains("weight | Text \"质量   飞机总重 300.00KG\"", shown);
     }
 
-    // the local hangar lists the planes the main page synced into StreamingAssets/LocalAircraftInfo, in sort.txt's order
+    // the local hangar lists the planes the main page synced into StreamingAssets/LocalAircraftInfo, in sort.txt's order,
+    // and its wind-tunnel menu returns to it
     [Fact]
     public void LocalHangarListsSyncedPlanesWithThumbnails()
     {
         string root = Path.Combine(GameProcess.StreamingAssets, "LocalAircraftInfo");
         foreach (var (id, number, name) in new[] { (7, 2, "银燕"), (8, 1, "雪鸮") })
             server.Post("/test/planes", "{\"id\":" + id + ",\"name\":\"" + name + "\",\"number\":" + number + ",\"files\":[" +
-                string.Join(",", Enumerable.Range(0, 5).Select(i => "\"" + Convert.ToBase64String(Png(16 + i, 16)) + "\"")) +
+                string.Join(",", Enumerable.Range(0, 5).Select(i => "\"" + Convert.ToBase64String(i < 4 ? Png(64, 64) : Png(48, 27)) + "\"")) +
                 "],\"dataText\":" + System.Text.Json.JsonSerializer.Serialize(PlaneInfo(id - 7, 200 + id)) + "}");
         try
         {
-            var text = Run(Settle + "click LocalHangerButton\n" + Settle + "show\n");
-            var shown = After(text, "scene: ");
-            Assert.True(shown.Contains("scene: MyLocalHanger"), text);
+            var text = Run(Settle + "click LocalHangerButton\n" + Settle + "show\nclick FinishButton\nwait 0.1\nshow\nclick CloseButton\nwait 0.1\nshow\n");
+            var shows = text.Split("scene: ").Skip(1).ToArray();
+            var shown = shows[0];
+            Assert.True(shown.StartsWith("MyLocalHanger"), text);
             Assert.Contains("Items/0 | Button \"雪鸮\"", shown);
             Assert.Contains("Items/1 | Button \"银燕\"", shown);
             Assert.Contains("weight | Text \"质量   飞机总重 208.00KG\"", shown);
             Assert.DoesNotContain("加载本地纹理失败", text);
+            Assert.Contains("NameImage/NameText | Text \"雪鸮\"", shows[1]);   // the paint textures and the thumbnail go with it
+            Assert.Contains("下载了图片：" + Path.Combine(root, "8", "Screenshot.png"), text);
+            Assert.StartsWith("MyLocalHanger", shows[2]);
         }
         finally { if (Directory.Exists(root)) Directory.Delete(root, true); }
     }

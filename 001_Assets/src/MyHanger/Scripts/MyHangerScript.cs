@@ -1209,7 +1209,7 @@ public class MyHangerScript : MonoBehaviour
                         int index = int.Parse(go.name);
                         Debug.Log(index);
                         RemovePlaneByIndex(index + 1 /*飞机数据里的第一个是null，不显示，所以要加1*/);
-                        for (int j = 0; j < 5; j++)
+                        for (int j = 0; j < itemsParent.childCount; j++)
                         {
                             itemsParent.GetChild(j).Find("remove").GetComponent<Image>().color = new Color(1, 0.66f, 0, 1);
                         }
