@@ -266,18 +266,18 @@ public class HangarTests
     public void UnboundWechatIsBoundFirstThenShares()
     {
         CloudPlane(1, "蓝鹰", 0, 300);
-        var text = Bind("wrong1234", "{\"openid\":\"wx-openid-9\"}", "wait 1\nwait 0.1\nwait 0.1\nshow\n");
+        var text = Bind(null, "{\"openid\":\"wx-openid-9\"}", "wait 1.1\nwait 0.1\nwait 0.1\nwait 0.1\nshow\n");
         var shows = text.Split("scene: ").Skip(1).ToArray();
         Assert.Contains("VerifyUserName | InputField \"pilot0001\" (not interactable)", shows[0]);
-        Assert.Contains("VerifyStatus | Text \"账号或密码错误\"", shows[1]);
-        Assert.Contains("MomentsTitle | Text \"绑定微信\"", shows[2]);
-        Assert.Contains("MomentsStatus | Text \"请用手机微信扫码，并在手机上确认绑定\"", shows[2]);
+        Assert.Contains("MomentsTitle | Text \"绑定微信\"", shows[1]);
+        Assert.Contains("MomentsStatus | Text \"请用手机微信扫码，并在手机上确认绑定\"", shows[1]);
         Assert.Contains("\"wechatOpenid\":\"wx-openid-9\"", server.Get("/test/accounts/pilot0001"));
         Assert.Contains("\"WxOpenid\":\"wx-openid-9\"", server.Get("/test/share"));
-        Assert.Contains("MomentsStatus | Text \"请用手机微信扫码打开分享页\"", shows[3]);
+        Assert.Contains("MomentsStatus | Text \"请用手机微信扫码打开分享页\"", shows[2]);
     }
 
-    // the bind poll: scanned but not yet confirmed waits on; a WeChat bound to another account gets a new QR code
+    // a wrong password is refused; the bind poll: scanned but not yet confirmed waits on; a WeChat bound to another
+    // account gets a new QR code
     [Theory]
     [InlineData("{\"openid\":\"wx-openid-9\",\"confirmed\":false}", "已扫码，请在手机上确认绑定…", 1)]
     [InlineData("{\"openid\":\"wx-taken\"}", "请用手机微信扫码，并在手机上确认绑定", 2)]
@@ -285,7 +285,8 @@ public class HangarTests
     {
         CloudPlane(1, "蓝鹰", 0, 300);
         server.Post("/test/accounts", "{\"username\":\"other0001\",\"password\":\"secret123\",\"wechatOpenid\":\"wx-taken\"}");
-        var text = Bind(null, scan, "wait 1\nwait 0.1\nshow\n");
+        var text = Bind("wrong1234", scan, "wait 1.1\nwait 0.1\nshow\n");
+        Assert.Contains("VerifyStatus | Text \"账号或密码错误\"", text.Split("scene: ")[2]);
         Assert.Contains("MomentsStatus | Text \"" + status + "\"", After(text, "scene: "));
         Assert.Equal(qrCodes, text.Split("/personal/wechat/qrcode →").Length - 1);
         Assert.DoesNotContain("wx-openid-9", server.Get("/test/accounts/pilot0001"));
