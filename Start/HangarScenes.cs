@@ -9,8 +9,8 @@ public static partial class Scenes
     // the same scene: MyHangerScript reads the local folders when PlaneDataManager.isFromnNewHanger is set
     static void MyLocalHanger() => Hangar();
 
-    static readonly string[] ProtoNames = { "CJ-6", "P51", "BF109", "Huixing" };
-    static readonly string[] ArchiveLabels = { "机师姓名", "建档日期", "总翼展", "翼弦", "展弦比", "机翼面积", "长", "宽", "高", "质量", "尾翼横向面积", "垂直尾翼面积", "飞机名称" };
+    static readonly string[] HangarProtoNames = { "CJ-6", "P51", "BF109", "Huixing" };
+    static readonly string[] HangarArchiveLabels = { "机师姓名", "建档日期", "总翼展", "翼弦", "展弦比", "机翼面积", "长", "宽", "高", "质量", "尾翼横向面积", "垂直尾翼面积", "飞机名称" };
 
     /// <summary>MyHangerScript on "MainScript" (NetworkManager finds it by that name) with its plane strip, the four
     /// part prototypes it shows a plane with, the parameter panel, the delete dialogs and the archive card.</summary>
@@ -56,15 +56,15 @@ public static partial class Scenes
         var help = Ui.Panel(m, "HelpPanel", false);
         Ui.Label(help.transform, "Text", "点击飞机部件查看参数，点击空白处查看整机参数");
         h.CloseHelpButton = Ui.Button(help.transform, "CloseHelpButton", "关闭");
-        h.ClearAllPlanePanel = Dialog(m, "ClearAllPlanePanel", "确定清空机库中的所有飞机？");
-        h.ClearOnePlanePanel = Dialog(m, "ClearOnePlanePanel", "确定删除这架飞机？");
+        h.ClearAllPlanePanel = HangarDialog(m, "ClearAllPlanePanel", "确定清空机库中的所有飞机？");
+        h.ClearOnePlanePanel = HangarDialog(m, "ClearOnePlanePanel", "确定删除这架飞机？");
         h.ParameterPanel = Ui.Panel(m, "ParameterPanel");
         foreach (var n in new[] { "sca", "weight", "pole", "thrust" }) Ui.Label(h.ParameterPanel.transform, n, "");
 
         // the archive card (rendered views and the 13 archive texts), its popup and the QR code
         h.RenderCanvas = Ui.Panel(m, "RenderCanvas", false);
         var card = h.RenderCanvas.transform;
-        foreach (var l in ArchiveLabels) h.aircraftInfoTextList.Add(Ui.Label(card, l, ""));
+        foreach (var l in HangarArchiveLabels) h.aircraftInfoTextList.Add(Ui.Label(card, l, ""));
         h.shotCameras = new Camera[3];
         h.rawImages = new RawImage[3];
         for (int i = 0; i < 3; i++)
@@ -86,7 +86,7 @@ public static partial class Scenes
         h.zxingObj.AddComponent<RawImage>();
         h.zxingObj.AddComponent<BarcodeCam>();
         h.AiButton = Ui.Button(m, "AiButton", "AI助手");
-        ShareUi(main, h);
+        HangarShareUi(main, h);
 
         // the part prototypes (CJ-6, P51, BF109, Huixing) and the print copy of the plane
         var planes = new GameObject("Planes").transform;
@@ -97,12 +97,12 @@ public static partial class Scenes
         print.transform.SetParent(planes, false);
         h.printObj = print;
         h.planeProtoTypes = new List<PlaneProtoType>();
-        for (int i = 0; i < ProtoNames.Length; i++)
+        for (int i = 0; i < HangarProtoNames.Length; i++)
         {
-            h.planeProtoTypes.Add(Prototype(planes, ProtoNames[i], 1f + 0.25f * i));
-            var p = new GameObject(ProtoNames[i]).transform;
+            h.planeProtoTypes.Add(HangarPrototype(planes, HangarProtoNames[i], 1f + 0.25f * i));
+            var p = new GameObject(HangarProtoNames[i]).transform;
             p.SetParent(print.transform, false);
-            for (int j = 0; j < 6; j++) Solid(p, "Print" + j, Vector3.one).gameObject.SetActive(false);
+            for (int j = 0; j < 6; j++) HangarSolid(p, "Print" + j, Vector3.one).gameObject.SetActive(false);
         }
         h.TexturesList = new List<Texture2D> { null, null, null, null };
         for (int i = 0; i < 4; i++) h.BaseTexturesList.Add(new Texture2D(64, 64) { name = "color0" + (i + 1) });
@@ -110,12 +110,12 @@ public static partial class Scenes
 
     /// <summary>The share service with the custom UI its Inspector holds: the two entry buttons in the archive popup,
     /// the post editor, the QR page, the tips box and the password check before binding WeChat.</summary>
-    static void ShareUi(GameObject main, MyHangerScript h)
+    static void HangarShareUi(GameObject main, MyHangerScript h)
     {
         var m = main.transform;
         var s = main.AddComponent<AircraftArchiveShareService>();
         h.shareService = s;
-        s.wechatPollSeconds = 1;
+        s.wechatPollSeconds = 1;   // the Inspector's poll interval (seconds, 1..10)
         s.uiMomentsEntryButton = Ui.Button(h.airInfoSureObj.transform, "ShareToMomentsButton", "分享到朋友圈");
         s.uiShareEntryButton = Ui.Button(h.airInfoSureObj.transform, "ShareToCommunityButton", "分享到社区");
 
@@ -150,19 +150,19 @@ public static partial class Scenes
 
         // private [SerializeField] fields, as the scene file's serializer sets them
         var v = Ui.Panel(m, "WechatVerifyPanel", false).transform;
-        Serialized(s, "wechatVerifyPanel", v.gameObject);
+        HangarSerialized(s, "wechatVerifyPanel", v.gameObject);
         Ui.Label(v, "Text", "绑定微信前请验证账号密码");
-        Serialized(s, "wechatVerifyUserName", Ui.Field(v, "VerifyUserName"));
-        Serialized(s, "wechatVerifyPassword", Ui.Field(v, "VerifyPassword", null, InputField.ContentType.Password));
-        Serialized(s, "wechatVerifyStatusText", Ui.Label(v, "VerifyStatus", ""));
-        Serialized(s, "wechatVerifyConfirmButton", Ui.Button(v, "VerifyConfirmButton", "验证并绑定微信"));
-        Serialized(s, "wechatVerifyCancelButton", Ui.Button(v, "VerifyCancelButton", "取消"));
+        HangarSerialized(s, "wechatVerifyUserName", Ui.Field(v, "VerifyUserName"));
+        HangarSerialized(s, "wechatVerifyPassword", Ui.Field(v, "VerifyPassword", null, InputField.ContentType.Password));
+        HangarSerialized(s, "wechatVerifyStatusText", Ui.Label(v, "VerifyStatus", ""));
+        HangarSerialized(s, "wechatVerifyConfirmButton", Ui.Button(v, "VerifyConfirmButton", "验证并绑定微信"));
+        HangarSerialized(s, "wechatVerifyCancelButton", Ui.Button(v, "VerifyCancelButton", "取消"));
     }
 
-    static void Serialized(object c, string field, object value) =>
+    static void HangarSerialized(object c, string field, object value) =>
         c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(c, value);
 
-    static GameObject Dialog(Transform parent, string name, string prompt)
+    static GameObject HangarDialog(Transform parent, string name, string prompt)
     {
         var d = Ui.Panel(parent, name, false);
         Ui.Label(d.transform, "Text", prompt);
@@ -173,38 +173,38 @@ public static partial class Scenes
 
     /// <summary>One plane type: body, wings (with the span marks Left/Right and their section mesh), tails, the
     /// landing gear poles and wheels, each part clickable (collider, outline) and with its size in its mesh bounds.</summary>
-    static PlaneProtoType Prototype(Transform parent, string name, float f)
+    static PlaneProtoType HangarPrototype(Transform parent, string name, float f)
     {
         var root = new GameObject(name).transform;
         root.SetParent(parent, false);
         var gear = new Dictionary<string, Transform>();
         foreach (var g in new[] { "起落架_前", "起落架_左", "起落架_右", "前轮", "左轮", "右轮" })
-            (gear[g] = Solid(root, g, new Vector3(0.1f, 1f, 0.1f))).gameObject.SetActive(false);
+            (gear[g] = HangarSolid(root, g, new Vector3(0.1f, 1f, 0.1f))).gameObject.SetActive(false);
         var p = new PlaneProtoType { proto_type_name = name, proto_type_root = root };
-        p.PlaneBody = PlanePart(root, "机身", new Vector3(1f, 1.2f, 7f) * f);
-        Leg(p.PlaneBody, gear["起落架_前"], gear["前轮"]);
-        p.LeftWing = Wing(root, "左机翼", "Left", new Vector3(4f, 0.2f, 1.5f) * f, gear["起落架_左"], gear["左轮"]);
-        p.RightWing = Wing(root, "右机翼", "Right", new Vector3(4f, 0.2f, 1.5f) * f, gear["起落架_右"], gear["右轮"]);
-        p.Tail_H_L = Wing(root, "左尾翼", "Edge", new Vector3(1.5f, 0.1f, 0.8f) * f, null, null);
-        p.Tail_H_R = Wing(root, "右尾翼", "Edge", new Vector3(1.5f, 0.1f, 0.8f) * f, null, null);
-        p.Tail_V = PlanePart(root, "垂直尾翼", new Vector3(0.1f, 1.5f, 1f) * f);
-        Solid(p.Tail_V, "Edge", Vector3.one);
-        Solid(p.Tail_V, "Rudder", Vector3.one);
-        p.ThrustObj = Solid(root, "发动机", Vector3.one);
+        p.PlaneBody = HangarPart(root, "机身", new Vector3(1f, 1.2f, 7f) * f);
+        HangarLeg(p.PlaneBody, gear["起落架_前"], gear["前轮"]);
+        p.LeftWing = HangarWing(root, "左机翼", "Left", new Vector3(4f, 0.2f, 1.5f) * f, gear["起落架_左"], gear["左轮"]);
+        p.RightWing = HangarWing(root, "右机翼", "Right", new Vector3(4f, 0.2f, 1.5f) * f, gear["起落架_右"], gear["右轮"]);
+        p.Tail_H_L = HangarWing(root, "左尾翼", "Edge", new Vector3(1.5f, 0.1f, 0.8f) * f, null, null);
+        p.Tail_H_R = HangarWing(root, "右尾翼", "Edge", new Vector3(1.5f, 0.1f, 0.8f) * f, null, null);
+        p.Tail_V = HangarPart(root, "垂直尾翼", new Vector3(0.1f, 1.5f, 1f) * f);
+        HangarSolid(p.Tail_V, "Edge", Vector3.one);
+        HangarSolid(p.Tail_V, "Rudder", Vector3.one);
+        p.ThrustObj = HangarSolid(root, "发动机", Vector3.one);
         foreach (var part in new[] { p.PlaneBody, p.LeftWing, p.RightWing, p.Tail_H_L, p.Tail_H_R, p.Tail_V }) part.gameObject.SetActive(false);
         return p;
     }
 
-    static Transform Wing(Transform root, string name, string mark, Vector3 size, Transform pole, Transform wheel)
+    static Transform HangarWing(Transform root, string name, string mark, Vector3 size, Transform pole, Transform wheel)
     {
-        var w = PlanePart(root, name, size);
-        Solid(w, mark, Vector3.one * 0.1f);
-        Solid(Solid(w, "Section", Vector3.one), "Mesh", size);
-        if (pole != null) Leg(w, pole, wheel);
+        var w = HangarPart(root, name, size);
+        HangarSolid(w, mark, Vector3.one * 0.1f);
+        HangarSolid(HangarSolid(w, "Section", Vector3.one), "Mesh", size);
+        if (pole != null) HangarLeg(w, pole, wheel);
         return w;
     }
 
-    static void Leg(Transform part, Transform pole, Transform wheel)
+    static void HangarLeg(Transform part, Transform pole, Transform wheel)
     {
         var c = new GameObject("CubeJ").AddComponent<RuntimeHandle.CheckTouchDistance>();
         c.transform.SetParent(part, false);
@@ -212,15 +212,15 @@ public static partial class Scenes
         c.wheel = wheel;
     }
 
-    static Transform PlanePart(Transform parent, string name, Vector3 size)
+    static Transform HangarPart(Transform parent, string name, Vector3 size)
     {
-        var t = Solid(parent, name, size);
+        var t = HangarSolid(parent, name, size);
         t.gameObject.AddComponent<BoxCollider>().size = size;
         t.gameObject.AddComponent<Outline>().enabled = false;
         return t;
     }
 
-    static Transform Solid(Transform parent, string name, Vector3 size)
+    static Transform HangarSolid(Transform parent, string name, Vector3 size)
     {
         var go = new GameObject(name);
         go.transform.SetParent(parent, false);
