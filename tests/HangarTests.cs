@@ -48,6 +48,7 @@ public class HangarTests
     {
         CloudPlane(1, "蓝鹰", 0, 300);
         CloudPlane(2, "红隼", 1, 420);
+        server.Post("/test/hangar", "{\"username\":\"pilot0001\",\"slot\":3,\"name\":\"草稿\",\"chartlet\":\"\",\"planeInfo\":" + PlaneInfo(2, 100) + "}");
         var text = Run("click MyHangerButton\nwait 0.3\nshow\n", edition);
         var shown = After(text, "scene: ");
         Assert.Contains("scene: MyHanger", shown);
@@ -56,6 +57,7 @@ public class HangarTests
         Assert.Contains("Items/1 | Button \"红隼\"", shown);
         Assert.Contains("下载了图片：https://editor-api.example/dev-api/profile/thumb1.png", text);
         Assert.Contains("下载了图片：https://editor-api.example/dev-api/profile/thumb2.png", text);
+        Assert.Contains("Items/2 | Button \"3\"", shown);   // a plane saved without a thumbnail keeps only its number
         Assert.Contains("PlaneName | Text \"蓝鹰\"", shown);
         Assert.Contains("weight | Text \"质量   飞机总重 300.00KG\"", shown);
     }
