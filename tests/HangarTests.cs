@@ -252,15 +252,28 @@ public class HangarTests
     }
 
     /// <summary>Opens the bind QR after the password check, lets the test's WeChat scan it, then runs on.</summary>
-    static string Bind(string firstPassword, string scan, string after)
+    static string Bind(string scan, string after)
     {
         using var game = new GameProcess("--edition PersonalFTD");
         game.Send(Login + "click MyHangerButton\nwait 0.1\nclick AirInfoButton\nclick ShareToMomentsButton\nshow\n" +
-            (firstPassword == null ? "" : "type VerifyPassword " + firstPassword + "\nclick VerifyConfirmButton\nwait 0.05\nwait 0.05\nshow\n") +
             "type VerifyPassword secret123\nclick VerifyConfirmButton\nwait 0.05\nwait 0.05\nshow\n");
         for (int i = 0; i < 200 && !server.Post("/test/wechat/pilot0001/scan", scan).Contains("ticket"); i++) System.Threading.Thread.Sleep(50);
         game.Send(after);
         return game.Finish();
+    }
+
+    // a wrong password is refused before any bind QR code is asked for; cancel closes the check
+    [Fact]
+    public void WrongPasswordRefusedBeforeBinding()
+    {
+        CloudPlane(1, "蓝鹰", 0, 300);
+        int from = server.Console.Length;
+        var text = Run("click MyHangerButton\nwait 0.1\nclick AirInfoButton\nclick ShareToMomentsButton\ntype VerifyPassword wrong1234\n" +
+            "click VerifyConfirmButton\nwait 0.05\nwait 0.05\nshow\nclick VerifyCancelButton\nshow\n", "PersonalFTD");
+        var shows = text.Split("scene: ").Skip(1).ToArray();
+        Assert.Contains("VerifyStatus | Text \"账号或密码错误\"", shows[0]);
+        Assert.DoesNotContain("WechatVerifyPanel", shows[1]);
+        Assert.DoesNotContain("/personal/wechat/qrcode", server.Console.Substring(from));
     }
 
     // S3: not bound: the password is checked, the bind QR shown, the scan polled, the WeChat bound, then shared to Moments
@@ -268,7 +281,7 @@ public class HangarTests
     public void UnboundWechatIsBoundFirstThenShares()
     {
         CloudPlane(1, "蓝鹰", 0, 300);
-        var text = Bind(null, "{\"openid\":\"wx-openid-9\"}", "wait 1.1\nwait 0.1\nwait 0.1\nwait 0.1\nshow\n");
+        var text = Bind("{\"openid\":\"wx-openid-9\"}", "wait 1.1\nwait 0.1\nwait 0.1\nwait 0.1\nshow\n");
         var shows = text.Split("scene: ").Skip(1).ToArray();
         Assert.Contains("VerifyUserName | InputField \"pilot0001\" (not interactable)", shows[0]);
         Assert.Contains("MomentsTitle | Text \"绑定微信\"", shows[1]);
@@ -278,8 +291,7 @@ public class HangarTests
         Assert.Contains("MomentsStatus | Text \"请用手机微信扫码打开分享页\"", shows[2]);
     }
 
-    // a wrong password is refused; the bind poll: scanned but not yet confirmed waits on; a WeChat bound to another
-    // account gets a new QR code
+    // the bind poll: scanned but not yet confirmed waits on; a WeChat bound to another account gets a new QR code
     [Theory]
     [InlineData("{\"openid\":\"wx-openid-9\",\"confirmed\":false}", "已扫码，请在手机上确认绑定…", 1)]
     [InlineData("{\"openid\":\"wx-taken\"}", "请用手机微信扫码，并在手机上确认绑定", 2)]
@@ -287,8 +299,7 @@ public class HangarTests
     {
         CloudPlane(1, "蓝鹰", 0, 300);
         server.Post("/test/accounts", "{\"username\":\"other0001\",\"password\":\"secret123\",\"wechatOpenid\":\"wx-taken\"}");
-        var text = Bind("wrong1234", scan, "wait 1.1\nwait 0.1\nshow\n");
-        Assert.Contains("VerifyStatus | Text \"账号或密码错误\"", text.Split("scene: ")[2]);
+        var text = Bind(scan, "wait 1.1\nwait 0.1\nshow\n");
         Assert.Contains("MomentsStatus | Text \"" + status + "\"", After(text, "scene: "));
         Assert.Equal(qrCodes, text.Split("/personal/wechat/qrcode →").Length - 1);
         Assert.DoesNotContain("wx-openid-9", server.Get("/test/accounts/pilot0001"));
