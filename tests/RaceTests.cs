@@ -275,7 +275,7 @@ public class RaceTests : IDisposable
 
         game.Run("click BackToEditor", "wait 6");            // back the way the driver came: the editor
         AssertScene(game, "EditPlane");
-        Assert.True(StaticHolder.isBackToEditor);
+        Assert.False(StaticHolder.isBackToEditor);            // the editor took the plane back to re-edit it
     }
 
     [Fact]

@@ -6,21 +6,20 @@ namespace Server;
 
 public static class FlightApi
 {
-    /// <summary>What was uploaded, with the uploading account: AIPlaneInfo and AircraftGrade bodies.</summary>
-    static readonly List<Dictionary<string, string>> AiInfos = new(), Grades = new();
+    /// <summary>What was uploaded, with the uploading account: AIPlaneInfo bodies. The practice grade (AircraftGrade) goes to
+    /// /system/grade with the races' grades (RaceApi).</summary>
+    static readonly List<Dictionary<string, string>> AiInfos = new();
 
     public static void Map(WebApplication app)
     {
-        Store.Resetting += () => { AiInfos.Clear(); Grades.Clear(); };
+        Store.Resetting += () => AiInfos.Clear();
         // AIPlaneInfo {versionName, planInfo (PlaneData JSON), resultInfo (AirInfo JSON), version, rule}
         app.On("/system/aiInfo/add", q => Keep(q, AiInfos, "planInfo", "resultInfo"));
-        // AircraftGrade of a practice flight {phase1..3, the 13 item scores, propertyTotalScore, trialFlightTime, dlcCode, ...}
-        app.On("/system/grade", q => Keep(q, Grades, "propertyTotalScore"));
         app.On("/professional/service/upload/planeInfo", SaveToSlot);
         app.On("/personal/service/upload/planeInfo", SaveToSlot);
         app.MapGet("/test/flight", () =>
         {
-            lock (Store.Gate) return Results.Json(new { aiInfo = AiInfos, grades = Grades, hangars = Store.Hangars }, Json);
+            lock (Store.Gate) return Results.Json(new { aiInfo = AiInfos, grades = RaceApi.Sent(), hangars = Store.Hangars }, Json);
         });
     }
 

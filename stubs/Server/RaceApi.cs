@@ -28,6 +28,14 @@ public static class RaceApi
         app.MapGet("/test/grades", () => { lock (Store.Gate) return Results.Json(Grades.Select(Shape).ToList(), Json); });
     }
 
+    /// <summary>The grades uploaded, each with its account (the test flight's hook GET /test/flight).</summary>
+    public static List<Dictionary<string, object>> Sent() => Grades.Select(r =>
+    {
+        var d = Shape(r);
+        d["account"] = Store.Accounts.FirstOrDefault(a => a.UserId == r.UserId)?.Username;
+        return d;
+    }).ToList();
+
     /// <summary>JSON body of the row: keeps what was sent; answers the new id in data (the score screens read it for the second flight).</summary>
     static IResult Add(Req q, List<Row> rows)
     {

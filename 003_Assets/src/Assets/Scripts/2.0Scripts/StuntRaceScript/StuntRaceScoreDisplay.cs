@@ -670,6 +670,7 @@ public class StuntRaceScoreDisplay : MonoBehaviour
 			
 		}
 
+		if (!UIManage.isVR) EventManager.Instance?.GetBroker<UploadResultEvent>().Publish(new UploadResultEvent(planeUploadData));
 		Debug.Log($"生成成绩数据: task={currentGrade.task}, trackName={currentGrade.trackName}, pilotTotalTime={currentGrade.pilotTotalTime}, pilotTotalScore={currentGrade.pilotTotalScore}");
 	}
 

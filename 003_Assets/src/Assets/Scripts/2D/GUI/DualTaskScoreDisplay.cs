@@ -422,6 +422,7 @@ public class DualTaskScoreDisplay : MonoBehaviour
         }
         planeUploadData.drivingTime = currentGrade.pilotTotalTime;
         planeUploadData.drivingScore = currentGrade.pilotTotalScore;
+        EventManager.Instance?.GetBroker<UploadResultEvent>().Publish(new UploadResultEvent(planeUploadData));
 
         Debug.Log("填充成绩数据: task=" + currentGrade.task + ", trackName=" + currentGrade.trackName +
             ", pilotTotalTime=" + currentGrade.pilotTotalTime + ", pilotTotalScore=" + currentGrade.pilotTotalScore);

@@ -637,6 +637,7 @@ public class ThroughRingScoreDisplay : MonoBehaviour
             planeUploadData.id = NetCeShi.contestId;
             planeUploadData.drivingScore = ThroughRingManage.Point.ToString("F2");
             planeUploadData.drivingTime = ThroughRingManage.FlightTime.ToString("F2");
+            EventManager.Instance?.GetBroker<UploadResultEvent>().Publish(new UploadResultEvent(planeUploadData));
         }
 
         Debug.Log($"填充成绩数据: task={currentGrade.task}, trackName={currentGrade.trackName}, pilotTotalTime={currentGrade.pilotTotalTime}, pilotTotalScore={currentGrade.pilotTotalScore}");
