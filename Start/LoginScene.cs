@@ -31,9 +31,12 @@ public static partial class Scenes
         manage.passwordText = Ui.Field(l, "Password", manage.LoginGetUserPassword, InputField.ContentType.Password);
         manage.rememberPasswordToggle = Ui.Toggle(l, "RememberPassword", "记住密码", manage.IfRemember);
         manage.autoLoginToggle = Ui.Toggle(l, "AutoLogin", "自动登录", manage.IfAuTologin);
+        Ui.Button(l, "ShowPasswordButton", "显示密码").gameObject.AddComponent<HidePassword>().inputField = manage.passwordText;
         Ui.Button(l, "LoginButton", "登录", manage.Log);
         Ui.Button(l, "EditorLoginButton", "账号登录", manage.EditorLog);
-        Ui.Button(l, "RegisterButton", "注册", manage.Register);
+        var limited = Ui.Button(l, "RegisterButton", "注册", manage.Register).gameObject.AddComponent<ChangeCursor>();
+        limited.limitObj = Ui.Panel(l, "LimitTip", false);
+        Ui.Label(limited.limitObj.transform, "Text", "首次登录需完善账号信息");
         Ui.Button(l, "ForgotPasswordButton", "忘记密码", manage.OpenFogotPassword);
         Ui.Button(l, "ExitButton", "退出", manage.ExitApplication);
         manageGo.AddComponent<InputFieldTab>().inputFields.AddRange(new[] { manage.phoneText, manage.passwordText });
