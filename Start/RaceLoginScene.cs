@@ -19,6 +19,7 @@ public static partial class Scenes
         services.AddComponent<RaceVersionAPIManager>().ServerURL = RaceServerURL;
         var loadScene = services.AddComponent<LoadSceneManage>();
         services.AddComponent<SceneLoadService>();
+        new GameObject("FPSDisplay").AddComponent<FPSDisplay>();      // the race product's frame-rate overlay, kept across scenes
         var overlay = Ui.Canvas(services.transform, "LoadingCanvas", 0f);
         var overlayUi = overlay.AddComponent<LoadingUIController>();
         Serialized(overlayUi, "loadingCanvas", overlay.GetComponent<CanvasGroup>());

@@ -55,6 +55,7 @@ public static partial class Scenes
         Ui.Button(r, "PrevPage", "上一页", () => ui.OnClickUpdateRulePage(false));
         Ui.Button(r, "NextPage", "下一页", () => ui.OnClickUpdateRulePage(true));
         Ui.Button(r, "CloseRule", "关闭", ui.OnClickCloseRule);
+        MenuHelpers(canvas, ui);
     }
 
     /// <summary>Free practice: the plane from the editor or a hangar slot, task, difficulty and track, rules, start.</summary>
@@ -117,6 +118,7 @@ public static partial class Scenes
         var hud = Hud(go, out m.loadSceneManage);
         m.canvas2D = hud.canvas;
         m.initPlane = RacePlane(new Vector3(0, 0, 0));
+        FlightHelpers(hud.canvas, m.initPlane);
         m.aircraftList.Add(m.initPlane.gameObject);
         m.anyKey = hud.anyKey; m.Textdjs = hud.countdown; m.debugText = hud.debug;
         m.circleText = hud.Item("Progress"); m.FlightTimeText = hud.Item("FlightTime"); m.PointText = hud.Item("Point");
@@ -157,6 +159,7 @@ public static partial class Scenes
         var hud = Hud(go, out s.loadSceneManage);
         s.canvas2D = hud.canvas;
         s.initPlane = RacePlane(new Vector3(0, 0, 0));
+        FlightHelpers(hud.canvas, s.initPlane);
         s._aircraft = s.initPlane.gameObject;
         s.aircraftControl = s._aircraft.GetComponent<AircraftControl>();
         s.Anykey = hud.anyKey; s.Textdjs = hud.countdown; s._debugText = hud.debug;
@@ -239,6 +242,7 @@ public static partial class Scenes
         var hud = Hud(go, out d.loadSceneManage);
         d.canvas2D = hud.canvas;
         d.initPlane = RacePlane(new Vector3(0, 0, 0));
+        FlightHelpers(hud.canvas, d.initPlane);
         d.aircraft = d.initPlane.gameObject;
         d.aircraftControl = d.aircraft.GetComponent<AircraftControl>();
         d.airplaneController = d.aircraft.GetComponent<AirplaneController>();
@@ -591,4 +595,41 @@ public static partial class Scenes
 
     static Sprite Art(string name, int w, int h) =>
         Sprite.Create(new Texture2D(w, h) { name = name }, new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f));
+
+    // ------------------------------------------------------------------ the flight's helper scripts
+
+    /// <summary>What a race map's flight holds beside the race (VR_Flight_Sim_Template): the instrument panel reading the
+    /// plane, the on-screen log, the camera rig (hold-to-look camera, VR re-centre to the cockpit), a blimp circling.</summary>
+    static void FlightHelpers(GameObject canvas, InitPlane plane)
+    {
+        var edge = Ui.Panel(canvas.transform, "EdgePanel").AddComponent<EdgePanel>();
+        edge.aircraft = plane.gameObject;
+        edge._airplaneController = plane.airplaneController;
+        edge._aircraftControl = plane.GetComponent<AircraftControl>();
+        edge.totalDir = 1000; edge.totalheight = 40; edge.totalheight1 = 200; edge.totalspeed = 800; edge.totalblackspeed = 40;
+        edge.maxLength = 30; edge.maxElevator = 100; edge.maxAngle = 60;
+        Ui.Panel(canvas.transform, "LogMSG").AddComponent<LogMSG>();
+        var rig = Obj(plane.transform, "CameraRig", Vector3.zero);
+        var cam = Obj(rig.transform, "Camera", new Vector3(0, 1, -0.5f));
+        cam.AddComponent<Camera>();
+        cam.AddComponent<CameraRotateController>();
+        var view = rig.AddComponent<CalibrateView>();
+        view.CamParent = rig; view.Cam = cam; view.TargetPos = Obj(plane.transform, "CockpitPoint", new Vector3(0, 1.2f, 0.5f));
+        Obj(null, "Blimp", new Vector3(0, 150, 300)).AddComponent<MovingInCircles>().pivot = Obj(null, "BlimpPivot", new Vector3(0, 150, 600));
+    }
+
+    /// <summary>What StartMenu2D holds beside the menu: the recorder's creator, the VR switch (XR loader on/off, OpenVR),
+    /// the VR pointer's highlight on the menu buttons.</summary>
+    static void MenuHelpers(Transform canvas, UIManage ui)
+    {
+        new GameObject("FFmpegCreator").AddComponent<FFmpegCreator>();
+        var vr = Ui.Panel(canvas, "VRPanel");
+        var switcher = vr.AddComponent<VRModeSwitcher>();
+        var openVR = vr.AddComponent<OpenVRController>();
+        Ui.Button(vr.transform, "EnableVR", "VR模式", switcher.EnableVR);
+        Ui.Button(vr.transform, "DisableVR", "2D模式", switcher.DisableVR);
+        Ui.Button(vr.transform, "ToggleOpenVR", "OpenVR", openVR.ToggleOpenVR);
+        foreach (Transform b in ui.menuCanvas.transform)
+            if (b.GetComponent<Button>() != null) { b.gameObject.AddComponent<BoxCollider>(); b.gameObject.AddComponent<PitchOn>().AU = ui; }
+    }
 }
