@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -37,10 +38,12 @@ public class RaceLoginTests : IDisposable
     }
 
     static string B64(string s) => Convert.ToBase64String(Encoding.UTF8.GetBytes(s));
-    /// <summary>The group's plan; the textures named are listed but missing on the server.</summary>
+    static readonly string PlaneJson = JsonConvert.SerializeObject(RaceTests.Plane(), new UnityTypeConverter());
+    /// <summary>The group's plan: the plane, the settings, a one-flight ring race practice; the textures named are listed but missing on the server.</summary>
     static string Plan(params string[] missing) =>
-        ",\"plan\":{\"planInfo\":{\"name\":\"蓝鹰\"},\"totalSetting\":\"{\\\"weather\\\":1}\",\"trainSetting\":{\"task\":\"钻圈\",\"trackName\":\"雪山\"}," +
-        "\"preview\":\"" + B64("preview") + "\",\"textures\":{" +
+        ",\"plan\":{\"planInfo\":" + PlaneJson + ",\"totalSetting\":\"{\\\"weather\\\":1}\",\"trainSetting\":" + JsonUtility.ToJson(new PracticeSettings
+        { mode = "普通", flyMode = "普通", task = "极限钻圈", trackName = "E-RD05-小岛", task2 = "-", flyMode2 = "-", time = 600 }) +
+        ",\"preview\":\"" + B64("preview") + "\",\"textures\":{" +
         string.Join(",", new[] { "color01", "color02", "color03", "color04" }.Select(c => "\"" + c + "\":\"" + (missing.Contains(c) ? "" : B64(c)) + "\"")) + "}}";
     static void Group(string unit, string name, string member, string plan) =>
         server.Post("/test/race/groups", "{\"unitName\":\"" + unit + "\",\"name\":\"" + name + "\",\"members\":[" + (member == "" ? "" : "\"" + member + "\"") + "]" + plan + "}");
@@ -60,9 +63,9 @@ public class RaceLoginTests : IDisposable
         Assert.Contains("GroupDropdown | Dropdown 0: \"初中组\" [0 初中组 | 1 高中组]", game.Run("wait 1.2", "show"));
         game.Run("type UserName racer01", "click LoginButton", "wait 1");
         Assert.True(SceneManager.GetActiveScene().name == "StartMenu2D", game.Output + server.Console);
-        Assert.Equal("{\"name\":\"蓝鹰\"}", Read("currentAircraft.json"));
+        Assert.Equal(PlaneJson, Read("currentAircraft.json"));
         Assert.Equal("{\"weather\":1}", Read("totalSetting.json"));
-        Assert.Equal("钻圈", JObject.Parse(Read("currentPracticeSetting.json"))["task"]);
+        Assert.Equal("E-RD05-小岛", JObject.Parse(Read("currentPracticeSetting.json"))["trackName"]);
         var uuid = JObject.Parse(Read("uuId.json"));
         Assert.Equal("张三", uuid["username"]);
         Assert.Equal(AppMain.Instance.newToken, uuid["token"]);
@@ -111,19 +114,23 @@ public class RaceLoginTests : IDisposable
     }
 
     [Fact]
-    public void RaceResultPublishedAfterTheRaceIsUploaded()
+    public void DownloadedPracticeIsFlownAndItsResultUploaded()
     {
         using var game = LoggedIn();
-        Assert.Equal("StartMenu2D", SceneManager.GetActiveScene().name);
-        var result = new PlaneUploadData { id = 1, task = "钻圈", trackName = "雪山", drivingScore = "87.50", drivingTime = "123.40" };
-        EventManager.Instance.GetBroker<UploadResultEvent>().Publish(new UploadResultEvent(result));
-        game.Run("wait 0.1");
-        Assert.Equal(1, AppMain.Instance.resultId);
+        Assert.Contains("TrackName | Text \"E-RD05-小岛\"", game.Run("show"));
+        game.Run("click StartButton", "wait 6", "key Space", "wait 0.5");
+        Assert.True(SceneManager.GetActiveScene().name == "Tejidao2D", game.Output);
+        for (int i = 0; i < 10; i++) RaceTests.ThroughRing(game, Vector3.zero);
+        Assert.Contains("Score | Text \"100.00\"", game.Run("wait 8", "show"));
+        Assert.Equal("RingScoreDisplay2D", SceneManager.GetActiveScene().name);
         var uploaded = JArray.Parse(server.Get("/test/race/results")).Single();
+        Assert.Equal(1, (long)uploaded["PlanId"]);                          // the plan of 初中组, the first group
         Assert.Equal("racer01", uploaded["UserName"]);
         Assert.Equal("初中组", uploaded["GroupName"]);
-        Assert.Equal("87.50", uploaded["DrivingScore"]);
-        Assert.Equal("123.40", uploaded["DrivingTime"]);
+        Assert.Equal("极限钻圈", uploaded["Task"]);
+        Assert.Equal("E-RD05-小岛", uploaded["TrackName"]);
+        Assert.Equal("100.00", uploaded["DrivingScore"]);
+        Assert.Equal(1, AppMain.Instance.resultId);
     }
 
     [Fact]

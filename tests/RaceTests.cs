@@ -25,7 +25,7 @@ public class RaceTests : IDisposable
     }
 
     static ModifyTransData At(float x, float y, float z) => new ModifyTransData { localPosition = new Vector3(x, y, z), localRotation = Quaternion.identity, localScale = Vector3.one };
-    static PlaneData Plane() => new PlaneData
+    internal static PlaneData Plane() => new PlaneData
     {
         moduleIndex = new ModuleIndex { BodyIndex = 1, LeftWingIndex = 1, RightWingIndex = 1, TailHLIndex = 1, TailHRIndex = 1, TailVIndex = 1 },
         totalWeight = 800, thrustType = 1,
@@ -74,7 +74,7 @@ public class RaceTests : IDisposable
     static void AssertScene(GameRun game, string scene) => Assert.True(SceneManager.GetActiveScene().name == scene, scene + " expected:\n" + game.Output);
 
     /// <summary>Flies the plane into the current ring's centre (offset by `off`) and reports the contact.</summary>
-    static void ThroughRing(GameRun game, Vector3 off)
+    internal static void ThroughRing(GameRun game, Vector3 off)
     {
         var ring = GameObject.Find("Trigger");
         GameObject.Find("Aircraft").transform.position = ring.transform.position + off;

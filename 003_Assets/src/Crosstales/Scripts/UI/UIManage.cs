@@ -363,6 +363,7 @@ public class UIManage : MonoBehaviour
 
             NetCeShi.token = uU.token;
             NetCeShi.UserName = uU.username;
+            NetCeShi.contestId = uU.id;
         }
 
         if (File.Exists(textPath))

@@ -55,12 +55,17 @@ public class AppMain : MonoSingleton<AppMain>
     }
 
     public void StartDriveProcess() {
+        PracticeSettings setting = JsonUtility.FromJson<PracticeSettings>(System.IO.File.ReadAllText(System.IO.Path.Combine(Application.streamingAssetsPath, "currentPracticeSetting.json")));
+        StaticHolder.IsInSimulation = true;
+        StaticHolder.FlyTwiceThisTime = setting.trackFlyTwice == 1;
+        StaticHolder.TotalDriveCount = setting.task2 == "-" ? 1 : 2;
+        StaticHolder.CurrentDriveIndex = 1;
     }
 
     private void AfterLogin(ReturnLoginResultEvent e) {
 
-        if (e.msg == "操作成功") {
-        
+        if (e.msg == "登录成功且资源下载完毕") {
+            StartDriveProcess();
         }
     }
 
