@@ -1,5 +1,8 @@
 // Set-up of the main page MainPage: the menu of MainPageScript, the base/advanced choice page that
 // UISwitcher_MainPage shows for its editions, help and settings, the race canvases, and sign-out.
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -75,6 +78,7 @@ public static partial class Scenes
         page.newRaceContestCanvas = Ui.Panel(root.transform, "NewRaceContestCanvas", false);
         page.raceManage = page.newRaceContestCanvas.AddComponent<RaceManage>();
         RaceContestCanvas(page.raceManage);
+        PracticeForm(page.raceManage);
 
         // base/advanced choice page shown by UISwitcher_MainPage (the server product's canvas is named 飞机智造)
         var choice = Ui.Canvas(null, StaticHolder.projectEnum == ProjectEnum.Server ? "飞机智造" : "飞机智造Pro");
@@ -121,5 +125,53 @@ public static partial class Scenes
         Ui.Button(m, "LogoutButton", "退出登录", logout.SignOut);
         AiPanels();
         DlcPanel(m);
+    }
+    /// <summary>RaceManage's new practice form (SettingPanel): difficulty, time, with or without a flight, the first and second
+    /// flight's mode, task and track (one track list per task), fly-twice; the tracks and their pictures are StartMenu2D's
+    /// (UIManage's lists), the tracks a contest can fly.</summary>
+    static void PracticeForm(RaceManage rm)
+    {
+        var s = (rm.settingPanel = Ui.Panel(rm.transform, "SettingPanel", false)).transform;
+        rm.unSelectDrivePanel = Ui.Panel(s, "NoFlight", false);
+        rm.selectDrivePanel = Ui.Panel(s, "Flight");
+        rm.unSelectDriveBt = Ui.Button(s, "NoFlightButton", "无飞行");
+        rm.selectDriveBt = Ui.Button(s, "FlightButton", "有飞行");
+        var f = rm.selectDrivePanel.transform;
+        Dropdown Choice(Transform parent, string name, params string[] options)
+        {
+            var d = Ui.Panel(parent, name).AddComponent<Dropdown>();
+            d.captionText = Ui.Label(d.transform, "Label", "");
+            d.AddOptions(options.ToList());
+            return d;
+        }
+        string[] modes = { "普通", "中等", "困难" }, tasks = { "极限钻圈", "穿越气柱", "双重任务" };
+        rm.modeDropDown = Choice(s, "ModeDropdown", modes);
+        rm.minuteInputField = Ui.Field(s, "Minute");
+        rm.secondInputField = Ui.Field(s, "Second");
+        rm.flyModeDropDown = Choice(f, "FlyModeDropdown", modes);
+        rm.taskDropdown = Choice(f, "TaskDropdown", tasks);
+        rm.trackDropdown = Choice(f, "RingTrackDropdown");
+        rm.trackDropdown1 = Choice(f, "StuntTrackDropdown");
+        rm.trackDoubleTaskDropdown1 = Choice(f, "DualTrackDropdown");
+        rm.toggleDriveSameTwice = Ui.Toggle(f, "FlyTwice", "同一航线飞两次");
+        rm.toggle2 = Ui.Toggle(f, "SecondFlight", "第二次飞行");
+        rm.flyModeDropDown2 = Choice(f, "FlyModeDropdown2", modes);
+        rm.taskDropdown2 = Choice(f, "TaskDropdown2", tasks);
+        rm.trackDropdown2 = Choice(f, "RingTrackDropdown2");
+        rm.trackDropdown12 = Choice(f, "StuntTrackDropdown2");
+        rm.trackDoubleTaskDropdown2 = Choice(f, "DualTrackDropdown2");
+        foreach (var image in new[] { "modeImage", "flyModeImage", "flyModeImage2", "trackImage", "trackImage2", "driveTwiceImage", "driveTwiceX", "toggle2X", "Race2Image1", "Race2Image2", "Race2Image3" })
+            typeof(RaceManage).GetField(image).SetValue(rm, Ui.Panel(f, image).AddComponent<Image>());
+        rm.saveSettingBt = Ui.Button(s, "SaveSetting", "保存");
+        rm.saveSettingAndStartBt = Ui.Button(s, "SaveSettingAndStart", "保存并开始");
+        rm.settingReturnBt = Ui.Button(s, "SettingReturn", "返回");
+        var startMenu = new UIManage();
+        foreach (var level in new[] { "normal", "medium", "difficult" })
+            foreach (var task in new[] { "", "1", "2" })
+            {
+                var names = (List<string>)typeof(UIManage).GetField(level + "OptionsList" + task, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(startMenu);
+                typeof(RaceManage).GetField(level + "Options" + task + "List").SetValue(rm, names.ToList());
+                ((List<Sprite>)typeof(RaceManage).GetField(level + "trackSprites" + task).GetValue(rm)).AddRange(names.Select(n => Art(n, 1920, 1080)));
+            }
     }
 }

@@ -364,6 +364,19 @@ public class RaceTests : IDisposable
     }
 
     [Fact]
+    public void MainPageNewPracticeSettingsAreSaved()
+    {
+        var text = GameProcess.Run(MainPage + "click PracticeButton\nwait 0.1\nclick AddPractice\nchoose FlyModeDropdown 1\nchoose TaskDropdown 1\n" +
+            "choose StuntTrackDropdown 2\ntype Minute 500\nclick SaveSetting\nwait 0.1\nclick AddPractice\nclick NoFlightButton\nclick SaveSetting\nwait 0.1\nshow\n");
+        var rows = text.Split("SettingRow(Clone)/idText").Skip(1).ToArray();
+        Assert.True(rows.Length == 2, text);
+        Assert.Contains("trackNameText | Text \"M-AD03-香港\"", rows[1]);        // medium stunt tracks, the third
+        Assert.Contains("taskText | Text \"穿越气柱\"", rows[1]);
+        Assert.Contains("timeText | Text \"120:00\"", rows[1]);                   // 500 minutes: at most 120
+        Assert.Contains("taskText | Text \"-\"", rows[0]);                         // newest first: saved without a flight
+    }
+
+    [Fact]
     public void ContestDualTaskFlownTwice()
     {
         using var game = Contest("双重任务", "E-DT01-荒漠", twice: 1);
