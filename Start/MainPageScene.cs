@@ -79,6 +79,7 @@ public static partial class Scenes
         page.raceManage = page.newRaceContestCanvas.AddComponent<RaceManage>();
         RaceContestCanvas(page.raceManage);
         PracticeForm(page.raceManage);
+        ContestGroups(page.raceManage);
 
         // base/advanced choice page shown by UISwitcher_MainPage (the server product's canvas is named 飞机智造)
         var choice = Ui.Canvas(null, StaticHolder.projectEnum == ProjectEnum.Server ? "飞机智造" : "飞机智造Pro");
@@ -173,5 +174,46 @@ public static partial class Scenes
                 typeof(RaceManage).GetField(level + "Options" + task + "List").SetValue(rm, names.ToList());
                 ((List<Sprite>)typeof(RaceManage).GetField(level + "trackSprites" + task).GetValue(rm)).AddRange(names.Select(n => Art(n, 1920, 1080)));
             }
+    }
+    /// <summary>RaceManage's contest groups (SceneInfo.json's groups): the group list (GroupSelectUI, its button template) and the
+    /// track confirmation (SelectWayPanel: group name, design mode and time, the flights' task and track choices, start), at the
+    /// paths RaceManage finds them by; the fields it would find are wired here, as the stand-in fills unwired ones.</summary>
+    static void ContestGroups(RaceManage rm)
+    {
+        object Part(string path, System.Type type)
+        {
+            var t = rm.transform;
+            foreach (var name in path.Split('/')) t = t.Find(name) ?? Ui.Panel(t, name, t == rm.transform ? false : true).transform;
+            return type == typeof(GameObject) ? t.gameObject : t.GetComponent(type) ?? t.gameObject.AddComponent(type);
+        }
+        string[] modes = { "普通", "中等", "困难" }, tasks = { "极限钻圈", "穿越气柱", "双重任务" };
+        Part("GroupSelectUI/Title", typeof(TMPro.TextMeshProUGUI));
+        Part("GroupSelectUI/Close", typeof(Button));
+        var item = Ui.Button(((GameObject)Part("GroupPrefabs", typeof(GameObject))).transform, "GroupItem", "");
+        item.gameObject.AddComponent<GroupItem>();
+        rm.groupItemPrefab = item.gameObject;
+        Part("SelectWayPanel/mode/GroupNameBG/GroupName", typeof(TMPro.TextMeshProUGUI));
+        ((Dropdown)Part("SelectWayPanel/Design/mode/Dropdown (Legacy)", typeof(Dropdown))).AddOptions(modes.ToList());
+        for (int i = 0; i < 3; i++) Part("SelectWayPanel/Design/Image/mode" + i, typeof(GameObject));
+        Part("SelectWayPanel/Design/time/Minute", typeof(InputField));
+        Part("SelectWayPanel/Design/time/Second", typeof(InputField));
+        foreach (var flight in new[] { "mode", "mode2" })
+        {
+            ((Dropdown)Part("SelectWayPanel/Drive/" + flight + "/Task/Dropdown (Legacy)", typeof(Dropdown))).AddOptions(tasks.ToList());
+            foreach (var task in new[] { "Ring", "Stunt", "Dual" }) Part("SelectWayPanel/Drive/" + flight + "/Track/" + task, typeof(Dropdown));
+        }
+        foreach (var (field, path) in new[] { ("groupSelectUI", "GroupSelectUI"), ("groupSelectLayout", "GroupSelectUI/Layout"), ("groupSelectCloseBt", "GroupSelectUI/Close"),
+            ("selectWayPanel", "SelectWayPanel"), ("designModeDropdown", "SelectWayPanel/Design/mode/Dropdown (Legacy)"), ("selectWayModeImage", "SelectWayPanel/Design/mode/Image"),
+            ("designMinuteInputField", "SelectWayPanel/Design/time/Minute"), ("designSecondInputField", "SelectWayPanel/Design/time/Second"),
+            ("selectWayDrivePanel", "SelectWayPanel/Drive"), ("selectWayUnSelectDrivePanel", "SelectWayPanel/selectDrive"), ("selectWayUnSelectDriveBt", "SelectWayPanel/Drive/UnselectButton"),
+            ("selectWaySelectDriveBt", "SelectWayPanel/selectDrive/UnselectButton"), ("flyTwiceIcon", "SelectWayPanel/FlyTwiceIcon"),
+            ("driveModeNode", "SelectWayPanel/Drive/mode"), ("driveMode2Node", "SelectWayPanel/Drive/mode2"), ("driveNumImg", "SelectWayPanel/Drive/mode/NumImg"),
+            ("driveNumImg2", "SelectWayPanel/Drive/mode2/NumImg"), ("selectWayTrackImage", "SelectWayPanel/Drive/mode/Image"), ("selectWayTrackImage2", "SelectWayPanel/Drive/mode2/Image"),
+            ("driveTaskDropdown", "SelectWayPanel/Drive/mode/Task/Dropdown (Legacy)"), ("driveTaskDropdown2", "SelectWayPanel/Drive/mode2/Task/Dropdown (Legacy)"),
+            ("selectWayReturnBt", "SelectWayPanel/SettingReturnBt"), ("selectWaySaveAndStartBt", "SelectWayPanel/saveAndStart") })
+        {
+            var f = typeof(RaceManage).GetField(field);
+            f.SetValue(rm, Part(path, f.FieldType));
+        }
     }
 }

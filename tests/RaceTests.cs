@@ -377,6 +377,26 @@ public class RaceTests : IDisposable
     }
 
     [Fact]
+    public void MainPageContestGroupStartsTheContest()
+    {
+        string sceneInfo = Path.Combine(GameProcess.StreamingAssets, "SceneInfo.json"), handOver = Path.Combine(GameProcess.StreamingAssets, HandOver[0]);
+        File.WriteAllText(sceneInfo, "{\"groups\":[{\"id\":1,\"name\":\"初中组\",\"mode\":\"中等\",\"time\":900,\"flyMode\":\"普通\",\"task\":\"极限钻圈\"," +
+            "\"trackCandidates\":[\"E-RD05-小岛\",\"E-RD06-小岛\"],\"enableSecondFlight\":true,\"flyMode2\":\"中等\",\"task2\":\"穿越气柱\",\"trackCandidates2\":[\"M-AD01-香港\"]}," +
+            "{\"id\":2,\"name\":\"高中组\",\"mode\":\"困难\",\"time\":600,\"task\":\"-\"}]}");
+        try
+        {
+            var text = GameProcess.Run(MainPage + "click PracticeButton\nshow\nclick Group_1_初中组\nshow\nchoose Ring 1\nclick saveAndStart\nwait 0.3\nshow\n");
+            Assert.Contains("Layout/Group_2_高中组 | Button \"高中组\"", text);
+            Assert.Contains("Design/time/Minute | InputField \"15\" (not interactable)", text);   // the group's design time, fixed
+            Assert.Contains("mode2/Track/Stunt | Dropdown 0: \"M-AD01-香港\" [0 M-AD01-香港]", text);
+            Assert.Contains("ContestTimerText | Text \"15:00\"", text);                            // on to the editor, timed
+            var setting = JsonUtility.FromJson<PracticeSettings>(File.ReadAllText(handOver));
+            Assert.Equal(("中等", "E-RD06-小岛", "穿越气柱", "M-AD01-香港"), (setting.mode, setting.trackName, setting.task2, setting.trackName2));
+        }
+        finally { File.Delete(sceneInfo); File.Delete(handOver); }
+    }
+
+    [Fact]
     public void ContestDualTaskFlownTwice()
     {
         using var game = Contest("双重任务", "E-DT01-荒漠", twice: 1);
