@@ -25,7 +25,7 @@ public class RaceTests : IDisposable
     }
 
     static ModifyTransData At(float x, float y, float z) => new ModifyTransData { localPosition = new Vector3(x, y, z), localRotation = Quaternion.identity, localScale = Vector3.one };
-    static PlaneData Plane() => new PlaneData
+    internal static PlaneData Plane() => new PlaneData
     {
         moduleIndex = new ModuleIndex { BodyIndex = 1, LeftWingIndex = 1, RightWingIndex = 1, TailHLIndex = 1, TailHRIndex = 1, TailVIndex = 1 },
         totalWeight = 800, thrustType = 1,
@@ -74,7 +74,7 @@ public class RaceTests : IDisposable
     static void AssertScene(GameRun game, string scene) => Assert.True(SceneManager.GetActiveScene().name == scene, scene + " expected:\n" + game.Output);
 
     /// <summary>Flies the plane into the current ring's centre (offset by `off`) and reports the contact.</summary>
-    static void ThroughRing(GameRun game, Vector3 off)
+    internal static void ThroughRing(GameRun game, Vector3 off)
     {
         var ring = GameObject.Find("Trigger");
         GameObject.Find("Aircraft").transform.position = ring.transform.position + off;
@@ -361,6 +361,39 @@ public class RaceTests : IDisposable
         string handOver = Path.Combine(GameProcess.StreamingAssets, HandOver[0]);
         Assert.Contains("\"trackName\":\"M-AD01-香港\"", File.ReadAllText(handOver));
         File.Delete(handOver);
+    }
+
+    [Fact]
+    public void MainPageNewPracticeSettingsAreSaved()
+    {
+        var text = GameProcess.Run(MainPage + "click PracticeButton\nwait 0.1\nclick AddPractice\nchoose FlyModeDropdown 1\nchoose TaskDropdown 1\n" +
+            "choose StuntTrackDropdown 2\ntype Minute 500\nclick SaveSetting\nwait 0.1\nclick AddPractice\nclick NoFlightButton\nclick SaveSetting\nwait 0.1\nshow\n");
+        var rows = text.Split("SettingRow(Clone)/idText").Skip(1).ToArray();
+        Assert.True(rows.Length == 2, text);
+        Assert.Contains("trackNameText | Text \"M-AD03-香港\"", rows[1]);        // medium stunt tracks, the third
+        Assert.Contains("taskText | Text \"穿越气柱\"", rows[1]);
+        Assert.Contains("timeText | Text \"120:00\"", rows[1]);                   // 500 minutes: at most 120
+        Assert.Contains("taskText | Text \"-\"", rows[0]);                         // newest first: saved without a flight
+    }
+
+    [Fact]
+    public void MainPageContestGroupStartsTheContest()
+    {
+        string sceneInfo = Path.Combine(GameProcess.StreamingAssets, "SceneInfo.json"), handOver = Path.Combine(GameProcess.StreamingAssets, HandOver[0]);
+        File.WriteAllText(sceneInfo, "{\"groups\":[{\"id\":1,\"name\":\"初中组\",\"mode\":\"中等\",\"time\":900,\"flyMode\":\"普通\",\"task\":\"极限钻圈\"," +
+            "\"trackCandidates\":[\"E-RD05-小岛\",\"E-RD06-小岛\"],\"enableSecondFlight\":true,\"flyMode2\":\"中等\",\"task2\":\"穿越气柱\",\"trackCandidates2\":[\"M-AD01-香港\"]}," +
+            "{\"id\":2,\"name\":\"高中组\",\"mode\":\"困难\",\"time\":600,\"task\":\"-\"}]}");
+        try
+        {
+            var text = GameProcess.Run(MainPage + "click PracticeButton\nshow\nclick Group_1_初中组\nshow\nchoose Ring 1\nclick saveAndStart\nwait 0.3\nshow\n");
+            Assert.Contains("Layout/Group_2_高中组 | Button \"高中组\"", text);
+            Assert.Contains("Design/time/Minute | InputField \"15\" (not interactable)", text);   // the group's design time, fixed
+            Assert.Contains("mode2/Track/Stunt | Dropdown 0: \"M-AD01-香港\" [0 M-AD01-香港]", text);
+            Assert.Contains("ContestTimerText | Text \"15:00\"", text);                            // on to the editor, timed
+            var setting = JsonUtility.FromJson<PracticeSettings>(File.ReadAllText(handOver));
+            Assert.Equal(("中等", "E-RD06-小岛", "穿越气柱", "M-AD01-香港"), (setting.mode, setting.trackName, setting.task2, setting.trackName2));
+        }
+        finally { File.Delete(sceneInfo); File.Delete(handOver); }
     }
 
     [Fact]
