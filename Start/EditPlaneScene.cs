@@ -126,6 +126,7 @@ public static partial class Scenes
         e.ContestTimeUpPanel = Ui.Panel(ui, "ContestTimeUpPanel", false);
         Ui.Label(e.ContestTimeUpPanel.transform, "Text", "比赛时间到");
         e.ContestTimeUpConfirmBtn = Ui.Button(e.ContestTimeUpPanel.transform, "ContestTimeUpConfirmBtn", "确定");
+        EditorHelpers(cam, e, canvas);
     }
 
     static GameObject Dialog(Transform parent, string name, string text, params string[] buttons)
@@ -217,5 +218,22 @@ public static partial class Scenes
         var t = Child(part, "CubeJ").AddComponent<CheckTouchDistance>();
         t.pole = gear.pole.transform;
         t.wheel = gear.wheel.transform;
+    }
+
+    /// <summary>The editor's orbit camera around the plane (CameraRotateAround, held while the AI chat is pulled out or
+    /// the tips show), the 16:9 letterbox of its canvas (CanvasSafeAreaLetterbox with the Expand scaler it asks for)
+    /// and the ray distances from the handle (checkRay, a developer tool).</summary>
+    static void EditorHelpers(Camera cam, MainEditorScript e, GameObject canvas)
+    {
+        var orbit = cam.gameObject.AddComponent<CameraRotateAround>();
+        orbit.target = e.PlanesObject.transform;
+        orbit.AIChat = e.chatRoot.transform.Find("Canvas-Chat").gameObject;
+        orbit.tips = e.TipsPanel;
+        var scaler = canvas.AddComponent<CanvasScaler>();
+        scaler.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
+        scaler.referenceResolution = new Vector2(1920, 1080);
+        scaler.screenMatchMode = CanvasScaler.ScreenMatchMode.Expand;
+        HangarSerialized(canvas.AddComponent<CanvasSafeAreaLetterbox>(), "mainCamera", cam);
+        e.rth.gameObject.AddComponent<checkRay>().rth = e.rth;
     }
 }

@@ -106,6 +106,7 @@ public static partial class Scenes
         }
         h.TexturesList = new List<Texture2D> { null, null, null, null };
         for (int i = 0; i < 4; i++) h.BaseTexturesList.Add(new Texture2D(64, 64) { name = "color0" + (i + 1) });
+        HangarHelpers(camGo, h, item, planes);
     }
 
     /// <summary>The share service with the custom UI its Inspector holds: the two entry buttons in the archive popup,
@@ -258,5 +259,27 @@ public static partial class Scenes
         menu.nameText = Ui.Label(menu.nameImage.transform, "NameText", "");
         menu.startGameButton = Ui.Button(r, "StartGameButton", "开始测试");
         menu.closeButton = Ui.Button(r, "CloseButton", "返回");
+    }
+
+    /// <summary>The hangar's helpers: its camera turned by a right-drag (CameraRotate, with the empty MouseCurser that
+    /// 003 keeps beside its mouse-look camera), the print copy kept on the shown plane (FollowTarget) and exported as OBJ
+    /// for 3D printing by the export button that lights up with it (MeshCombineTest), a span label on each wing mark
+    /// that keeps its size as the wing is scaled (bb), and a long press on a plane that opens the hangar's management.</summary>
+    static void HangarHelpers(GameObject cam, MyHangerScript h, GameObject item, Transform planes)
+    {
+        cam.AddComponent<CameraRotate>();
+        cam.AddComponent<MouseCurser>();
+        h.printObj.AddComponent<FollowTarget>().target = planes;
+        h.printObj.AddComponent<MeshCombineTest>().exportButton = h.ExportButton;
+        foreach (var p in h.planeProtoTypes)
+            foreach (var mark in new[] { p.LeftWing.Find("Left"), p.RightWing.Find("Right") })
+            {
+                var label = new GameObject("SpanLabel");
+                label.transform.SetParent(mark, false);
+                label.AddComponent<bb>().coefficient = 2000;   // 1 m out from the mark at any wing scale
+            }
+        var press = item.AddComponent<LongPressTrigger>();
+        press.onLongPress = new UnityEngine.Events.UnityEvent();
+        press.onLongPress.AddListener(() => h.ManageHangerButton.onClick.Invoke());
     }
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
 {
     public static class TextPlayer
     {
-        public const string Help = "commands: show | click NAME | rclick NAME | type NAME TEXT | choose NAME N | slide NAME V | key KEY | axis NAME V | contact A B | wait S";
+        public const string Help = "commands: show | click NAME | rclick NAME | press NAME S | type NAME TEXT | choose NAME N | slide NAME V | key KEY | axis NAME V | drag BUTTON DX DY | contact A B | wait S";
 
         /// <summary>A fresh run: every object is destroyed and the scene is loaded at once.</summary>
         public static void Start(string scene)
@@ -80,7 +80,23 @@ namespace UnityEngine
                     case "key":
                         if (Enum.TryParse<KeyCode>(rest, true, out var key)) Input.HoldKey(key); else error = "no such key: " + rest;
                         break;
-                    case "axis": { var (name, v) = Split(rest); Input.HoldAxis(name, float.Parse(v, CultureInfo.InvariantCulture)); break; }
+                    case "axis": { int cut = rest.LastIndexOf(' '); Input.HoldAxis(rest.Substring(0, Math.Max(0, cut)), float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture)); break; }
+                    case "drag":   // a mouse button held while the mouse moves: the button and the axes Mouse X / Mouse Y for one frame
+                        {
+                            var d = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                            Input.HoldKey(KeyCode.Mouse0 + int.Parse(d[0]));
+                            Input.HoldAxis("Mouse X", float.Parse(d[1], CultureInfo.InvariantCulture));
+                            Input.HoldAxis("Mouse Y", float.Parse(d[2], CultureInfo.InvariantCulture));
+                            break;
+                        }
+                    case "press":  // the pointer held down on NAME for S seconds of frames, then released
+                        {
+                            var (name, s) = Split(rest);
+                            Action release = null;
+                            error = With(name, go => UIPlayer.Press(go, out release));
+                            if (release != null) { Wait(float.Parse(s, CultureInfo.InvariantCulture)); release(); }
+                            break;
+                        }
                     case "contact":
                         {
                             var (a, b) = Split(rest);

@@ -191,6 +191,28 @@ namespace UnityEngine.UI
             return null;
         }
 
+        /// <summary>The pointer goes down on an object and stays down; the returned action releases it there (a click if
+        /// the pressed object takes clicks), as a long press would.</summary>
+        public static string Press(GameObject go, out Action release)
+        {
+            release = null;
+            var why = Reachable(go);
+            if (why != null) return why;
+            var pos = ScreenPoint(go);
+            var ev = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerId = -1, position = pos, pressPosition = pos, clickCount = 1, eligibleForClick = true };
+            MovePointer(go, ev);
+            var clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+            var pressed = ExecuteEvents.ExecuteHierarchy(go, ev, ExecuteEvents.pointerDownHandler) ?? clickHandler;
+            if (pressed == null) return "nothing to press";
+            ev.pointerPress = pressed;
+            release = () =>
+            {
+                ExecuteEvents.Execute(pressed, ev, ExecuteEvents.pointerUpHandler);
+                if (pressed == clickHandler) ExecuteEvents.Execute(clickHandler, ev, ExecuteEvents.pointerClickHandler);
+            };
+            return null;
+        }
+
         /// <summary>A scene object under the mouse: the pointer moves onto its collider as the main camera sees it and
         /// the left button goes down for one frame (what Input.mousePosition and GetMouseButtonDown read).</summary>
         static bool Click3D(GameObject go)
