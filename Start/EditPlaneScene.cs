@@ -227,6 +227,7 @@ public static partial class Scenes
     {
         var orbit = cam.gameObject.AddComponent<CameraRotateAround>();
         orbit.target = e.PlanesObject.transform;
+        orbit.targetRotationX = orbit.targetRotationY = 0f;   // the view the scene starts with: along +z at the plane
         orbit.AIChat = e.chatRoot.transform.Find("Canvas-Chat").gameObject;
         orbit.tips = e.TipsPanel;
         var scaler = canvas.AddComponent<CanvasScaler>();

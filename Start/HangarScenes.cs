@@ -280,6 +280,6 @@ public static partial class Scenes
             }
         var press = item.AddComponent<LongPressTrigger>();
         press.onLongPress = new UnityEngine.Events.UnityEvent();
-        press.onLongPress.AddListener(() => h.ManageHangerButton.onClick.Invoke());
+        press.onLongPress.AddListener(() => { if (h.ManageHangerButton.gameObject.activeInHierarchy) h.ManageHangerButton.onClick.Invoke(); });
     }
 }

@@ -25,9 +25,12 @@ namespace UnityEngine
         static int pendingRequests;
 
         public static int FrameCount { get; private set; }
-        public static float GameTime { get; private set; }
+        // the clock is kept in double, as Unity keeps it: a float sum of 0.02 steps drifts (50 frames after 1 s of play
+        // made 0.99998 s of Time.time)
+        static double gameTime, scaledTime;
+        public static float GameTime => (float)gameTime;
         /// <summary>Game time scaled by Time.timeScale, as Invoke and WaitForSeconds count it.</summary>
-        public static float ScaledTime { get; private set; }
+        public static float ScaledTime => (float)scaledTime;
         public static bool QuitRequested { get; internal set; }
         /// <summary>Web requests still running (the player's `wait` waits for them).</summary>
         public static bool RequestsPending => pendingRequests > 0 || waiters.Count > 0;
@@ -71,8 +74,8 @@ namespace UnityEngine
             FlushDestroy();
             if (SceneManagement.SceneManager.ProcessPendingLoads()) RunStarts();
             FrameCount++;
-            GameTime += FrameTime;
-            ScaledTime += FrameTime * Time.timeScale;
+            gameTime += 0.02;
+            scaledTime += 0.02 * Time.timeScale;
         }
 
         static List<MonoBehaviour> Live()
