@@ -86,7 +86,7 @@ public static partial class Scenes
         h.zxingObj.AddComponent<RawImage>();
         h.zxingObj.AddComponent<BarcodeCam>();
         h.AiButton = Ui.Button(m, "AiButton", "AI助手");
-        HangarShareUi(main, h);
+        h.shareService = ShareUi(main, m, h.airInfoSureObj);
 
         // the part prototypes (CJ-6, P51, BF109, Huixing) and the print copy of the plane
         var planes = new GameObject("Planes").transform;
@@ -105,19 +105,17 @@ public static partial class Scenes
             for (int j = 0; j < 6; j++) HangarSolid(p, "Print" + j, Vector3.one).gameObject.SetActive(false);
         }
         h.TexturesList = new List<Texture2D> { null, null, null, null };
-        for (int i = 0; i < 4; i++) h.BaseTexturesList.Add(new Texture2D(64, 64) { name = "color0" + (i + 1) });
+        for (int i = 0; i < 4; i++) h.BaseTexturesList.Add(new Texture2D(2048, 2048) { name = "color0" + (i + 1) });   // the paint textures' size
     }
 
     /// <summary>The share service with the custom UI its Inspector holds: the two entry buttons in the archive popup,
-    /// the post editor, the QR page, the tips box and the password check before binding WeChat.</summary>
-    static void HangarShareUi(GameObject main, MyHangerScript h)
+    /// the post editor, the QR page, the tips box and the password check before binding WeChat (hangar and test flight).</summary>
+    static AircraftArchiveShareService ShareUi(GameObject host, Transform m, GameObject popup)
     {
-        var m = main.transform;
-        var s = main.AddComponent<AircraftArchiveShareService>();
-        h.shareService = s;
+        var s = host.AddComponent<AircraftArchiveShareService>();
         s.wechatPollSeconds = 1;   // the Inspector's poll interval (seconds, 1..10)
-        s.uiMomentsEntryButton = Ui.Button(h.airInfoSureObj.transform, "ShareToMomentsButton", "分享到朋友圈");
-        s.uiShareEntryButton = Ui.Button(h.airInfoSureObj.transform, "ShareToCommunityButton", "分享到社区");
+        s.uiMomentsEntryButton = Ui.Button(popup.transform, "ShareToMomentsButton", "分享到朋友圈");
+        s.uiShareEntryButton = Ui.Button(popup.transform, "ShareToCommunityButton", "分享到社区");
 
         s.uiSharePanel = Ui.Panel(m, "ShareToCommunityPanel", false);
         var p = s.uiSharePanel.transform;
@@ -157,6 +155,7 @@ public static partial class Scenes
         HangarSerialized(s, "wechatVerifyStatusText", Ui.Label(v, "VerifyStatus", ""));
         HangarSerialized(s, "wechatVerifyConfirmButton", Ui.Button(v, "VerifyConfirmButton", "验证并绑定微信"));
         HangarSerialized(s, "wechatVerifyCancelButton", Ui.Button(v, "VerifyCancelButton", "取消"));
+        return s;
     }
 
     static void HangarSerialized(object c, string field, object value) =>

@@ -52,7 +52,6 @@ public static partial class Scenes
             var model = TestFlightParts.Hidden(p.printObj.transform, names[i]);
             for (int part = 0; part < 6; part++) TestFlightParts.Hidden(model, "part" + part);
         }
-        init.AddComponent<AircraftArchiveShareService>();
         p.planeDataJson = TestFlightParts.SamplePlane();
         p.airInfo = new InitPlaneOld.AirInfo { aircraftParameters = new InitPlaneOld.AircraftParameters(), flightData = new InitPlaneOld.FlightData() };
         p.TexturesList = new System.Collections.Generic.List<Texture2D> { null, null, null, null };
@@ -79,11 +78,14 @@ public static partial class Scenes
         p.airInfoButton = Ui.Button(c, "airInfoButton", "飞机档案");
         p.airInfoButton.gameObject.SetActive(false);
         p.AiButton = Ui.Button(c, "AiButton", "AI助手");
+        AiPanels();
+        p.chatRoot = GameObject.Find("chatRoot");
         // the archive card's dialog (player and plane name), its star and QR code
         p.airInfoSureObj = Ui.Panel(c, "airInfoSureObj", false);
         p.userNameInputField = Ui.Field(p.airInfoSureObj.transform, "userNameInputField");
         p.airNameInputField = Ui.Field(p.airInfoSureObj.transform, "airNameInputField");
         p.airInfoSureButton = Ui.Button(p.airInfoSureObj.transform, "airInfoSureButton", "确认");
+        p.shareService = ShareUi(init, c, p.airInfoSureObj);
         p.starObj = Ui.Panel(c, "starObj", false);
         p.zxingObj = Ui.Panel(c, "zxingObj", false);
         p.zxingObj.AddComponent<RawImage>();
