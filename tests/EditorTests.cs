@@ -282,6 +282,31 @@ public class EditorTests : IDisposable
         Assert.Equal("", PlaneDataManager.Instance.currentPlaneName);
     }
 
+    // E6 through the wind-tunnel menu into the test flight and back (T5): the flight assembles the built plane's parts
+    // with its power and paint, and its way back re-edits that plane
+    [Fact]
+    public void TheTestFlightFliesTheBuiltPlaneAndItsWayBackReEditsIt()
+    {
+        using var game = Editor();
+        Finish(game);
+        E.TexturesList[1].SetPixel(5, 5, Color.green);
+        game.Run("click SelectEdit/OKButton", "click LPButton", "wait 0.2", "click StartGameButton", "wait 1.2");
+        var flight = UnityEngine.Object.FindObjectOfType<InitPlaneOld>();
+        var types = flight.planeProtoTypes;
+        Assert.True(types[1].PlaneBody.gameObject.activeSelf && types[2].LeftWing.gameObject.activeSelf && types[0].Tail_H_R.gameObject.activeSelf && types[3].Tail_V.gameObject.activeSelf);
+        Assert.False(types[0].PlaneBody.gameObject.activeSelf || types[0].LeftWing.gameObject.activeSelf);
+        Assert.Equal("低功率发动机", flight.PowerText.text);
+        Assert.Equal(Color.green, flight.TexturesList[1].GetPixel(5, 5));
+        game.Run("click StartButton", "wait 2", "click AiButton");
+        Assert.True(float.Parse(flight.distanceText.text) > 0f);
+        Assert.NotNull(GameObject.Find("chatRoot/Canvas-Chat/SmallChatPanel"));   // the assistant opens over the flight
+
+        game.Run("click CloseButton", "click Canvas/confirmExitPanel/BackToEditor", "wait 0.5");
+        Assert.Equal("EditPlane", Scene);
+        Assert.Equal((1, 2, 0, 3), (Index.BodyIndex, Index.LeftWingIndex, Index.TailHRIndex, Index.TailVIndex));
+        Assert.Equal(Color.green, E.TexturesList[1].GetPixel(5, 5));
+    }
+
     [Fact]
     public void DriveWritesThePlaneForTheTwoDFlight()
     {

@@ -331,6 +331,25 @@ public class FlightTests : IDisposable
         Assert.Equal(0, Uploads.GetProperty("grades").GetArrayLength());
     }
 
+    // S4 on the test flight's own share service (the personal edition shares from the archive popup): after a crash
+    // the popup hides both share entries when the service blocks sharing of crashed planes; by default the plane's
+    // looks come back and both entries stay
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void ACrashHidesTheShareEntriesWhenTheServiceBlocksIt(bool block)
+    {
+        using var game = new GameRun(ProjectEnum.PersonalFTD);
+        ToTestFlight(game);
+        Flight.shareService.blockShareWhenCrashed = block;
+        game.Run("click StartButton", "wait 2", "contact CheckFloor 机身", "wait 1", "click airInfoButton");
+        var popup = Flight.airInfoSureObj.transform;
+        Assert.True(popup.gameObject.activeSelf);
+        Assert.Equal(!block, popup.Find("ShareToMomentsButton").gameObject.activeSelf);
+        Assert.Equal(!block, popup.Find("ShareToCommunityButton").gameObject.activeSelf);
+        Assert.Equal(!block, Flight.airCraft.transform.GetChild(1).gameObject.activeSelf);
+    }
+
     // T5: the way back, from the exit dialog or the complete panel, by where the plane came from
     [Theory]
     [InlineData("", false, "click CloseButton|click Canvas/confirmExitPanel/Exit", "MainPage")]

@@ -68,9 +68,10 @@ public class HangarTests
     public void LocalHangarListsSyncedPlanesWithThumbnails()
     {
         string root = Path.Combine(GameProcess.StreamingAssets, "LocalAircraftInfo");
+        string paint = Convert.ToBase64String(Png(2048, 2048));   // the paint textures' size, as the editor saves them
         foreach (var (id, number, name) in new[] { (7, 2, "银燕"), (8, 1, "雪鸮") })
             server.Post("/test/planes", "{\"id\":" + id + ",\"name\":\"" + name + "\",\"number\":" + number + ",\"files\":[" +
-                string.Join(",", Enumerable.Range(0, 5).Select(i => "\"" + Convert.ToBase64String(i < 4 ? Png(64, 64) : Png(48, 27)) + "\"")) +
+                string.Join(",", Enumerable.Range(0, 5).Select(i => "\"" + (i < 4 ? paint : Convert.ToBase64String(Png(48, 27))) + "\"")) +
                 "],\"dataText\":" + System.Text.Json.JsonSerializer.Serialize(PlaneInfo(id - 7, 200 + id)) + "}");
         try
         {
@@ -153,6 +154,22 @@ public class HangarTests
         Assert.Contains("PlaneName | Text \"蓝鹰\"", shows[0]);
         Assert.StartsWith("EditPlane", shows[1]);
         Assert.Contains("跳转场景MyHanger->EditPlane", text);
+    }
+
+    // H4 into the test flight and back: the flight starts with the hangar's plane (its engine; its base paint, copied at
+    // the paint size) and its way back is that hangar
+    [Fact]
+    public void HangarPlaneStartsInTheTestFlightAndGoesBackToTheHangar()
+    {
+        CloudPlane(1, "蓝鹰", 2, 300);
+        var text = Run("click MyHangerButton\n" + Settle + "click FinishButton\nwait 0.2\nclick StartGameButton\nwait 1.2\nshow\nclick CloseButton\nwait 0.1\nshow\n");
+        var shows = text.Split("scene: ").Skip(1).ToArray();
+        Assert.StartsWith("PlaneTestScene 3", shows[0]);
+        Assert.Contains("PowerText | Text \"中功率发动机\"", shows[0]);
+        Assert.Contains("Canvas/StartButton | Button \"开始试飞\"", shows[0]);
+        Assert.DoesNotContain("Exception", text.Substring(text.IndexOf("->PlaneTestScene 3")));
+        Assert.StartsWith("MyHanger", shows[1]);
+        Assert.Contains("PlaneName | Text \"蓝鹰\"", shows[1]);
     }
 
     // H5: the archive card is filled, rendered and uploaded; its page address comes back as a QR code

@@ -49,7 +49,9 @@ namespace UnityEngine
             for (int i = 0; i < n && !Quit; i++) Frame();
         }
 
-        /// <summary>Runs S seconds of frames, then on until no web request is pending (at most 60 s more).</summary>
+        /// <summary>Runs S seconds of frames, then on until no web request is pending (at most 60 s more). A request on
+        /// the wire takes no game time: the next frame runs once it is answered, so a run's game time does not
+        /// depend on how fast the machine answers.</summary>
         public static void Wait(float seconds)
         {
             Frames((int)Math.Round(seconds / EngineLoop.FrameTime));
@@ -57,7 +59,7 @@ namespace UnityEngine
             while (!Quit && EngineLoop.RequestsPending && DateTime.UtcNow < until)
             {
                 System.Threading.Thread.Sleep(5);
-                Frame();
+                if (!EngineLoop.RequestsInFlight) Frame();
             }
         }
 

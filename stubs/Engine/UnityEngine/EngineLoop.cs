@@ -31,6 +31,8 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
         /// <summary>Web requests still running (the player's `wait` waits for them).</summary>
         public static bool RequestsPending => pendingRequests > 0 || waiters.Count > 0;
+        /// <summary>Web requests on the wire (not yet answered).</summary>
+        public static bool RequestsInFlight => pendingRequests > 0;
         public static void RequestStarted() => Interlocked.Increment(ref pendingRequests);
         public static void RequestEnded() => Interlocked.Decrement(ref pendingRequests);
 
