@@ -31,6 +31,9 @@ public class FlightTests : IDisposable
             if (Directory.Exists(path)) Directory.Delete(path, true);
             else File.Delete(path);
         }
+        // shipped with the program (other tests' scenes read them): emptied, not removed
+        Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath, "AircraftTexture"));
+        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "tempdata.txt"), "");
     }
 
     /// <summary>The server edition logged in by its serial, on the main page.</summary>

@@ -135,7 +135,7 @@ public class LoginTests
         var shown = game.Run("click RegisterButton", "type RegisterUserName 12345678", "type RegisterPhone 12345", "show");
         Assert.Contains("新名称8-20位英文字母或数字，不能是纯数字", shown);
         Assert.Contains("这可不是手机号", shown);
-        shown = game.Run("type RegisterUserName takenname1", "wait 1.5", "show");
+        shown = game.Run("type RegisterUserName takenname1", "wait 0", "wait 1.5", "show");   // the answer first: the check reads it 1 s later
         Assert.Contains("用户名已被使用", shown);
         shown = game.Run("click RegisterGetCodeButton", "show");
         Assert.Equal("请输入有效的手机号！", NetworkManager.Instance.returnInfo);
