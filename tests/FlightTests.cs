@@ -31,6 +31,9 @@ public class FlightTests : IDisposable
             if (Directory.Exists(path)) Directory.Delete(path, true);
             else File.Delete(path);
         }
+        // shipped with the program (other tests' scenes read them): emptied, not removed
+        Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath, "AircraftTexture"));
+        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "tempdata.txt"), "");
     }
 
     /// <summary>The server edition logged in by its serial, on the main page.</summary>
@@ -329,6 +332,25 @@ public class FlightTests : IDisposable
         Assert.Equal(2, StaticHolder.TotalDriveCount);
         Assert.True(RaceManage.isSubmitGrade);
         Assert.Equal(0, Uploads.GetProperty("grades").GetArrayLength());
+    }
+
+    // S4 on the test flight's own share service (the personal edition shares from the archive popup): after a crash
+    // the popup hides both share entries when the service blocks sharing of crashed planes; by default the plane's
+    // looks come back and both entries stay
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void ACrashHidesTheShareEntriesWhenTheServiceBlocksIt(bool block)
+    {
+        using var game = new GameRun(ProjectEnum.PersonalFTD);
+        ToTestFlight(game);
+        Flight.shareService.blockShareWhenCrashed = block;
+        game.Run("click StartButton", "wait 2", "contact CheckFloor 机身", "wait 1", "click airInfoButton");
+        var popup = Flight.airInfoSureObj.transform;
+        Assert.True(popup.gameObject.activeSelf);
+        Assert.Equal(!block, popup.Find("ShareToMomentsButton").gameObject.activeSelf);
+        Assert.Equal(!block, popup.Find("ShareToCommunityButton").gameObject.activeSelf);
+        Assert.Equal(!block, Flight.airCraft.transform.GetChild(1).gameObject.activeSelf);
     }
 
     // T5: the way back, from the exit dialog or the complete panel, by where the plane came from
