@@ -108,6 +108,18 @@ public class HangarTests
     }
 
     // H3: cancel keeps the plane; OK deletes that slot and reloads; clearing empties the hangar
+    // LongPressTrigger on a plane: a press held 1 s opens the hangar's management, a shorter one does not
+    [Fact]
+    public void LongPressOnAPlaneOpensHangarManagement()
+    {
+        CloudPlane(1, "蓝鹰", 0, 300);
+        var text = Run("click MyHangerButton\nwait 0.3\npress Items/0 0.5\nshow\npress Items/0 1.1\nshow\n");
+        var shows = text.Split("scene: ").Skip(1).ToArray();
+        Assert.Contains("ManageHangerButton | Button \"管理机库\"", shows[0]);
+        Assert.Contains("ManageHangerButton | Button \"完成\"", shows[1]);
+        Assert.Contains("ClearHangerButton", shows[1]);
+    }
+
     [Fact]
     public void DeleteOnePlaneThenClearHangar()
     {

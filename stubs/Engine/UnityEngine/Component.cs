@@ -87,7 +87,7 @@ namespace UnityEngine
         internal string methodName;
         internal bool done;
         internal object waiting;
-        internal float waitUntil;
+        internal float waitStart;
         internal Coroutine() { }
     }
 

@@ -320,7 +320,7 @@ namespace UnityEngine
             {
                 if (c.done || !phase(c)) continue;
                 if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { StopCoroutine(c.owner, c); continue; }
-                if (c.waiting is WaitForSeconds && ScaledTime + 1e-4f < c.waitUntil) continue;
+                if (c.waiting is WaitForSeconds w && ScaledTime - c.waitStart < w.seconds) continue;   // as the script itself would count it
                 if (c.waiting is Coroutine inner && !inner.done) continue;
                 if (c.waiting is AsyncOperation op && !op.isDone) continue;
                 Step(c);
@@ -339,7 +339,7 @@ namespace UnityEngine
                 var y = top.Current;
                 if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
                 c.waiting = y;
-                if (y is WaitForSeconds w) c.waitUntil = ScaledTime + w.seconds;
+                if (y is WaitForSeconds) c.waitStart = ScaledTime;
                 if (y is Coroutine inner && inner.done) continue;
                 return;
             }
