@@ -3,7 +3,6 @@
 // and chatRoot/Canvas-Chat (the TTS chat page Tea_TTSChatSample with its bubbles Tea_TTS_ChatInfos, the small panel,
 // the big panel with its page switcher Tea_TTS_UIControl, the busy tip). The big panel waits hidden (alpha 0) as the
 // controllers refresh it; message and list-item prefabs are templates under the inactive chatRoot/Prefabs.
-using System.Reflection;
 using Tea;
 using TexDrawLib;
 using TMPro;
@@ -93,10 +92,10 @@ public static partial class Scenes
         big.LLMMessagePrefab = llmMsg;
 
         var tts = chat.AddComponent<Tea_TTSChatSample>();
-        Set(tts, "m_ApiToken", "scene-api-token");   // the Inspector's token; the real one is not in the repository
-        Set(tts, "m_SystemPrompt", "你是飞行工坊的 AI 助手，回答飞机设计与飞行的问题。");
-        Set(tts, "m_InputField", TmpField(r, "InputField", "有什么问题尽管问我"));
-        Set(tts, "m_SendButton", Ui.Button(r, "SendButton", "发送"));
+        Ui.Serialized(tts, "m_ApiToken", "scene-api-token");   // the Inspector's token; the real one is not in the repository
+        Ui.Serialized(tts, "m_SystemPrompt", "你是飞行工坊的 AI 助手，回答飞机设计与飞行的问题。");
+        Ui.Serialized(tts, "m_InputField", TmpField(r, "InputField", "有什么问题尽管问我"));
+        Ui.Serialized(tts, "m_SendButton", Ui.Button(r, "SendButton", "发送"));
         tts.m_SuggestionButton = Ui.Button(r, "SuggestionButton", "分析我的飞行数据");
         var infos = chat.AddComponent<Tea_TTS_ChatInfos>();
         infos.prefab_Info_User = userMsg;
@@ -164,7 +163,4 @@ public static partial class Scenes
         f.textComponent = TmpLabel(go.transform, "Text", "");
         return f;
     }
-
-    static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 }

@@ -234,7 +234,7 @@ public static partial class Scenes
         scaler.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
         scaler.referenceResolution = new Vector2(1920, 1080);
         scaler.screenMatchMode = CanvasScaler.ScreenMatchMode.Expand;
-        HangarSerialized(canvas.AddComponent<CanvasSafeAreaLetterbox>(), "mainCamera", cam);
+        Ui.Serialized(canvas.AddComponent<CanvasSafeAreaLetterbox>(), "mainCamera", cam);
         e.rth.gameObject.AddComponent<checkRay>().rth = e.rth;
     }
 }

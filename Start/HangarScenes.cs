@@ -149,18 +149,16 @@ public static partial class Scenes
 
         // private [SerializeField] fields, as the scene file's serializer sets them
         var v = Ui.Panel(m, "WechatVerifyPanel", false).transform;
-        HangarSerialized(s, "wechatVerifyPanel", v.gameObject);
+        Ui.Serialized(s, "wechatVerifyPanel", v.gameObject);
         Ui.Label(v, "Text", "绑定微信前请验证账号密码");
-        HangarSerialized(s, "wechatVerifyUserName", Ui.Field(v, "VerifyUserName"));
-        HangarSerialized(s, "wechatVerifyPassword", Ui.Field(v, "VerifyPassword", null, InputField.ContentType.Password));
-        HangarSerialized(s, "wechatVerifyStatusText", Ui.Label(v, "VerifyStatus", ""));
-        HangarSerialized(s, "wechatVerifyConfirmButton", Ui.Button(v, "VerifyConfirmButton", "验证并绑定微信"));
-        HangarSerialized(s, "wechatVerifyCancelButton", Ui.Button(v, "VerifyCancelButton", "取消"));
+        Ui.Serialized(s, "wechatVerifyUserName", Ui.Field(v, "VerifyUserName"));
+        Ui.Serialized(s, "wechatVerifyPassword", Ui.Field(v, "VerifyPassword", null, InputField.ContentType.Password));
+        Ui.Serialized(s, "wechatVerifyStatusText", Ui.Label(v, "VerifyStatus", ""));
+        Ui.Serialized(s, "wechatVerifyConfirmButton", Ui.Button(v, "VerifyConfirmButton", "验证并绑定微信"));
+        Ui.Serialized(s, "wechatVerifyCancelButton", Ui.Button(v, "VerifyCancelButton", "取消"));
         return s;
     }
 
-    static void HangarSerialized(object c, string field, object value) =>
-        c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(c, value);
 
     static GameObject HangarDialog(Transform parent, string name, string prompt)
     {

@@ -1,7 +1,6 @@
 // Set-up of the race edition's start RaceLogin: the race session's services (event bus, AppMain, the race server's
 // API with its scene loader, the event-driven scene loader and its loading overlay), kept across scenes since the
 // login token and the result upload serve the race scenes; and the login form (name, group list, login, refresh).
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -22,10 +21,10 @@ public static partial class Scenes
         new GameObject("FPSDisplay").AddComponent<FPSDisplay>();      // the race product's frame-rate overlay, kept across scenes
         var overlay = Ui.Canvas(services.transform, "LoadingCanvas", 0f);
         var overlayUi = overlay.AddComponent<LoadingUIController>();
-        Serialized(overlayUi, "loadingCanvas", overlay.GetComponent<CanvasGroup>());
-        Serialized(overlayUi, "progressSlider", Ui.Panel(overlay.transform, "ProgressSlider").AddComponent<Slider>());
-        Serialized(overlayUi, "progressText", Ui.Label(overlay.transform, "ProgressText", ""));
-        Serialized(overlayUi, "sceneNameText", Ui.Label(overlay.transform, "SceneNameText", ""));
+        Ui.Serialized(overlayUi, "loadingCanvas", overlay.GetComponent<CanvasGroup>());
+        Ui.Serialized(overlayUi, "progressSlider", Ui.Panel(overlay.transform, "ProgressSlider").AddComponent<Slider>());
+        Ui.Serialized(overlayUi, "progressText", Ui.Label(overlay.transform, "ProgressText", ""));
+        Ui.Serialized(overlayUi, "sceneNameText", Ui.Label(overlay.transform, "SceneNameText", ""));
 
         var canvas = Ui.Canvas(null, "Canvas");
         var form = Ui.Panel(canvas.transform, "RaceLoginPanel");
@@ -49,6 +48,4 @@ public static partial class Scenes
     }
 
     /// <summary>Fills a private [SerializeField] field, as the scene file does.</summary>
-    static void Serialized(object component, string field, object value) =>
-        component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
 }

@@ -71,4 +71,8 @@ public static class Ui
         if (onChanged != null) t.onValueChanged.AddListener(onChanged);
         return t;
     }
+
+    /// <summary>A private [SerializeField] field, as the scene file's serializer sets it.</summary>
+    public static void Serialized(object target, string field, object value) =>
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
 }

@@ -2,7 +2,6 @@
 // button launches (the A package SingleDLCUpdateTool.exe): this same build, started with --program= and --dlccode=.
 using System;
 using System.IO;
-using System.Reflection;
 using SingleDLCUpdateTool;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -15,8 +14,7 @@ public static partial class Scenes
         var icon = Ui.Canvas(null, "UpdateIcon").AddComponent<SingleDLCUpdateIcon>();
         string parentDir = Path.GetFullPath(Path.Combine(Application.dataPath, "..", ".."));
         string updater = Path.Combine(Application.dataPath, OperatingSystem.IsWindows() ? "Game.exe" : "Game");
-        typeof(SingleDLCUpdateIcon).GetField("updaterRelativePath", BindingFlags.NonPublic | BindingFlags.Instance)
-            .SetValue(icon, Path.GetRelativePath(parentDir, updater));
+        Ui.Serialized(icon, "updaterRelativePath", Path.GetRelativePath(parentDir, updater));
     }
 
     /// <summary>The updater's start: its one scene holds UpdateSyncManager, which runs until it quits (no commands read).</summary>
