@@ -32,7 +32,7 @@ public class AiTests
 
     /// <summary>Types a question, sends it, waits for the answer and its typing out; returns what is shown then.</summary>
     static string Ask(GameRun game, string field, string button, string question) =>
-        game.Run("type " + field + " " + question, "click " + button, "wait 1", "wait 3", "show");
+        game.Run("type " + field + " " + question, "click " + button, "wait 1", "wait 5", "show");   // typed out at one or two frames a letter
 
     static string[] Messages => DialogueManager.Instance.GetCurrentMessages().ToArray();
     static string[] Titles => DialogueManager.Instance.GetSortedDialogues().Select(d => d.title).ToArray();
@@ -122,7 +122,7 @@ public class AiTests
             game.Run("click AiButton");
             WithFlightGrade(() =>
             {
-                var shown = game.Run("click SuggestBtn", "wait 1", "wait 4", "show");
+                var shown = game.Run("click SuggestBtn", "wait 1", "wait 6", "show");
                 Assert.Contains("SmallInfo-LLM(Clone)/Base/Text | Text \"关于“" + Suggest + "”：" + Data + "\"", shown);
                 Assert.Equal(DialogueType.AI_Agent, DialogueManager.Instance.GetCurrentDialogueType());
                 Ask(game, "MsgInput", "SendMsgBtn", "着陆角合适吗");
@@ -131,16 +131,30 @@ public class AiTests
                 Assert.Equal(0, Asked("/dev-api/chat/completions"));
             });
             saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "dialogueData.json"));
-            // no test flight yet: told so, nothing sent
-            game.Run("click SuggestBtn", "wait 1", "wait 3");
-            Assert.Equal(new[] { "U:" + Suggest, "M:没有找到本地飞行数据，请先完成一次试飞再来分析。" }, Messages);
-            Assert.Equal(2, Asked("/dev-api/system/aiInfo/analyze"));
         }
         // after a new start the analysis conversation asks on with the flight data it keeps
         using var next = MainPage(saved);
         next.Run("click AiButton");
         Ask(next, "MsgInput", "SendMsgBtn", "爬升呢");
         Assert.Equal("M:关于“爬升呢”：" + Data, Messages[5]);
+    }
+
+    [Fact]
+    public void WithoutFlightDataBothPanelsSayItAndTakeTheNextQuestion()
+    {
+        const string NoData = "Text \"没有找到本地飞行数据，请先完成一次试飞再来分析。\"";
+        string[] next = { "U:着陆角合适吗", "M:没有收到飞行数据，请先上传飞行数据" };   // asked on in the analysis, which has no data
+        using var game = MainPage();
+        Assert.Contains("SmallInfo-LLM(Clone)/Base/Text | " + NoData, game.Run("click AiButton", "click SuggestBtn", "wait 1", "wait 3", "show"));
+        Assert.Equal(0, Asked("/dev-api/system/aiInfo/analyze"));   // nothing sent
+        Ask(game, "MsgInput", "SendMsgBtn", "着陆角合适吗");
+        Assert.Equal(next, Messages.Skip(2));
+
+        game.Run("click SmallNewChatBtn", "click FullScreenBtn", "wait 0.5");
+        Assert.Contains("Messages/Content/Info-LLM(Clone)/Base/Text | " + NoData, game.Run("click SuggestionButton", "wait 1", "wait 3", "show"));
+        Ask(game, "InputField", "SendButton", "着陆角合适吗");
+        Assert.Equal(next, Messages.Skip(2));
+        Assert.False(GlobalSetting.Locked);
     }
 
     [Fact]
@@ -155,7 +169,7 @@ public class AiTests
         Assert.False(GlobalSetting.Locked);
         WithFlightGrade(() =>
         {
-            shown = game.Run("click SuggestionButton", "wait 1", "wait 4", "show");
+            shown = game.Run("click SuggestionButton", "wait 1", "wait 6", "show");
             Assert.Contains("Messages/Content/Info-LLM(Clone)/Base/Text | Text \"关于“" + Suggest + "”：" + Data + "\"", shown);
             Assert.Equal(new[] { Suggest.Substring(0, 15) + "...", "什么是迎角" }, Listed(shown));
         });

@@ -145,7 +145,7 @@ public class EditorTests : IDisposable
 
         game.Run("click RightWinBtn");
         E.rth.Translate(new Vector3(3f, 0f, -10f));
-        Point(game, E.RightWing, "Mouse1");                           // right-click: the take-back button
+        game.Run("rclick " + E.RightWing.parent.name + "/" + E.RightWing.name);   // right-click: the take-back button
         Assert.Equal("右机翼", E.take_back_part_name);
         game.Run("click receverButton");
         Assert.False(E.RightWing.gameObject.activeSelf);

@@ -134,6 +134,20 @@ public class RaceLoginTests : IDisposable
     }
 
     [Fact]
+    public void DualTaskResultIsUploadedWithThePlan()
+    {
+        Group("赛事测试", "初中组", "racer01", Plan().Replace("极限钻圈", "双重任务").Replace("E-RD05-小岛", "E-DT01-荒漠"));
+        using var game = LoggedIn();
+        game.Run("click StartButton", "wait 6", "key Space", "wait 1.2");
+        for (int i = 0; i < 10; i++) RaceTests.Answer(game, false);
+        game.Run("wait 8");
+        Assert.True(SceneManager.GetActiveScene().name == "DualTaskScoreDisplay2D", game.Output);
+        var uploaded = JArray.Parse(server.Get("/test/race/results")).Single();
+        Assert.Equal(1, (long)uploaded["PlanId"]);
+        Assert.Equal("双重任务", uploaded["Task"]);
+    }
+
+    [Fact]
     public void RefreshLoadsTheSceneThroughTheEventBusWithTheOverlay()
     {
         using var game = new GameRun(scene: "RaceLogin");

@@ -120,7 +120,7 @@ public class RaceTests : IDisposable
     }
 
     /// <summary>Reads the question, works it out, and flies through the hoop of the answer (or the next one when `wrong`).</summary>
-    static void Answer(GameRun game, bool wrong)
+    internal static void Answer(GameRun game, bool wrong)
     {
         var panel = GameObject.Find("Circle2Panel").transform;
         var q = panel.Find("que").GetComponent<UnityEngine.UI.Text>().text.Split('、')[1].Split(' ');

@@ -183,7 +183,7 @@ namespace UnityEngine.UI
             if (why != null) return why;
             var clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
             var downHandler = ExecuteEvents.GetEventHandler<IPointerDownHandler>(go);
-            if (clickHandler == null && downHandler == null) return Click3D(go) ? null : "nothing to click";
+            if (clickHandler == null && downHandler == null) return Click3D(go, button) ? null : "nothing to click";
             var target = clickHandler ?? downHandler;
             var sel = Live<Selectable>(target);
             PressAndRelease(go, button);
@@ -215,12 +215,12 @@ namespace UnityEngine.UI
 
         /// <summary>A scene object under the mouse: the pointer moves onto its collider as the main camera sees it and
         /// the left button goes down for one frame (what Input.mousePosition and GetMouseButtonDown read).</summary>
-        static bool Click3D(GameObject go)
+        static bool Click3D(GameObject go, PointerEventData.InputButton button)
         {
             var col = go.GetComponent<Collider>();
             if (col == null || Camera.main == null) return false;
             Input.mousePosition = Camera.main.WorldToScreenPoint(col.bounds.center);
-            Input.HoldKey(KeyCode.Mouse0);
+            Input.HoldKey(KeyCode.Mouse0 + (int)button);
             return true;
         }
 

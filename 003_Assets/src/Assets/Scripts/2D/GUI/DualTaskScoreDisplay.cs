@@ -420,6 +420,7 @@ public class DualTaskScoreDisplay : MonoBehaviour
             currentGrade.pilotTotalScore = DualTaskManage.Point.ToString("F2");
 
         }
+        planeUploadData.id = NetCeShi.contestId;
         planeUploadData.drivingTime = currentGrade.pilotTotalTime;
         planeUploadData.drivingScore = currentGrade.pilotTotalScore;
         EventManager.Instance?.GetBroker<UploadResultEvent>().Publish(new UploadResultEvent(planeUploadData));

@@ -32,7 +32,7 @@ public class UploadJson : MonoBehaviour
         string grade = ReadStreaming("aircraftGrade.json");
         if (grade == null)
         {
-            onReply?.Invoke("没有找到本地飞行数据，请先完成一次试飞再来分析。");
+            StartCoroutine(NoFlightData(onReply));
             return;
         }
         if (DialogueManager.Instance != null) DialogueManager.Instance.SetCurrentFlightResult(grade);
@@ -45,6 +45,13 @@ public class UploadJson : MonoBehaviour
         string aircraft = ReadStreaming("currentAircraft.json");
         if (aircraft != null) body["aircraft"] = ParseOrText(aircraft);
         StartCoroutine(Post(JsonConvert.SerializeObject(body), onReply));
+    }
+
+    /// <summary>没有本地飞行数据：像网络回复一样稍后回答，在调用方 0.2 秒的「思考中」之后。</summary>
+    private IEnumerator NoFlightData(Action<string> onReply)
+    {
+        yield return new WaitForSeconds(0.2f);
+        onReply?.Invoke("没有找到本地飞行数据，请先完成一次试飞再来分析。");
     }
 
     /// <summary>在当前分析会话里继续提问（带上会话历史和该会话的飞行成绩），回调得到回复。</summary>
