@@ -1,5 +1,6 @@
 // Set-ups of the cloud hangar MyHanger, the local hangar MyLocalHanger and the wind-tunnel menu PlaneTestMenu.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -222,7 +223,12 @@ public static partial class Scenes
     {
         var go = new GameObject(name);
         go.transform.SetParent(parent, false);
-        go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = name, bounds = new Bounds(Vector3.zero, size) };
+        // the part's art is a box of its size: the print export (MeshCombineTest) writes its corners and faces
+        var h = size / 2;
+        var box = new Mesh { name = name, vertices = Enumerable.Range(0, 8).Select(i => Vector3.Scale(h, new Vector3(i & 1, i >> 1 & 1, i >> 2 & 1) * 2 - Vector3.one)).ToArray(),
+            triangles = new[] { 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 } };
+        box.RecalculateNormals();
+        go.AddComponent<MeshFilter>().sharedMesh = box;
         go.AddComponent<MeshRenderer>();
         return go.transform;
     }

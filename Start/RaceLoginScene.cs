@@ -18,7 +18,9 @@ public static partial class Scenes
         services.AddComponent<RaceVersionAPIManager>().ServerURL = RaceServerURL;
         var loadScene = services.AddComponent<LoadSceneManage>();
         services.AddComponent<SceneLoadService>();
-        new GameObject("FPSDisplay").AddComponent<FPSDisplay>();      // the race product's frame-rate overlay, kept across scenes
+        var fps = new GameObject("FPSDisplay");                        // the race product's frame-rate overlay, kept across scenes
+        fps.transform.SetParent(services.transform);                    // with the services, so held once
+        fps.AddComponent<FPSDisplay>();
         var overlay = Ui.Canvas(services.transform, "LoadingCanvas", 0f);
         var overlayUi = overlay.AddComponent<LoadingUIController>();
         Ui.Serialized(overlayUi, "loadingCanvas", overlay.GetComponent<CanvasGroup>());

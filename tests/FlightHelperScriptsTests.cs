@@ -144,6 +144,8 @@ public class FlightHelperScriptsTests
         using var game = new GameRun(scene: "RaceLogin");
         game.Run("wait 2");
         Assert.Equal("FPS: 50.0", Text("FPSDisplay/fpsText"));     // frames of 0.02 s
+        game.Run("click RaceLogin", "wait 2");                      // 刷新 loads RaceLogin again: still one overlay
+        Assert.Single(Object.FindObjectsOfType<FPSDisplay>());
         SceneManager.LoadScene(SceneEnum.StartMenu2D);
         Assert.Contains("FPSDisplay/fpsText | Text \"FPS: 50.0\"", game.Run("wait 0.5", "show"));
     }

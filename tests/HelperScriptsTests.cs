@@ -56,16 +56,16 @@ public class HelperScriptsTestsWithServer
     }
 
     /// <summary>A CJ-6 plane as the editor saves it.</summary>
-    static string PlaneInfo => "{\"moduleIndex\":{\"BodyIndex\":0,\"LeftWingIndex\":0,\"RightWingIndex\":0,\"TailHLIndex\":0,\"TailHRIndex\":0,\"TailVIndex\":0},\"thrustType\":1,\"totalWeight\":300," +
-        string.Join(",", new[] { "PlaneBody", "LeftWing", "RightWing", "Tail_H_L", "Tail_H_R", "Tail_V" }.Select(n => "\"" + n + "\":{\"localPosition\":{\"x\":0,\"y\":0,\"z\":0}," +
+    static string PlaneInfo(int wingX) => "{\"moduleIndex\":{\"BodyIndex\":0,\"LeftWingIndex\":0,\"RightWingIndex\":0,\"TailHLIndex\":0,\"TailHRIndex\":0,\"TailVIndex\":0},\"thrustType\":1,\"totalWeight\":300," +
+        string.Join(",", new[] { "PlaneBody", "LeftWing", "RightWing", "Tail_H_L", "Tail_H_R", "Tail_V" }.Select(n => "\"" + n + "\":{\"localPosition\":{\"x\":" + (n == "LeftWing" ? -wingX : n == "RightWing" ? wingX : 0) + ",\"y\":0,\"z\":0}," +
             "\"localRotation\":{\"x\":0,\"y\":0,\"z\":0,\"w\":1},\"localScale\":{\"x\":1,\"y\":1,\"z\":1}}")) + "}";
 
     /// <summary>This edition's hangar (the local one) showing one CJ-6 plane that the main page synced from the server.</summary>
-    GameRun LocalHangar()
+    GameRun LocalHangar(int wingX = 0)
     {
         string png = "\"" + System.Convert.ToBase64String(new Texture2D(8, 8).EncodeToPNG()) + "\"";
         server.Post("/test/planes", "{\"id\":1,\"name\":\"蓝鹰\",\"number\":1,\"files\":[" + string.Join(",", Enumerable.Repeat(png, 5)) + "],\"dataText\":" +
-            System.Text.Json.JsonSerializer.Serialize(PlaneInfo) + "}");
+            System.Text.Json.JsonSerializer.Serialize(PlaneInfo(wingX)) + "}");
         return Enter(p => p.MyHangerButton);   // this edition's hangar is the local one
     }
 
@@ -122,30 +122,32 @@ public class HelperScriptsTestsWithServer
     }
 
     [Fact]
-    public void ExportWritesThePrintCopyAsObj()
+    public void ExportWritesTheShownPlaneAsObj()
     {
         string cwd = System.IO.Directory.GetCurrentDirectory();
-        try
+        string[] Export(int wingX)
         {
-            using var game = LocalHangar();
+            using var game = LocalHangar(wingX);
             // the code's Windows folder C:\3DPrint is, on Linux, a folder of that name in the current folder: the data folder here
             System.IO.Directory.SetCurrentDirectory(game.DataDir);
             string file = System.IO.Path.Combine(game.DataDir, @"C:\3DPrint", "model.obj");
-            var parts = GameObject.Find("PrintPlane").GetComponentsInChildren<MeshFilter>();   // the shown plane's six parts
-            Assert.Equal(6, parts.Length);
-            var triangle = new Mesh { vertices = new[] { new Vector3(1, 0, 0), new Vector3(0, 1, 0), new Vector3(0, 0, 1) }, triangles = new[] { 0, 1, 2 } };
-            triangle.RecalculateNormals();
-            foreach (var p in parts) p.sharedMesh = triangle;   // the art's meshes are blank placeholders
+            Assert.Equal(6, GameObject.Find("PrintPlane").GetComponentsInChildren<MeshFilter>().Length);   // the shown plane's six parts
             game.Run("click ExportButton", "wait 1.9");
             Assert.False(System.IO.File.Exists(file));
             game.Run("wait 0.2");
-            var lines = System.IO.File.ReadAllLines(file);
-            Assert.Equal(18, lines.Count(l => l.StartsWith("v ")));
-            Assert.Equal(6, lines.Count(l => l.StartsWith("f ")));
-            Assert.Equal("v -1 0 0", lines[0]);   // mirrored in X
-            Assert.Contains("f 16/16/16 17/17/17 18/18/18", lines);
             Assert.Null(GameObject.Find("PrintPlane"));   // hidden; the combined copy shows instead
             Assert.NotNull(GameObject.Find("NewGameobject"));
+            return System.IO.File.ReadAllLines(file);
+        }
+        try
+        {
+            var near = Export(0);
+            var wide = Export(3);
+            Assert.Equal(48, near.Count(l => l.StartsWith("v ")));   // six boxes, mirrored in X
+            Assert.Equal(72, near.Count(l => l.StartsWith("f ")));
+            Assert.Contains("f 44/44/44 48/48/48 46/46/46", near);
+            Assert.DoesNotContain("v -3.5 1 0.5", near);
+            Assert.Contains("v -3.5 1 0.5", wide);                 // the right wing's corner, 3 m out
         }
         finally
         {
