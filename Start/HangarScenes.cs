@@ -6,8 +6,14 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
     static void MyHanger() => Hangar();
-    // the same scene: MyHangerScript reads the local folders when PlaneDataManager.isFromnNewHanger is set
-    static void MyLocalHanger() => Hangar();
+    // the same scene: MyHangerScript reads the local folders when PlaneDataManager.isFromnNewHanger is set. Its rows are
+    // no cloud slots, so outside manage mode it offers no 管理机库 (whose delete and clear know only the cloud hangar);
+    // what only that button opens (清空机库, each row's 删除 and their dialogs) stays inactive with it.
+    static void MyLocalHanger()
+    {
+        Hangar();
+        if (!NetworkManager.isManageMode) GameObject.Find("MainScript/ManageHangerButton").SetActive(false);
+    }
 
     static readonly string[] HangarProtoNames = { "CJ-6", "P51", "BF109", "Huixing" };
     static readonly string[] HangarArchiveLabels = { "机师姓名", "建档日期", "总翼展", "翼弦", "展弦比", "机翼面积", "长", "宽", "高", "质量", "尾翼横向面积", "垂直尾翼面积", "飞机名称" };

@@ -63,7 +63,7 @@ public class HangarTests
     }
 
     // the local hangar lists the planes the main page synced into StreamingAssets/LocalAircraftInfo, in sort.txt's order,
-    // and its wind-tunnel menu returns to it
+    // offers no 管理机库 outside manage mode, and its wind-tunnel menu returns to it
     [Fact]
     public void LocalHangarListsSyncedPlanesWithThumbnails()
     {
@@ -82,6 +82,7 @@ public class HangarTests
             Assert.Contains("Items/0 | Button \"雪鸮\"", shown);
             Assert.Contains("Items/1 | Button \"银燕\"", shown);
             Assert.Contains("weight | Text \"质量   飞机总重 208.00KG\"", shown);
+            Assert.DoesNotContain("ManageHangerButton", shown);   // its delete knows only the cloud hangar: not offered here
             Assert.DoesNotContain("加载本地纹理失败", text);
             Assert.Contains("NameImage/NameText | Text \"雪鸮\"", shows[1]);   // the paint textures and the thumbnail go with it
             Assert.Contains("下载了图片：" + Path.Combine(root, "8", "Screenshot.png"), text);
@@ -182,6 +183,35 @@ public class HangarTests
         Assert.DoesNotContain("Exception", text.Substring(text.IndexOf("->PlaneTestScene 3")));
         Assert.StartsWith("MyHanger", shows[1]);
         Assert.Contains("PlaneName | Text \"蓝鹰\"", shows[1]);
+    }
+
+    // manage mode (ThirdParty, whose editor login asks for no dongle: in-process): the hangar lists the account's planes,
+    // a marked plane is imported and comes back marked, one is test-flown and comes back, a delete removes the chosen
+    // one from the hangar, and the other is re-edited
+    [Fact]
+    public void ManageModeHangarImportsFliesDeletesAndReEdits()
+    {
+        CloudPlane(1, "蓝鹰", 0, 300);
+        CloudPlane(2, "红隼", 1, 420);
+        using var game = new GameRun(ProjectEnum.ThirdParty);
+        string Do(string commands) => game.Run(commands.Split('\n', StringSplitOptions.RemoveEmptyEntries));
+        var shows = Do(Login + "click MyHangerButton\n" + Settle + "click Items/1\n" + Settle + "show\nclick Items/1/Toggle\nclick ManageHangerButton\n" +
+            "click ManageHangerButton\nwait 0.1\nclick FinishButton\nwait 0.2\nclick StartGameButton\nwait 1.2\nshow\nclick CloseButton\n" + Settle +
+            "show\nclick ManageHangerButton\nclick Items/0/remove\nclick ClearOnePlanePanel/OKButton\n" + Settle + "show\nclick EditorButton\nwait 0.1\nshow\n")
+            .Split("scene: ").Skip(1).ToArray();
+        Assert.Contains("POST /dev-api/system/plane/listPlane -> 200", server.Console);
+        Assert.Contains("Items/0 | Button \"蓝鹰\"", shows[0]);
+        Assert.Contains("Items/1 | Button \"红隼\"", shows[0]);
+        Assert.Contains("weight | Text \"质量   飞机总重 420.00KG\"", shows[0]);
+        Assert.Contains("POST /dev-api/system/plane/importPlane -> 200", server.Console);
+        Assert.StartsWith("PlaneTestScene 3", shows[1]);
+        Assert.StartsWith("MyHanger", shows[2]);
+        Assert.Contains("Items/0/Toggle | Toggle off", shows[2]);
+        Assert.Contains("Items/1/Toggle | Toggle on", shows[2]);   // the server holds the import
+        Assert.Contains("| Button \"红隼\"", shows[3]);
+        Assert.DoesNotContain("Button \"蓝鹰\"", shows[3]);
+        Assert.StartsWith("EditPlane", shows[4]);
+        Assert.Contains("跳转场景MyHanger->EditPlane", game.Output);
     }
 
     // H5: the archive card is filled, rendered and uploaded; its page address comes back as a QR code

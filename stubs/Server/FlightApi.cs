@@ -31,8 +31,9 @@ public static class FlightApi
         return R(200, "新增成功");
     }
 
-    /// <summary>PlaneInfoData {uuid, name, chartlet, chartletName, planeInfo, slot}: the plane takes the slot, replacing the one there.</summary>
-    static IResult SaveToSlot(Req q)
+    /// <summary>PlaneInfoData {uuid, name, chartlet, chartletName, planeInfo, slot}: the plane takes the slot, replacing the one there
+    /// (manage mode's addPlane: not imported).</summary>
+    internal static IResult SaveToSlot(Req q)
     {
         if (q.User is not { } a) return Unauthorized(q);
         if (q["uuid"] != "" && q["uuid"] != a.UuId) return R(500, "没有权限访问该机库");
@@ -42,7 +43,8 @@ public static class FlightApi
         list.RemoveAll(p => p.Slot == slot);
         list.Add(new HangarPlane
         {
-            Id = old?.Id ?? Store.Hangars.Values.Sum(x => x.Count) + 1, Slot = slot, Number = slot, Name = q["name"],
+            Id = old?.Id ?? Store.Hangars.Values.SelectMany(x => x).Select(x => x.Id).DefaultIfEmpty(0).Max() + 1, Slot = slot,
+            Number = q.Path.EndsWith("/addPlane") ? 0 : slot, Name = q["name"],
             ChartletName = q["chartletName"], Chartlet = q["chartlet"], PlaneInfo = q["planeInfo"],
         });
         return R(200, "上传成功");

@@ -106,7 +106,7 @@ public static class HangarApi
     static string Host(HttpContext c) => c.Request.Headers["X-Original-Host"].ToString() is { Length: > 0 } h ? h : c.Request.Host.ToString();
 
     /// <summary>form {uuId, slot}: slot -1 empties the hangar, else that slot goes and the later ones move up one.</summary>
-    static IResult DeleteSlot(Req q)
+    internal static IResult DeleteSlot(Req q)
     {
         if (q.User is not { } a) return Unauthorized(q);
         if (q["uuId"] != a.UuId) return R(500, "没有权限访问该机库");

@@ -1,5 +1,6 @@
 // Stand-in for the game's web servers: main page (account info, modules, cloud hangar, local-hangar plane list and files),
-// custom info, and the payment answers (unpaid, coupons refused). The DLC answers: DlcApi.cs.
+// the manage mode's plane store on the cloud hangar (system/plane/listPlane, addPlane, delPlane, importPlane), custom info,
+// and the payment answers (unpaid, coupons refused). The DLC answers: DlcApi.cs.
 using System.Text.Json;
 using static Server.Http;
 
@@ -16,6 +17,11 @@ public static class MainPageApi
         app.On("/professional/service/getHangarByUUID", Hangar);
         app.On("/personal/service/getHangarByUUID", Hangar);
         app.On("/system/plane/listPlan", ListPlan);
+        // manage mode (ThirdParty): the same hangar; listPlane's number is the import mark (0 = not imported)
+        app.On("/system/plane/listPlane", Hangar);
+        app.On("/system/plane/addPlane", FlightApi.SaveToSlot);
+        app.On("/system/plane/delPlane", HangarApi.DeleteSlot);
+        app.On("/system/plane/importPlane", Import);
         app.MapGet("/dev-api/profile/{**rest}", (string rest) =>
         {
             lock (Store.Gate)
@@ -74,6 +80,15 @@ public static class MainPageApi
             id = p.Id, name = p.Name, number = p.Number.ToString(), planeAddresses = p.Addresses, planeEncryptMD5 = p.Md5,
         }).ToList();
         return R(200, "查询成功", ("rows", rows), ("total", rows.Count));
+    }
+
+    /// <summary>form {ids: "3,5"}, the ids of the planes marked in the manage list: those are imported, the account's others not.</summary>
+    static IResult Import(Req q)
+    {
+        if (q.User is not { } a) return Unauthorized(q);
+        var ids = q["ids"].Split(',', StringSplitOptions.TrimEntries);
+        foreach (var p in Store.Hangars.GetValueOrDefault(a.UuId, new())) p.Number = ids.Contains(p.Id.ToString()) ? 1 : 0;
+        return R(200, "导入成功");
     }
 
     /// <summary>form {UUID, customInfo} or JSON {userId, customInfo}: an empty customInfo reads, else it stores.</summary>
