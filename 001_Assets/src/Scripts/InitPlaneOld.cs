@@ -1099,7 +1099,7 @@ public partial class InitPlaneOld
             }
         }
 
-        airInfo.userAccount = netManager?.userAccount;
+        airInfo.userAccount = netManager.userAccount;
         airInfo.dateTime = string.Format("{0:yyyy/MM/dd}", DateTime.Now);
         airInfo.rule = "2";
 
@@ -1125,7 +1125,7 @@ public partial class InitPlaneOld
         string resultData =
             Newtonsoft.Json.JsonConvert.SerializeObject(airInfo, new Newtonsoft.Json.JsonConverter[] { new UnityTypeConverter() });
         AIPlaneInfo aiPlaneInfo = new AIPlaneInfo();
-        if (netManager == null) { } else if (netManager.version == 0 && !NetworkManager.isManageMode)
+        if (netManager.version == 0 && !NetworkManager.isManageMode)
         {
             aiPlaneInfo.version = "0";
             aiPlaneInfo.versionName = "飞机智造ProE3.0.0";

@@ -220,7 +220,7 @@ public partial class InitPlaneOld : MonoBehaviour
         print("PlaneBody.transform.localPosition.x" + PlaneBody.transform.rotation.x);
         CheckAndAdjustData();
         airCraft.transform.GetChild(1).transform.position -= new Vector3(PlaneBody.transform.localPosition.x, 0, 0);
-        if (netManager != null && (netManager.version == 3 || netManager.version == 2 || netManager.version == 1 || netManager.version == 0))
+        if (netManager.version == 3 || netManager.version == 2 || netManager.version == 1 || netManager.version == 0)
         {
             UpdateAircraftInfo();
         }

@@ -9,23 +9,21 @@ using UnityEngine.Networking;
 /// <summary>
 /// AI 助手的大模型客户端：把当前会话（系统提示 + 历史 "U:"/"M:" 消息 + 本次提问）以 chat/completions 格式
 /// POST 给大模型接口，把回复文字交给回调。
-/// DEEPSEEK = DeepSeek 官方接口（api_key 鉴权）；SELF = 自家训练服务器（Adress.aiInfo 同一后台，带编辑器 token）。
+/// SELF = 自家训练服务器（Adress.aiInfo 同一后台，带编辑器 token）。
 /// </summary>
 public class ChatDeepSeek : MonoBehaviour
 {
     public enum ChatModel
     {
-        DEEPSEEK,
         SELF
     }
 
-    public ChatModel model = ChatModel.DEEPSEEK;
+    public ChatModel model = ChatModel.SELF;
 
     [TextArea] public string m_SystemSetting = string.Empty;   // 系统提示词
 
     [SerializeField] private string api_key = string.Empty;    // 由 Tea_TTSChatSample 反射写入
 
-    private const string DeepSeekUrl = "https://api.deepseek.com/chat/completions";
     private const string ModelName = "deepseek-chat";
     private const int MaxHistory = 20;                         // 最多带上最近 20 条历史
 
@@ -64,7 +62,7 @@ public class ChatDeepSeek : MonoBehaviour
         }
 
         string body = JsonConvert.SerializeObject(new { model = ModelName, messages = messages, stream = false });
-        string url = model == ChatModel.SELF ? SelfUrl : DeepSeekUrl;
+        string url = SelfUrl;
 
         using (UnityWebRequest req = new UnityWebRequest(url, "POST"))
         {
@@ -72,17 +70,10 @@ public class ChatDeepSeek : MonoBehaviour
             req.downloadHandler = new DownloadHandlerBuffer();
             req.timeout = 60;
             req.SetRequestHeader("content-type", "application/json;charset=UTF-8");
-            if (model == ChatModel.SELF)
-            {
-                req.SetRequestHeader("userType", "client_professional");
-                NetworkManager nm = NetworkManager.Instance;
-                string token = !string.IsNullOrEmpty(api_key) ? "Bearer " + api_key : (nm != null ? nm.editor_Token : null);
-                if (!string.IsNullOrEmpty(token)) req.SetRequestHeader("Authorization", token);
-            }
-            else if (!string.IsNullOrEmpty(api_key))
-            {
-                req.SetRequestHeader("Authorization", "Bearer " + api_key);
-            }
+            req.SetRequestHeader("userType", "client_professional");
+            NetworkManager nm = NetworkManager.Instance;
+            string token = !string.IsNullOrEmpty(api_key) ? "Bearer " + api_key : (nm != null ? nm.editor_Token : null);
+            if (!string.IsNullOrEmpty(token)) req.SetRequestHeader("Authorization", token);
 
             yield return req.SendWebRequest();
 
