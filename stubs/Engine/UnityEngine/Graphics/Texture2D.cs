@@ -1,6 +1,11 @@
 // Stand-in for Unity's Texture2D: real RGBA pixel storage (row 0 at the bottom, as in Unity), pixel get/set,
-// resize, PNG decode and encode (see ImageConversion), ReadPixels from the active RenderTexture's placeholder pixels.
+// resize, PNG/JPG decoding (StbImageSharp) and PNG/JPG encoding (StbImageWriteSharp), ReadPixels from the
+// active RenderTexture's placeholder pixels.
 using System;
+using System.IO;
+using StbImageSharp;
+using StbImageWriteSharp;
+using Components = StbImageWriteSharp.ColorComponents;
 
 namespace UnityEngine
 {
@@ -181,17 +186,32 @@ namespace UnityEngine
         public bool LoadImage(byte[] data) => LoadImage(data, false);
         public bool LoadImage(byte[] data, bool markNonReadable)
         {
-            bool ok = ImageCodec.Decode(data, out int iw, out int ih, out Color32[] pixels, out bool alpha);
-            if (!ok) { Init(8, 8, TextureFormat.RGBA32, mips); return false; }
-            w = iw; h = ih; _format = alpha ? TextureFormat.RGBA32 : TextureFormat.RGB24; px = pixels;
+            ImageResult img;
+            try { img = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha); }
+            catch (Exception) { Init(8, 8, TextureFormat.RGBA32, mips); return false; }
+            w = img.Width; h = img.Height; px = new Color32[w * h];
+            _format = img.SourceComp is StbImageSharp.ColorComponents.GreyAlpha or StbImageSharp.ColorComponents.RedGreenBlueAlpha ? TextureFormat.RGBA32 : TextureFormat.RGB24;
+            for (int i = 0; i < px.Length; i++) { int k = ((h - 1 - i / w) * w + i % w) * 4; px[i] = new Color32(img.Data[k], img.Data[k + 1], img.Data[k + 2], img.Data[k + 3]); }
             if (markNonReadable) readable = false;
             updateCount++;
             return true;
         }
-        public byte[] EncodeToPNG() => ImageCodec.EncodePng(w, h, px, hasAlpha);
-        // JPEG encoding is not reproduced: the bytes are a PNG of the same picture.
-        public byte[] EncodeToJPG() => EncodeToPNG();
-        public byte[] EncodeToJPG(int quality) => EncodeToPNG();
-        public byte[] EncodeToTGA() => EncodeToPNG();
+        public byte[] EncodeToPNG() => Encode((d, c, s) => new ImageWriter().WritePng(d, w, h, c, s));
+        public byte[] EncodeToJPG(int quality) => Encode((d, c, s) => new ImageWriter().WriteJpg(d, w, h, c, s, quality));
+        // The writer takes the top row first.
+        byte[] Encode(Action<byte[], Components, Stream> write)
+        {
+            int n = hasAlpha ? 4 : 3;
+            var d = new byte[px.Length * n];
+            for (int i = 0; i < px.Length; i++)
+            {
+                var c = px[(h - 1 - i / w) * w + i % w];
+                d[i * n] = c.r; d[i * n + 1] = c.g; d[i * n + 2] = c.b;
+                if (n == 4) d[i * n + 3] = c.a;
+            }
+            var ms = new MemoryStream();
+            write(d, n == 4 ? Components.RedGreenBlueAlpha : Components.RedGreenBlue, ms);
+            return ms.ToArray();
+        }
     }
 }
