@@ -25,10 +25,10 @@ namespace TexDrawLib
         public virtual string text
         {
             get => m_Text;
-            set { value ??= ""; if (m_Text == value) return; m_Text = value; SetVerticesDirty(); SetLayoutDirty(); }
+            set { value ??= ""; if (m_Text == value) return; m_Text = value; }
         }
-        public float size { get => m_Size; set { m_Size = Math.Max(0f, value); SetLayoutDirty(); } }
-        public Vector2 alignment { get => m_Alignment; set { m_Alignment = value; SetVerticesDirty(); } }
+        public float size { get => m_Size; set { m_Size = Math.Max(0f, value); } }
+        public Vector2 alignment { get => m_Alignment; set { m_Alignment = value; } }
         public int fontIndex { get => m_FontIndex; set => m_FontIndex = value; }
         public float spaceSize { get => m_SpaceSize; set => m_SpaceSize = value; }
         public Wrapping autoWrap { get; set; } = Wrapping.WordWrap;
@@ -36,7 +36,6 @@ namespace TexDrawLib
         public Filling autoFill { get; set; } = Filling.None;
         public bool supportRichText { get; set; } = true;
         public string debugReport => "";
-        public void Redraw() => SetVerticesDirty();
 
         // The plain characters the text shows once its TeX commands are taken out.
         public string PlainText => Commands.Replace(m_Text ?? "", "").Replace("\\\\", "\n");
@@ -62,15 +61,8 @@ namespace TexDrawLib
             return new Vector2(widest, lines * em * 1.2f);
         }
 
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
-        public virtual float minWidth => 0f;
         public virtual float preferredWidth => Measure(0f).x;
-        public virtual float flexibleWidth => -1f;
-        public virtual float minHeight => 0f;
         public virtual float preferredHeight => Measure(autoWrap != Wrapping.NoWrap && rectTransform != null ? rectTransform.rect.width : 0f).y;
-        public virtual float flexibleHeight => -1f;
-        public virtual int layoutPriority => 0;
         public override string ToString() => name + " (TexDrawLib.TEXDraw)";
     }
 }

@@ -49,7 +49,7 @@ namespace UnityEngine
         public static void ForceUpdateCanvases()
         {
             preWillRenderCanvases?.Invoke();
-            UI.LayoutRebuilder.RebuildPending();
+            foreach (var f in FindObjectsOfType<UI.ContentSizeFitter>()) if (f.isActiveAndEnabled) f.SetLayoutVertical();
             willRenderCanvases?.Invoke();
         }
 

@@ -88,7 +88,6 @@ namespace UnityEngine.UI
                 line = "TMP_Dropdown " + td.value + ": " + Quote(caption) + Options(opts);
             }
             else if (Live<Slider>(go) is Slider s) { sel = s; line = "Slider " + Num(s.value) + " (" + Num(s.minValue) + ".." + Num(s.maxValue) + ")"; }
-            else if (Live<Scrollbar>(go) is Scrollbar sb) { sel = sb; line = "Scrollbar " + Num(sb.value); }
             else if (Live<Selectable>(go) is Selectable other) { sel = other; line = other.GetType().Name; }
             else if (Live<ScrollRect>(go) is ScrollRect sr) line = "ScrollRect " + Num(sr.horizontalNormalizedPosition) + "," + Num(sr.verticalNormalizedPosition);
             else if (Live<Text>(go) is Text tx) line = "Text " + Quote(tx.text, tx.supportRichText);
@@ -255,16 +254,15 @@ namespace UnityEngine.UI
             var why = Reachable(go);
             if (why != null) return why;
             var s = Live<Slider>(go);
-            var sb = s == null ? Live<Scrollbar>(go) : null;
-            if (s == null && sb == null) return "not a slider";
-            var sel = (Selectable)s ?? sb;
+            if (s == null) return "not a slider";
+            var sel = (Selectable)s;
             if (sel.Unusable() is string unusable) return unusable;
             var es = EventSystem.current;
             var pos = ScreenPoint(sel.gameObject);
             var ev = new PointerEventData(es) { button = PointerEventData.InputButton.Left, position = pos, pressPosition = pos };
             MovePointer(sel.gameObject, ev);
             ExecuteEvents.Execute(sel.gameObject, ev, ExecuteEvents.pointerDownHandler);
-            var result = s != null ? s.PlayerSlide(v) : sb.PlayerSlide(v);
+            var result = s.PlayerSlide(v);
             ExecuteEvents.Execute(sel.gameObject, ev, ExecuteEvents.pointerUpHandler);
             return result;
         }
