@@ -13,11 +13,7 @@ namespace UnityEngine.Networking
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
-        public const string kHttpVerbPUT = "PUT";
-        public const string kHttpVerbCREATE = "CREATE";
-        public const string kHttpVerbDELETE = "DELETE";
 
         readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         Dictionary<string, string> responseHeaders;
@@ -30,29 +26,17 @@ namespace UnityEngine.Networking
 
         public UnityWebRequest() { }
         public UnityWebRequest(string url) { this.url = url; }
-        public UnityWebRequest(Uri uri) { this.uri = uri; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
-        public UnityWebRequest(Uri uri, string method) { this.uri = uri; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         { this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler; }
-        public UnityWebRequest(Uri uri, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
-        { this.uri = uri; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler; }
 
         public string url { get; set; }
-        public Uri uri { get => new Uri(url); set => url = value?.OriginalString; }
         public string method { get; set; } = kHttpVerbGET;
         public int timeout { get; set; }
-        public int redirectLimit { get; set; } = 32;
         public bool chunkedTransfer { get; set; }
-        public bool useHttpContinue { get; set; } = true;
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
-        public CertificateHandler certificateHandler { get; set; }
-        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
-        public bool disposeUploadHandlerOnDispose { get; set; } = true;
-        public bool disposeCertificateHandlerOnDispose { get; set; } = true;
 
-        public bool isModifiable => !sent;
         public bool isDone => done;
         public Result result => res;
         public string error => err;
@@ -71,17 +55,10 @@ namespace UnityEngine.Networking
         }
         public float uploadProgress => done ? 1f : call == null ? -1f : 0f;
         public ulong downloadedBytes => call == null ? 0UL : (ulong)ReadLong(ref call.Received);
-        public ulong uploadedBytes => done && call != null ? (ulong)(call.Body?.Length ?? 0) : 0UL;
         static long ReadLong(ref long v) => System.Threading.Interlocked.Read(ref v);
 
         // ---------------------------------------------------------------- factories
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        public static UnityWebRequest Get(Uri uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
-        public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
-        public static UnityWebRequest Put(string uri, byte[] bodyData) =>
-            new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
-        public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData));
 
         /// As Unity: the string is URL-escaped and sent as application/x-www-form-urlencoded.
         public static UnityWebRequest Post(string uri, string postData)
@@ -142,7 +119,6 @@ namespace UnityEngine.Networking
             if (sent) throw new InvalidOperationException("UnityWebRequest has already been sent and its request headers cannot be altered");
             requestHeaders[name] = value;
         }
-        public string GetRequestHeader(string name) => requestHeaders.TryGetValue(name, out var v) ? v : "";
         public string GetResponseHeader(string name) => responseHeaders != null && responseHeaders.TryGetValue(name, out var v) ? v : null;
         public Dictionary<string, string> GetResponseHeaders() => responseHeaders == null ? null : new Dictionary<string, string>(responseHeaders, StringComparer.OrdinalIgnoreCase);
 
@@ -232,9 +208,8 @@ namespace UnityEngine.Networking
             if (disposed) return;
             Abort();
             disposed = true;
-            if (disposeDownloadHandlerOnDispose) downloadHandler?.Dispose();
-            if (disposeUploadHandlerOnDispose) uploadHandler?.Dispose();
-            if (disposeCertificateHandlerOnDispose) certificateHandler?.Dispose();
+            downloadHandler?.Dispose();
+            uploadHandler?.Dispose();
         }
 
         internal static T GetCheckedDownloader<T>(UnityWebRequest www) where T : DownloadHandler
@@ -257,7 +232,5 @@ namespace UnityEngine.Networking
         public static UnityWebRequest GetTexture(string uri) => GetTexture(uri, false);
         public static UnityWebRequest GetTexture(string uri, bool nonReadable) =>
             new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(!nonReadable), null);
-        public static UnityWebRequest GetTexture(Uri uri) => GetTexture(uri.OriginalString, false);
-        public static UnityWebRequest GetTexture(Uri uri, bool nonReadable) => GetTexture(uri.OriginalString, nonReadable);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UploadHandler, UploadHandlerRaw and CertificateHandler (UnityEngine.Networking):
+// Stand-in for Unity's UploadHandler and UploadHandlerRaw (UnityEngine.Networking):
 // the bytes a UnityWebRequest sends and the Content-Type they carry when the request sets none.
 using System;
 
@@ -18,11 +18,5 @@ namespace UnityEngine.Networking
     public sealed class UploadHandlerRaw : UploadHandler
     {
         public UploadHandlerRaw(byte[] data) { payload = data; }
-    }
-
-    public class CertificateHandler : IDisposable
-    {
-        protected virtual bool ValidateCertificate(byte[] certificateData) => false;
-        public void Dispose() { }
     }
 }

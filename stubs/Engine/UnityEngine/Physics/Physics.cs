@@ -1,6 +1,6 @@
 // Stand-in for Unity's Physics, RaycastHit and QueryTriggerInteraction: gravity and settings, the step that
-// moves rigid bodies (called by EngineLoop once a frame), ray and overlap queries against the colliders'
-// shapes (see Collider), and the player's hand for contacts: ReportContact delivers a contact as Unity would.
+// moves rigid bodies (called by EngineLoop once a frame), ray queries against the colliders' shapes (see
+// Collider), and the player's hand for contacts: ReportContact delivers a contact as Unity would.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +8,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
-    public enum SimulationMode { FixedUpdate = 0, Update = 1, Script = 2 }
 
     public struct RaycastHit
     {
@@ -19,53 +18,32 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Vector3 barycentricCoordinate { get => m_Bary; set => m_Bary = value; }
-        public int triangleIndex => m_FaceID;
         public Collider collider => m_Collider;
-        public int colliderInstanceID => m_Collider == null ? 0 : m_Collider.GetInstanceID();
         public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
         public Transform transform { get { var rb = rigidbody; return rb != null ? rb.transform : m_Collider != null ? m_Collider.transform : null; } }
         public Vector2 textureCoord => m_UV;
-        public Vector2 textureCoord2 => m_UV;
-        public Vector2 lightmapCoord => m_UV;
     }
 
     public static partial class Physics
     {
-        public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
-        static readonly HashSet<(Collider, Collider)> ignoredPairs = new HashSet<(Collider, Collider)>();
-        static readonly bool[,] ignoredLayers = new bool[32, 32];
+        public const int DefaultRaycastLayers = -5;
 
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-        public static bool queriesHitTriggers { get; set; } = true;
-        public static bool queriesHitBackfaces { get => MeshCollider.queriesHitBackfaces; set => MeshCollider.queriesHitBackfaces = value; }
         public static int defaultSolverIterations { get; set; } = 6;
         public static int defaultSolverVelocityIterations { get; set; } = 1;
-        public static float bounceThreshold { get; set; } = 2f;
-        public static float sleepThreshold { get; set; } = 0.005f;
-        public static float defaultContactOffset { get; set; } = 0.01f;
-        public static float defaultMaxAngularSpeed { get; set; } = 7f;
-        public static bool autoSyncTransforms { get; set; }
-        public static SimulationMode simulationMode { get; set; }
-        public static bool autoSimulation { get => simulationMode != SimulationMode.Script; set => simulationMode = value ? SimulationMode.FixedUpdate : SimulationMode.Script; }
-        public static void SyncTransforms() { }
 
         // ------------------------------------------------------------ the step
         internal static void Step(float dt)
         {
-            if (!autoSimulation || Time.timeScale <= 0f) return;
-            Simulate(dt * Time.timeScale);
-        }
-        public static void Simulate(float step)
-        {
+            if (Time.timeScale <= 0f) return;
             foreach (Rigidbody rb in Object.FindAll(typeof(Rigidbody), false).ToList())
-                if (!rb.destroyed) rb.Step(step, gravity);
+                if (!rb.destroyed) rb.Step(dt * Time.timeScale, gravity);
         }
 
         // ------------------------------------------------------------ queries
         static IEnumerable<Collider> Candidates(int layerMask, QueryTriggerInteraction q)
         {
-            bool triggers = q == QueryTriggerInteraction.Collide || (q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+            bool triggers = q != QueryTriggerInteraction.Ignore;
             foreach (Collider c in Object.FindAll(typeof(Collider), false))
                 if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && (triggers || !c.isTrigger)) yield return c;
         }
@@ -99,45 +77,12 @@ namespace UnityEngine
             => Cast(origin, direction, maxDistance, layerMask, queryTriggerInteraction).ToArray();
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
-        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            var hits = Cast(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
-            int n = Math.Min(hits.Count, results.Length);
-            for (int i = 0; i < n; i++) results[i] = hits[i];
-            return n;
-        }
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Raycast(start, end - start, (end - start).magnitude, layerMask, queryTriggerInteraction);
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask, queryTriggerInteraction);
-
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Candidates(layerMask, queryTriggerInteraction).Where(c => (c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => OverlapSphere(position, radius, layerMask, queryTriggerInteraction).Length > 0;
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            var box = new Bounds(center, halfExtents * 2f);
-            return Candidates(layerMask, queryTriggerInteraction).Where(c => c.bounds.Intersects(box)).ToArray();
-        }
-
-        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
-        {
-            if (ignore) { ignoredPairs.Add((collider1, collider2)); ignoredPairs.Add((collider2, collider1)); }
-            else { ignoredPairs.Remove((collider1, collider2)); ignoredPairs.Remove((collider2, collider1)); }
-        }
-        public static bool GetIgnoreCollision(Collider collider1, Collider collider2) => ignoredPairs.Contains((collider1, collider2));
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { ignoredLayers[layer1, layer2] = ignore; ignoredLayers[layer2, layer1] = ignore; }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignoredLayers[layer1, layer2];
-
         // ------------------------------------------------------------ contacts reported by the player
         // The contact between A and B starts: if either collider is a trigger, OnTriggerEnter(other collider) on both
         // sides, otherwise OnCollisionEnter(Collision describing the other side) on both sides. A side's scripts are
         // those on its collider's object and, when different, on its rigid body's object; disabled scripts get the
         // message too, as in Unity.
         public static void ReportContact(GameObject a, GameObject b) => Deliver(a, b, "Enter");
-        // The same contact ends: OnTriggerExit or OnCollisionExit on both sides.
-        public static void ReportContactEnd(GameObject a, GameObject b) => Deliver(a, b, "Exit");
 
         static Collider ColliderOf(GameObject go) =>
             go.GetComponents<Collider>().FirstOrDefault(c => c.enabled) ?? go.GetComponentsInChildren<Collider>().FirstOrDefault(c => c.enabled);
@@ -147,7 +92,6 @@ namespace UnityEngine
             if (a == null || b == null) return;
             Collider ca = ColliderOf(a), cb = ColliderOf(b);
             if (ca == null || cb == null) { Debug.LogWarning($"No contact: {(ca == null ? a.name : b.name)} has no enabled collider"); return; }
-            if (GetIgnoreCollision(ca, cb) || GetIgnoreLayerCollision(ca.gameObject.layer, cb.gameObject.layer)) return;
             if (ca.isTrigger || cb.isTrigger)
             {
                 Send(ca, "OnTrigger" + phase, cb);
