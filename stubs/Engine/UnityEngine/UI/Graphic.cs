@@ -53,7 +53,6 @@ namespace UnityEngine.UI
         public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set { if (m_Material == value) return; m_Material = value; } }
         public virtual Texture mainTexture => Texture2D.whiteTexture;
         public RectTransform rectTransform => transform as RectTransform;
-        public int depth => -1;
         public Canvas canvas
         {
             get
@@ -67,7 +66,6 @@ namespace UnityEngine.UI
             }
         }
         public virtual void SetNativeSize() { }
-        public virtual bool Raycast(Vector2 sp, Camera eventCamera) => isActiveAndEnabled && RectTransformUtility.RectangleContainsScreenPoint(rectTransform, sp, eventCamera);
     }
 
     public abstract class MaskableGraphic : Graphic
