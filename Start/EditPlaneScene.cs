@@ -22,6 +22,8 @@ public static partial class Scenes
         thumbCam.AddComponent<Camera>();
         thumbCam.SetActive(false);
 
+        // the handle before the editor: it sees the pointer on its arrows before ObjectClickSelect asks isHandleOvered
+        var rth = new GameObject("RuntimeTransformHandle").AddComponent<RuntimeTransformHandle>();
         var go = new GameObject("MainEditor");
         var e = go.AddComponent<MainEditorScript>();
         go.AddComponent<RecordEditor>();
@@ -36,7 +38,7 @@ public static partial class Scenes
 
         // the handle and the empty target it holds when nothing is selected
         var cube = new GameObject("cube");
-        e.rth = new GameObject("RuntimeTransformHandle").AddComponent<RuntimeTransformHandle>();
+        e.rth = rth;
         e.rth.target = cube.transform;
         click.cube = cube;
         click.rth = e.rth;
@@ -57,8 +59,9 @@ public static partial class Scenes
         e.sphere.SetActive(false);
         e.TriPlane = new GameObject("TriPlane");
         e.TriPlane.AddComponent<MeshFilter>();
-        // the landing gear's triangle on the ground (front wheel, left and right main wheels)
-        e.TriPlane.AddComponent<Drawtriangle>().Vertexs = new() { new Vector3(0f, 0f, 2f), new Vector3(-1.5f, 0f, -0.5f), new Vector3(1.5f, 0f, -0.5f) };
+        // the landing gear's triangle on the ground: each wheel's pole adds its ground point (front, left and right wheel)
+        var gear = e.TriPlane.AddComponent<Drawtriangle>().Vertexs = new();
+        foreach (var t in e.PlanesObject.GetComponentsInChildren<CheckTouchDistance>(true)) t.vertexs = gear;
         e.TriPlane.SetActive(false);
 
         // the editor's UI
@@ -103,7 +106,7 @@ public static partial class Scenes
         Ui.Label(Ui.Panel(Ui.Panel(Ui.Panel(e.TipsPanel.transform, "Scroll View").transform, "Viewport").transform, "Content").transform, "Text", "");
         Ui.Button(e.TipsPanel.transform, "Button", "确定");
 
-        // palette: seven colours, seven custom colours, and the picker for a new one
+        // palette: seven colours, seven custom colours, and the picker for a new one (its sliders r, g, b as the serializer fills them)
         e.ColorPanel = Ui.Panel(ui, "ColorPanel", false);
         var c = e.ColorPanel.transform;
         foreach (var n in new[] { "red", "orange", "yellow", "blue", "green", "purple", "black" }) Ui.Button(c, n, n);

@@ -1,6 +1,6 @@
 // The plane editor EditPlane, entered by the main page's EditorPlaneButton after the server edition's USB-serial
-// login, behind the licence check (GameRun), against the server stand-in. The player has no mouse position: where
-// a job drags the handle or clicks a part in the 3D view, the test moves the handle or points the mouse as a hand would.
+// login, behind the licence check (GameRun), against the server stand-in. The handle is dragged with the player's
+// click (on an arrow) and drag; where a job clicks a part in the 3D view, the test points the mouse as a hand would.
 using System;
 using System.IO;
 using System.Linq;
@@ -77,9 +77,17 @@ public class EditorTests : IDisposable
         game.Run("key " + button);
     }
 
+    // the wings dragged with the handle out along X, then forward along Z: their wheels ahead of the fuselage's
+    static void Wings(GameRun game, int spread, int forward) => game.Run(
+        "click LeftWingBtn", "click MoveBtn", "click RuntimeTransformHandle/X", $"drag 0 {-spread} 0", "click RuntimeTransformHandle/Z", $"drag 0 {forward} 0",
+        "click RightWinBtn", "click RuntimeTransformHandle/X", $"drag 0 {spread} 0", "click RuntimeTransformHandle/Z", $"drag 0 {-forward} 0");
+
+    // standard-size parts (the code's own switch), the wings placed so that the plane stands on its gear
     static void Finish(GameRun game)
     {
+        NetworkManager.isTest = true;
         Assemble(game);
+        Wings(game, 250, 25);
         Connect(game);
         game.Run("click FinishBtn", "wait 0.5");
     }
@@ -93,6 +101,8 @@ public class EditorTests : IDisposable
         UnityEngine.Object.FindObjectOfType<MainPageScript>().EditorPlaneButton.onClick.Invoke();
         game.Run("wait 0.5");
     }
+
+    static Vector3 Round(Vector3 v) => new Vector3(MathF.Round(v.x, 2), MathF.Round(v.y, 2), MathF.Round(v.z, 2));
 
     static float Volume(Transform t, float density)
     {
@@ -112,16 +122,19 @@ public class EditorTests : IDisposable
         Assert.True(E.planeProtoTypes[3].Tail_V.gameObject.activeInHierarchy && E.planeProtoTypes[1].ThrustObj.gameObject.activeInHierarchy);
         Assert.Equal("质量     低功率发动机 100.00KG", Text("ParameterPanel/weight"));
 
-        game.Run("click LeftWingBtn", "click MoveBtn");
-        E.rth.Translate(new Vector3(-2f, 0f, -10f));
-        game.Run("click RotateBtn");
-        E.rth.Rotate(new Vector3(0f, 10f, 0f));
-        game.Run("click ScaleBtn");
-        E.rth.Scale(new Vector3(2f, 1f, 1f));
-        game.Run("wait 0.1");
         var wing = E.LeftWing;
-        Assert.Equal("位置     <color=#FF0000>X:</color>-1.50，<color=#00FF00>Y:</color>2.10，<color=#0000FF>Z:</color>1.00", Text("ParameterPanel/pos"));
-        Assert.Contains("<color=#00FF00>Y:</color>-10.00", Text("ParameterPanel/rot"));
+        var width = wing.lossyScale.x;
+        game.Run("click LeftWingBtn", "click MoveBtn", "click RuntimeTransformHandle/X", "drag 0 -50 0");   // the X arrow dragged left
+        Assert.True(E.rth.isHandleOvered);
+        Assert.Equal(wing, E.rth.target);
+        Assert.Equal(new Vector3(-0.89f, 2.1f, 11f), Round(wing.localPosition));
+        game.Run("click RotateBtn", "click RuntimeTransformHandle/Y", "drag 0 6 0");   // the Y ring pulled along its tangent
+        Assert.Equal(new Vector3(0f, 9.92f, 0f), Round(wing.localEulerAngles));
+        game.Run("click ScaleBtn", "click RuntimeTransformHandle/X", "drag 0 -10 0");
+        Assert.InRange(wing.lossyScale.x / width, 0.5f, 0.9f);
+        game.Run("wait 0.1");
+        Assert.Equal("位置     <color=#FF0000>X:</color>-0.89，<color=#00FF00>Y:</color>2.10，<color=#0000FF>Z:</color>11.00", Text("ParameterPanel/pos"));
+        Assert.Contains("<color=#00FF00>Y:</color>-9.92", Text("ParameterPanel/rot"));
         Assert.Contains($"宽:</color>{wing.GetComponent<MeshFilter>().sharedMesh.bounds.size.x * wing.lossyScale.x:0.00}", Text("ParameterPanel/sca"));
         Assert.Equal($"质量     左机翼 {Volume(wing, 50f):0.00}KG", Text("ParameterPanel/weight"));
         Point(game, E.PlaneBody, "Mouse0");                           // the fuselage clicked in the view: moved, never turned
@@ -143,8 +156,8 @@ public class EditorTests : IDisposable
         Assert.True(fin.gameObject.activeSelf);
         Assert.Equal(3, Index.TailVIndex);
 
-        game.Run("click RightWinBtn");
-        E.rth.Translate(new Vector3(3f, 0f, -10f));
+        game.Run("click RightWinBtn", "click RuntimeTransformHandle/X", "drag 0 250 0");   // off the left wing
+        var at = Round(E.RightWing.localPosition);
         Point(game, E.RightWing, "Mouse1");                           // right-click: the take-back button
         Assert.Equal("右机翼", E.take_back_part_name);
         game.Run("click receverButton");
@@ -152,7 +165,7 @@ public class EditorTests : IDisposable
         Assert.Equal(-1, Index.RightWingIndex);
         game.Run("click UndoButton");                                 // the part comes back where it was
         Assert.True(E.RightWing.gameObject.activeSelf);
-        Assert.InRange(E.RightWing.localPosition.z, 0.999f, 1.001f);
+        Assert.Equal(at, Round(E.RightWing.localPosition));
 
         game.Run("click ClearStepsButton", "click SelectClear/CancelButton");
         Assert.True(E.PlaneBody.gameObject.activeSelf);
@@ -188,6 +201,41 @@ public class EditorTests : IDisposable
     }
 
     [Fact]
+    public void TheCentreOfGravityFollowsTheWingsAndAPlaneOffItsGearIsRefused()
+    {
+        using var game = Editor();
+        NetworkManager.isTest = true;
+        Assemble(game);
+        Connect(game);
+        Wings(game, 250, 0);                                           // spread, not forward: the three wheels in a line
+        game.Run("click FinishBtn", "wait 0.5", "click SelectEdit/OKButton");
+        var data = PlaneDataManager.Instance._PlaneData;
+        Assert.False(data.isCOGI);
+        Assert.False(E.PlaneBody.GetComponent<CapsuleCollider>().enabled);
+        var before = data.Gpos;
+        game.Run("click HPButton");
+        Wings(game, 0, 25);
+        game.Run("click FinishBtn", "wait 0.5", "click SelectEdit/OKButton");
+        Assert.True(data.isCOGI);
+        Assert.True(E.PlaneBody.GetComponent<CapsuleCollider>().enabled);
+        Assert.InRange(data.Gpos.z - before.z, 0.2f, 1f);             // the wings ahead took the centre of gravity forward
+    }
+
+    [Fact]
+    public void FinishesAgainAfterEditingAndShowsTheNewMass()
+    {
+        using var game = Editor();
+        Finish(game);
+        var data = PlaneDataManager.Instance._PlaneData;
+        float first = data.totalWeight;
+        game.Run("click SelectEdit/CancelButton", "click LeftWingBtn", "click ScaleBtn", "click RuntimeTransformHandle/X", "drag 0 30 0");   // a wider left wing
+        game.Run("click FinishBtn", "wait 0.5");
+        Assert.Equal(3, E.TriPlane.GetComponent<Drawtriangle>().Vertexs.Count);
+        Assert.True(data.totalWeight > first);
+        Assert.Equal($"质量     飞机 {data.totalWeight:0.00}KG  起落架 {data.PolesWeight:0.00}KG", Text("ParameterPanel/weight"));
+    }
+
+    [Fact]
     public void PaintsUndoesRedoesAndKeepsCustomColoursOnTheServer()
     {
         using var game = Editor();
@@ -212,8 +260,7 @@ public class EditorTests : IDisposable
 
         var mine = new Color(0.2f, 0.4f, 0.6f);
         game.Run("click custom00");                                   // an empty slot opens the picker
-        GameObject.Find("Canvas/ColorPanel/ColorPanel/color").GetComponent<Image>().color = mine;   // the hand on the colour wheel
-        game.Run("click OKBtn");
+        game.Run("slide r 0.2", "slide g 0.4", "slide b 0.6", "click OKBtn");   // the picker's red, green and blue
         Point(game, E.PlaneBody, "Mouse0");
         Assert.Equal((Color32)mine, (Color32)tex.GetPixel(0, 0));
         game.Run("click NormalModelBtn", "wait 0.5");
@@ -230,8 +277,9 @@ public class EditorTests : IDisposable
         string temp = Path.Combine(Assets, "tempdata.txt");
         using var game = Editor();
         Assert.Null(GameObject.Find("Canvas/SelectRestorePart"));     // nothing saved: nothing offered
-        game.Run("click ShowPlaneBodyBtn", "click 机身库/Button03", "click ShowLeftWingBtn", "click 左机翼库/Button02", "click LeftWingBtn");
-        E.rth.Translate(new Vector3(-2f, 0f, -10f));
+        game.Run("click ShowPlaneBodyBtn", "click 机身库/Button03", "click ShowLeftWingBtn", "click 左机翼库/Button02", "click LeftWingBtn",
+            "click RuntimeTransformHandle/X", "drag 0 -50 0");
+        var at = Round(E.LeftWing.localPosition);
         Assert.Equal("", File.ReadAllText(temp));
         game.Run("wait 6");                                           // the first autosave after 5 s
         var saved = Newtonsoft.Json.JsonConvert.DeserializeObject<PlaneData>(File.ReadAllText(temp));
@@ -246,7 +294,7 @@ public class EditorTests : IDisposable
         game.Run("click SelectRestorePart/OKButton");
         Assert.Equal((2, 1, -1), (Index.BodyIndex, Index.LeftWingIndex, Index.RightWingIndex));
         Assert.True(E.LeftWing.gameObject.activeSelf);
-        Assert.Equal(new Vector3(-1.5f, 2.1f, 1f), E.LeftWing.localPosition);
+        Assert.Equal(at, Round(E.LeftWing.localPosition));
         Assert.Equal(Color.red, E.TexturesList[2].GetPixel(0, 0));
 
         Reenter(game);
@@ -382,7 +430,7 @@ public class EditorTests : IDisposable
         Assert.Null(GameObject.Find("Canvas/SelectRestorePart"));     // no restore offer on the way back
         Assert.Equal((1, 2, 0, 3), (Index.BodyIndex, Index.LeftWingIndex, Index.TailHRIndex, Index.TailVIndex));
         Assert.True(E.planeProtoTypes[2].RightWing.gameObject.activeSelf && E.ThrustObj.gameObject.activeSelf);
-        Assert.Equal(new Vector3(0.5f, 2.1f, 11f), E.Tail_V.localPosition);
+        Assert.Equal(new Vector3(0f, 0.1f, 0f), E.Tail_V.localPosition);
         Assert.Equal(Color.yellow, E.TexturesList[2].GetPixel(7, 7));
         game.Run("click CloseButton", "click SelectBacktoweilan/CancelButton");
         Assert.Equal("EditPlane", Scene);
@@ -412,6 +460,16 @@ public class EditorTests : IDisposable
         game.Run("click ShowLeftWingBtn", "click 左机翼库/Button04", "click RedoButton");
         Assert.Equal(3, Index.LeftWingIndex);
         Assert.False(E.planeProtoTypes[2].LeftWing.gameObject.activeSelf);
+    }
+
+    // the personal edition's editor login, for a user with no custom colours: in the seconds before the refusal
+    [Fact]
+    public void APersonalUserWithNoCustomColoursPaints()
+    {
+        var text = GameProcess.Run("type Account pilot0001\ntype Password secret123\nclick EditorLoginButton\nwait 1.6\nclick EditorPlaneButton\nwait 0.3\n" +
+            "click ShowPlaneBodyBtn\nclick 机身库/Button01\nclick DrawModelBtn\nshow\n", "--edition PersonalFTD");
+        Assert.Contains("\"data\":{\"customInfo\":\"\"", text);
+        Assert.Contains("Canvas/TitleText | Text \"飞机涂装\"", text);
     }
 
     // the default edition, after the editor login that calls the dongle check itself: in the seconds before the refusal

@@ -341,7 +341,7 @@ public partial class MainEditorScript : MonoBehaviour
                 StartCoroutine(netManager.GetHangarByUUID(Adress.EditorPersonal_getHangarByUUID, () => {}));
                 StartCoroutine(netManager.GetUsrInfo(Adress.EditorPersonal_customInfo, (str) => {
                     CustomColorList = new List<Color>();
-                    CustomColorList = JsonConvert.DeserializeObject<List<Color>>(str);
+                    CustomColorList = JsonConvert.DeserializeObject<List<Color>>(str) ?? CustomColorList;
                 }));
             }
         }

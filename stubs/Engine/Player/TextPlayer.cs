@@ -83,12 +83,14 @@ namespace UnityEngine
                         if (Enum.TryParse<KeyCode>(rest, true, out var key)) Input.HoldKey(key); else error = "no such key: " + rest;
                         break;
                     case "axis": { int cut = rest.LastIndexOf(' '); Input.HoldAxis(rest.Substring(0, Math.Max(0, cut)), float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture)); break; }
-                    case "drag":   // a mouse button held while the mouse moves: the button and the axes Mouse X / Mouse Y for one frame
+                    case "drag":   // a mouse button held while the mouse moves by DX, DY pixels: the button, the position and the axes Mouse X / Mouse Y for one frame
                         {
                             var d = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                            float dx = float.Parse(d[1], CultureInfo.InvariantCulture), dy = float.Parse(d[2], CultureInfo.InvariantCulture);
                             Input.HoldKey(KeyCode.Mouse0 + int.Parse(d[0]));
-                            Input.HoldAxis("Mouse X", float.Parse(d[1], CultureInfo.InvariantCulture));
-                            Input.HoldAxis("Mouse Y", float.Parse(d[2], CultureInfo.InvariantCulture));
+                            Input.HoldAxis("Mouse X", dx);
+                            Input.HoldAxis("Mouse Y", dy);
+                            Input.mousePosition += new Vector3(dx, dy, 0f);
                             break;
                         }
                     case "press":  // the pointer held down on NAME for S seconds of frames, then released

@@ -1,6 +1,8 @@
 // Stand-in for CheckTouchDistance (namespace RuntimeHandle), the component on a part's "CubeJ" child that holds
 // the part's support pole and wheel. AujustPole shows them and stretches the pole straight down from CubeJ to the
-// ground (groundHeight) with the wheel at its foot; ClosePole hides them.
+// ground (groundHeight) with the wheel at its foot, and adds the wheel's ground point to the landing gear's triangle
+// (vertexs: the TriPlane's Drawtriangle.Vertexs, in the editor); ClosePole hides them.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace RuntimeHandle
@@ -11,6 +13,7 @@ namespace RuntimeHandle
         public Transform wheel;
         public float groundHeight;
         public float distance;
+        public List<Vector3> vertexs;
 
         public void AujustPole()
         {
@@ -33,6 +36,7 @@ namespace RuntimeHandle
                 wheel.gameObject.SetActive(true);
                 wheel.position = new Vector3(transform.position.x, groundHeight, transform.position.z);
             }
+            vertexs?.Add(new Vector3(transform.position.x, groundHeight, transform.position.z));
         }
 
         public void ClosePole()

@@ -1,6 +1,7 @@
 // Stand-in for Unity's Rigidbody: plain rigid-body motion. Each Physics step a non-kinematic, awake body adds
 // gravity and the forces, torques and impulses given since the last step, applies drag, constraints and the
-// angular speed limit, moves its centre of mass and turns about it, and writes the transform. No contacts.
+// angular speed limit, moves its centre of mass and turns about it, and writes the transform. No contacts. The centre
+// of mass, unless set, comes from the attached colliders.
 using System;
 
 namespace UnityEngine
@@ -51,7 +52,20 @@ namespace UnityEngine
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-        public Vector3 centerOfMass { get => customCom ?? Vector3.zero; set => customCom = value; }
+        // Unless set: from the attached colliders (enabled, not triggers), their centres weighted by their volumes.
+        public Vector3 centerOfMass { get => customCom ?? Quaternion.Inverse(rotation) * (CollidersCentre() - position); set => customCom = value; }
+        Vector3 CollidersCentre()
+        {
+            Vector3 sum = Vector3.zero;
+            float volume = 0f;
+            foreach (var c in GetComponentsInChildren<Collider>())
+            {
+                var b = c.bounds;
+                float v = b.size.x * b.size.y * b.size.z;
+                if (c.enabled && !c.isTrigger && c.attachedRigidbody == this) { sum += b.center * v; volume += v; }
+            }
+            return volume > 0f ? sum / volume : position;
+        }
         public void ResetCenterOfMass() => customCom = null;
         public Vector3 worldCenterOfMass => transform.position + transform.rotation * centerOfMass;
         public Quaternion inertiaTensorRotation { get; set; } = Quaternion.identity;
