@@ -203,7 +203,7 @@ static class TestFlightParts
         Shape(t.Tail_V, "Rudder", Vector3.one);
         Surface(t.Tail_V, "Tail_V", new Vector3(0f, 0.7f * k, 0f), 90f);
         foreach (var (wheel, at) in new[] { ("前轮", new Vector3(0f, -0.8f, 2f)), ("左轮", new Vector3(-1f, -0.8f, 0f)), ("右轮", new Vector3(1f, -0.8f, 0f)) })
-            Child(root, wheel, at * k).gameObject.AddComponent<SphereCollider>();
+            Child(root, wheel, at * k).gameObject.AddComponent<SphereCollider>().radius = 0.2f;
         return t;
     }
 

@@ -176,11 +176,11 @@ public class FlightTests : IDisposable
         Assert.Equal(phase == "descentPreparationPhase", Score("Score15") > 0);
     }
 
-    // the designs that break up: too fast (a strong engine on a light plane), three stalls (a wing turned by 20°),
+    // the designs that break up: too fast (a strong engine on a light plane), three stalls (a wing turned by 60°),
     // a hard touch-down (a heavy plane: more than 3 g)
     [Theory]
     [InlineData(3, 400f, 0f, "飞机速度过大解体爆炸", "speedLimitExplosion")]
-    [InlineData(0, 800f, 20f, "飞机失速结构受损爆炸", "tripleStallExplosion")]
+    [InlineData(1, 800f, 60f, "飞机失速结构受损爆炸", "tripleStallExplosion")]
     [InlineData(3, 3500f, 0f, "接地过载值大于3爆炸", "overloadLandingExplosion")]
     public void ADesignThatBreaksUpExplodes(int thrustType, float weight, float wingYaw, string tip, string result)
     {

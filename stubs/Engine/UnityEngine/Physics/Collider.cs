@@ -1,6 +1,6 @@
 // Stand-in for Unity's colliders (Collider, BoxCollider, SphereCollider, CapsuleCollider, MeshCollider) and
 // PhysicMaterial: shapes for ray queries (a box or capsule is tested as an oriented box, a sphere as a sphere,
-// a mesh by its triangles with the hit's uv, or by its bounds when it has none), bounds and closest points.
+// a mesh by its triangles with the hit's uv, or by its bounds when it has none), bounds, closest points and volumes.
 // There is no automatic contact detection: see Physics.ReportContact.
 using System;
 
@@ -36,6 +36,9 @@ namespace UnityEngine
         }
 
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+        // The shape's volume at the object's scale (a capsule or a mesh by its box): what a rigid body's centre of mass weighs it by.
+        internal virtual float Volume => 0f;
+        internal float BoxVolume(Vector3 size) { var s = Vector3.Scale(size, transform.lossyScale); return Math.Abs(s.x * s.y * s.z); }
         public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
         public virtual Vector3 ClosestPoint(Vector3 position) => bounds.ClosestPoint(position);
 
@@ -92,6 +95,7 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
         public override Bounds bounds => LocalBoxBounds(center, size);
+        internal override float Volume => BoxVolume(size);
         public override Vector3 ClosestPoint(Vector3 position) => LocalBoxClosest(center, size, position);
         internal override bool RayTest(Vector3 o, Vector3 d, float max, ref RaycastHit hit) => RayLocalBox(center, size, o, d, max, ref hit);
     }
@@ -103,6 +107,7 @@ namespace UnityEngine
         Vector3 WorldCenter => transform.TransformPoint(center);
         float WorldRadius { get { var s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
         public override Bounds bounds => new Bounds(WorldCenter, Vector3.one * (2f * WorldRadius));
+        internal override float Volume => 4f / 3f * Mathf.PI * WorldRadius * WorldRadius * WorldRadius;
         public override Vector3 ClosestPoint(Vector3 position)
         {
             var c = WorldCenter; var v = position - c; float r = WorldRadius;
@@ -132,6 +137,7 @@ namespace UnityEngine
         public int direction { get; set; } = 1;
         Vector3 BoxSize { get { var s = Vector3.one * (2f * radius); s[direction] = Math.Max(height, 2f * radius); return s; } }
         public override Bounds bounds => LocalBoxBounds(center, BoxSize);
+        internal override float Volume => BoxVolume(BoxSize);
         public override Vector3 ClosestPoint(Vector3 position) => LocalBoxClosest(center, BoxSize, position);
         internal override bool RayTest(Vector3 o, Vector3 d, float max, ref RaycastHit hit) => RayLocalBox(center, BoxSize, o, d, max, ref hit);
     }
@@ -152,6 +158,7 @@ namespace UnityEngine
         public bool convex { get; set; }
         public MeshColliderCookingOptions cookingOptions { get; set; } = (MeshColliderCookingOptions)30;
         public override Bounds bounds { get { var m = sharedMesh; return m == null ? base.bounds : LocalBoxBounds(m.bounds.center, m.bounds.size); } }
+        internal override float Volume => sharedMesh == null ? 0f : BoxVolume(sharedMesh.bounds.size);
 
         internal override bool RayTest(Vector3 o, Vector3 d, float max, ref RaycastHit hit)
         {

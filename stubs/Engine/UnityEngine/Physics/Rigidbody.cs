@@ -59,11 +59,7 @@ namespace UnityEngine
             Vector3 sum = Vector3.zero;
             float volume = 0f;
             foreach (var c in GetComponentsInChildren<Collider>())
-            {
-                var b = c.bounds;
-                float v = b.size.x * b.size.y * b.size.z;
-                if (c.enabled && !c.isTrigger && c.attachedRigidbody == this) { sum += b.center * v; volume += v; }
-            }
+                if (c.enabled && !c.isTrigger && c.attachedRigidbody == this) { sum += c.bounds.center * c.Volume; volume += c.Volume; }
             return volume > 0f ? sum / volume : position;
         }
         public void ResetCenterOfMass() => customCom = null;
