@@ -208,7 +208,7 @@ public class HangarTests
         Assert.StartsWith("MyHanger", shows[2]);
         Assert.Contains("Items/0/Toggle | Toggle off", shows[2]);
         Assert.Contains("Items/1/Toggle | Toggle on", shows[2]);   // the server holds the import
-        Assert.Contains("| Button \"红隼\"", shows[3]);
+        Assert.Contains("Items/0 | Button \"红隼\"", shows[3]);
         Assert.DoesNotContain("Button \"蓝鹰\"", shows[3]);
         Assert.StartsWith("EditPlane", shows[4]);
         Assert.Contains("跳转场景MyHanger->EditPlane", game.Output);

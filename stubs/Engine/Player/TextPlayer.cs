@@ -60,6 +60,7 @@ namespace UnityEngine
             {
                 System.Threading.Thread.Sleep(5);
                 if (!EngineLoop.RequestsInFlight) Frame();
+                if (!EngineLoop.RequestsPending && !Quit) Frame();   // the answers taken in, a script may send the next request
             }
         }
 
@@ -119,6 +120,7 @@ namespace UnityEngine
             }
             catch (FormatException) { error = "bad number in: " + line.Trim(); }
             if (error != null) Console.Out.WriteLine("> " + error);
+            EngineLoop.FlushDestroy();   // the command ran in a frame's Update: what it destroyed is gone at that frame's end
             if (!Quit) Frame();
             return error == null;
         }

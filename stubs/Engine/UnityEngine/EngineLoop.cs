@@ -163,7 +163,7 @@ namespace UnityEngine
         }
 
         internal static void QueueDestroy(Object o) { if (!destroyQueue.Contains(o)) destroyQueue.Add(o); }
-        static void FlushDestroy()
+        internal static void FlushDestroy()
         {
             var list = destroyQueue.ToArray();
             destroyQueue.Clear();
