@@ -15,7 +15,7 @@ public partial class MainEditorScript : MonoBehaviour
     private void Start()
     {
 
-        print(NetworkManager.isContest.ToString() + "---" + netManager.practiceSettings?.ToString() + "---" + netManager.practiceSettings.time.ToString());
+        print(NetworkManager.isContest.ToString() + "---" + netManager?.practiceSettings?.ToString() + "---" + netManager?.practiceSettings?.time.ToString());
 
         if (NetworkManager.isContest && netManager != null && netManager.practiceSettings != null	&& netManager.practiceSettings.time > 0)
         {
