@@ -354,8 +354,15 @@ public static class LocalPlaneDataMD5Loader
 
             if (www.result == UnityWebRequest.Result.Success)
             {
-                File.WriteAllBytes(savePath, www.downloadHandler.data);
-                success = true;
+                try
+                {
+                    File.WriteAllBytes(savePath, www.downloadHandler.data);
+                    success = true;
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError($"保存失败: {savePath}, 错误: {e.Message}");
+                }
             }
             else
             {
