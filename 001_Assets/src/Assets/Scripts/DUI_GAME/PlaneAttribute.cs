@@ -64,9 +64,9 @@ public class PlaneAttribute : MonoBehaviour
 		int texSizeW = text.width;
 		int texSizeH = text.height;
 		Color32[] colorArray = text.GetPixels32();
-		for (int w = 0; w < texSizeW; w++)
+		for (int w = 0; w < texSizeH; w++)
 		{
-			for (int h = 0; h < texSizeH; h++)
+			for (int h = 0; h < texSizeW; h++)
 			{
 				if (colorArray[w * texSizeW + h].a == 255)
 				{
