@@ -691,9 +691,10 @@ public partial class MainEditorScript : MonoBehaviour
     }
 
 
+    private static readonly System.Random random = new System.Random();
+
     private float getRandomFloat(int min, int max)
     {
-        System.Random random = new System.Random();
         max = max + 1;
         return random.Next(min, max) * 0.1f;
     }
