@@ -255,6 +255,7 @@ public partial class InitPlaneOld : MonoBehaviour
 
                         if (pitchAngle > 1f && !isUpTime7)
                         {
+                            isUpTime7 = true;
                             upTime7 = totalTime;
                             pitchManeuverability = upTime7 - upTime3;
                             if (pitchManeuverability < 0)
