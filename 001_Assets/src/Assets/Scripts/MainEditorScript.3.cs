@@ -627,6 +627,12 @@ public partial class MainEditorScript : MonoBehaviour
 
             print("螺旋桨:" + index.ToString() + "---" + moduleIndex.ThrustObjIndex.ToString());
 
+            if (moduleIndex.BodyIndex < 0)
+            {
+                rth.gameObject.SetActive(false);
+                return;
+            }
+
             planeProtoTypes[moduleIndex.BodyIndex].ThrustObj.GetComponent<Outline>().OutlineColor = new Color(0.6156863f, 0.8313726f, 0.05098039f);
 
             UIroot.Find("PartConnetTip").gameObject.SetActive(false);
