@@ -218,7 +218,7 @@ public partial class MainEditorScript : MonoBehaviour
                 IDs[i].sharedMesh = lowMeshList[moduleIndex.BodyIndex];
             }
         }
-        IDs[1].GetComponent<MeshCollider>().convex = true;
+        if (IDs.Length > 1) IDs[1].GetComponent<MeshCollider>().convex = true;
         PlaneBody.GetComponent<MeshCollider>().convex = true;
         LeftWing.GetComponent<MeshCollider>().convex = true;
         RightWing.GetComponent<MeshCollider>().convex = true;
@@ -462,7 +462,7 @@ public partial class MainEditorScript : MonoBehaviour
         }
         string colors = JsonConvert.SerializeObject(CustomColorList, new UnityTypeConverter());
         Debug.Log(colors);
-        netManager.UpLoadCustomInfo(colors);
+        if (netManager != null) netManager.UpLoadCustomInfo(colors);
 
         if (!PlaneDataManager.Instance.isFromHanger && !PlaneDataManager.Instance.isFromnNewHanger && !NetworkManager.isContest)
         {
