@@ -397,7 +397,7 @@ public partial class MainEditorScript : MonoBehaviour
         ShowPlanePartBack(_PlaneData.moduleIndex.TailHLIndex, PlaneUnitType.尾翼);
         ShowPlanePartBack(_PlaneData.moduleIndex.TailHRIndex, PlaneUnitType.右垂尾);
         ShowPlanePartBack(_PlaneData.moduleIndex.TailVIndex, PlaneUnitType.尾垂);
-        ShowPlanePartBack(_PlaneData.moduleIndex.BodyIndex, PlaneUnitType.发动机);
+        ShowPlanePartBack(_PlaneData.moduleIndex.ThrustObjIndex, PlaneUnitType.发动机);
         CheckAndAujustData(_PlaneData);
     }
 
