@@ -76,7 +76,7 @@ public class AeroSurface : MonoBehaviour
             cd = Config.skinFriction + 1.2f * Mathf.Sin(effective) * Mathf.Sin(effective) + cl * cl / (Mathf.PI * aspectRatio * 0.85f);
         }
 
-        float q = 0.5f * airDensity * speed * speed * Area * areaScale;
+        float q = 0.5f * airDensity * speed * speed * Mathf.Abs(Config.chord * Config.chord * aspectRatio) * areaScale;
         Vector3 airDir = transform.TransformDirection(local / speed);
         Vector3 liftDir = Vector3.Cross(transform.right, airDir).normalized;
         lift = liftDir * (cl * q);
