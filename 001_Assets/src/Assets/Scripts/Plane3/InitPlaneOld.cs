@@ -649,7 +649,7 @@ public partial class InitPlaneOld : MonoBehaviour
             }
         }
         if (PlaneDataManager.Instance != null)
-            if ((PlaneDataManager.Instance.isFromHanger || PlaneDataManager.Instance.isFromnNewHanger) && !PlaneDataManager.Instance.isFromEditor || (netManager.version == 2 || netManager.version == 3 || StaticHolder.projectEnum == ProjectEnum.lorderen))
+            if ((PlaneDataManager.Instance.isFromHanger || PlaneDataManager.Instance.isFromnNewHanger) && !PlaneDataManager.Instance.isFromEditor || (netManager != null && (netManager.version == 2 || netManager.version == 3) || StaticHolder.projectEnum == ProjectEnum.lorderen))
             {
                 hideButtonEditor();
 
