@@ -210,7 +210,7 @@ public partial class InitPlaneOld : MonoBehaviour
 			planeProtoTypes[i].LeftWing.transform.Find("Aileron_L").GetComponent<AeroSurface>().Config.chord = (float)System.Math.Round(boxCollider.size.z * planeProtoTypes[i].LeftWing.transform.localScale.z / chordFact, 2);
 			planeProtoTypes[i].LeftWing.transform.Find("Flap_L").GetComponent<AeroSurface>().Config.aspectRatio = (float)System.Math.Round(boxCollider.size.x * planeProtoTypes[i].LeftWing.transform.localScale.x / boxCollider.size.z / 2.1f * 1f / planeProtoTypes[i].LeftWing.transform.localScale.z, 2);
 			planeProtoTypes[i].LeftWing.transform.Find("Flap_L").GetComponent<AeroSurface>().Config.chord = (float)System.Math.Round(boxCollider.size.z * planeProtoTypes[i].LeftWing.transform.localScale.z / chordFact, 2);
-			totalAspectRatioL = planeProtoTypes[i].LeftWing.transform.Find("Aileron_L").GetComponent<AeroSurface>().Config.aspectRatio + planeProtoTypes[i].LeftWing.transform.Find("Flap_L").GetComponent<AeroSurface>().Config.aspectRatio;
+			if (_PlaneData.moduleIndex.LeftWingIndex == i) totalAspectRatioL = planeProtoTypes[i].LeftWing.transform.Find("Aileron_L").GetComponent<AeroSurface>().Config.aspectRatio + planeProtoTypes[i].LeftWing.transform.Find("Flap_L").GetComponent<AeroSurface>().Config.aspectRatio;
 			BoxCollider boxCollider2 = planeProtoTypes[i].RightWing.gameObject.AddComponent<BoxCollider>();
 			AircraftColliderDefaults.Apply(planeProtoTypes[i].proto_type_name, "RightWing", boxCollider2);
 			if (_PlaneData.moduleIndex.RightWingIndex == i)
@@ -230,7 +230,7 @@ public partial class InitPlaneOld : MonoBehaviour
 			planeProtoTypes[i].RightWing.transform.Find("Aileron_R").GetComponent<AeroSurface>().Config.chord = (float)System.Math.Round(boxCollider2.size.z * planeProtoTypes[i].RightWing.transform.localScale.z / chordFact, 2);
 			planeProtoTypes[i].RightWing.transform.Find("Flap_R").GetComponent<AeroSurface>().Config.aspectRatio = (float)System.Math.Round(boxCollider2.size.x * planeProtoTypes[i].RightWing.transform.localScale.x / boxCollider2.size.z / 2.1f * 1f / planeProtoTypes[i].RightWing.transform.localScale.z, 2);
 			planeProtoTypes[i].RightWing.transform.Find("Flap_R").GetComponent<AeroSurface>().Config.chord = (float)System.Math.Round(boxCollider2.size.z * planeProtoTypes[i].RightWing.transform.localScale.z / chordFact, 2);
-			totalAspectRatioR = planeProtoTypes[i].RightWing.transform.Find("Aileron_R").GetComponent<AeroSurface>().Config.aspectRatio + planeProtoTypes[i].RightWing.transform.Find("Flap_R").GetComponent<AeroSurface>().Config.aspectRatio;
+			if (_PlaneData.moduleIndex.RightWingIndex == i) totalAspectRatioR = planeProtoTypes[i].RightWing.transform.Find("Aileron_R").GetComponent<AeroSurface>().Config.aspectRatio + planeProtoTypes[i].RightWing.transform.Find("Flap_R").GetComponent<AeroSurface>().Config.aspectRatio;
 			BoxCollider boxCollider3 = planeProtoTypes[i].Tail_H_L.gameObject.AddComponent<BoxCollider>();
 			AircraftColliderDefaults.Apply(planeProtoTypes[i].proto_type_name, "Tail_H_L", boxCollider3);
 			planeProtoTypes[i].Tail_H_L.transform.Find("Tail_H_L").GetComponent<AeroSurface>().Config.aspectRatio = (float)System.Math.Round(boxCollider3.size.x * planeProtoTypes[i].Tail_H_L.transform.localScale.x / (boxCollider3.size.z * planeProtoTypes[i].Tail_H_L.localScale.z), 2);

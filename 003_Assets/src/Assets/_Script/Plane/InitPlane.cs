@@ -515,7 +515,7 @@ public class InitPlane : MonoBehaviour
             (float)Math.Round(boxCollider1.size.x * planeProtoTypes[i].LeftWing.transform.localScale.x / boxCollider1.size.z / 2.1f * 1.0f / planeProtoTypes[i].LeftWing.transform.localScale.z, 2);
             planeProtoTypes[i].LeftWing.transform.Find("Flap_L").GetComponent<AeroSurface>().Config.chord =
             (float)Math.Round(boxCollider1.size.z * planeProtoTypes[i].LeftWing.transform.localScale.z / chordFact, 2);
-            totalAspectRatioL = planeProtoTypes[i].LeftWing.transform.Find("Aileron_L").GetComponent<AeroSurface>().Config.aspectRatio + planeProtoTypes[i].LeftWing.transform.Find("Flap_L").GetComponent<AeroSurface>().Config.aspectRatio;
+            if (_PlaneData.moduleIndex.LeftWingIndex == i) totalAspectRatioL = planeProtoTypes[i].LeftWing.transform.Find("Aileron_L").GetComponent<AeroSurface>().Config.aspectRatio + planeProtoTypes[i].LeftWing.transform.Find("Flap_L").GetComponent<AeroSurface>().Config.aspectRatio;
 
             BoxCollider boxCollider2 = planeProtoTypes[i].RightWing.gameObject.AddComponent<BoxCollider>();
             boxCollider2.center = RoundVector3(boxCollider2.center);
@@ -528,7 +528,7 @@ public class InitPlane : MonoBehaviour
             (float)Math.Round(boxCollider2.size.x * planeProtoTypes[i].RightWing.transform.localScale.x / boxCollider2.size.z / 2.1f * 1.0f / planeProtoTypes[i].RightWing.transform.localScale.z, 2);
             planeProtoTypes[i].RightWing.transform.Find("Flap_R").GetComponent<AeroSurface>().Config.chord =
             (float)Math.Round(boxCollider2.size.z * planeProtoTypes[i].RightWing.transform.localScale.z / chordFact, 2);
-            totalAspectRatioR = planeProtoTypes[i].RightWing.transform.Find("Aileron_R").GetComponent<AeroSurface>().Config.aspectRatio + planeProtoTypes[i].RightWing.transform.Find("Flap_R").GetComponent<AeroSurface>().Config.aspectRatio;
+            if (_PlaneData.moduleIndex.RightWingIndex == i) totalAspectRatioR = planeProtoTypes[i].RightWing.transform.Find("Aileron_R").GetComponent<AeroSurface>().Config.aspectRatio + planeProtoTypes[i].RightWing.transform.Find("Flap_R").GetComponent<AeroSurface>().Config.aspectRatio;
 
 
             BoxCollider boxCollider3 = planeProtoTypes[i].Tail_H_L.gameObject.AddComponent<BoxCollider>();
