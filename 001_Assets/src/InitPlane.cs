@@ -1220,6 +1220,8 @@ public class InitPlane : MonoBehaviour
         if (www.isHttpError || www.isNetworkError)
         {
             Debug.Log(www.error);
+            _downLoadAction.RemoveAt(0);
+            isDownLoad = false;
         }
         else
         {
