@@ -1253,6 +1253,8 @@ public class MyHangerScript : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
 
+        if (HangerDatas.Count == 0) yield break;
+        if (pageindex >= HangerDatas.Count) pageindex = 0;
         //容错：如果当前pageIndex没有缩略图，就取第一个有缩略图的飞机
         if(HangerDatas[pageindex].thumbnailPath == "")
         {
@@ -1580,10 +1582,10 @@ public class MyHangerScript : MonoBehaviour
             Texture2D texture2D = new Texture2D(1,1);
             PlaneDataManager.Instance._PlaneData = HangerDatas[index].planedata;
             PlaneDataManager.RoundPlaneData(PlaneDataManager.Instance._PlaneData);        
-            PlaneDataManager.Instance.planeTexture01 = BaseTexturesList[0];
-            PlaneDataManager.Instance.planeTexture02 = BaseTexturesList[1];
-            PlaneDataManager.Instance.planeTexture03 = BaseTexturesList[2];
-            PlaneDataManager.Instance.planeTexture04 = BaseTexturesList[3];
+            PlaneDataManager.Instance.planeTexture01 = CreateTextureLike(TexturesList[0] != null ? TexturesList[0] : BaseTexturesList[0]);
+            PlaneDataManager.Instance.planeTexture02 = CreateTextureLike(TexturesList[1] != null ? TexturesList[1] : BaseTexturesList[1]);
+            PlaneDataManager.Instance.planeTexture03 = CreateTextureLike(TexturesList[2] != null ? TexturesList[2] : BaseTexturesList[2]);
+            PlaneDataManager.Instance.planeTexture04 = CreateTextureLike(TexturesList[3] != null ? TexturesList[3] : BaseTexturesList[3]);
             print("使用基础贴图"); 
         }
         else
@@ -1659,6 +1661,11 @@ public class MyHangerScript : MonoBehaviour
             }
         }
     
+    //按源贴图尺寸新建一张贴图
+    private Texture2D CreateTextureLike(Texture2D src)
+    {
+        return new Texture2D(src.width, src.height, TextureFormat.ARGB32, false);
+    }
     //将Color[]写入Texture2D
     private void SetTexture2DToColor(Color[] colors, Texture2D t)
     {
@@ -1672,6 +1679,7 @@ public class MyHangerScript : MonoBehaviour
         FinishButton.interactable = true;
         GetComponent<MyHangerScriptAdd>().DriveBtn.interactable = true;
         ClearShowPart();
+        if (HangerDatas[index].planedata == null) return;
         ShowPlanePart(HangerDatas[index].planedata.moduleIndex.BodyIndex, PlaneUnitType.Body);
         ShowPlanePart(HangerDatas[index].planedata.moduleIndex.LeftWingIndex, PlaneUnitType.LeftWing);
         ShowPlanePart(HangerDatas[index].planedata.moduleIndex.RightWingIndex, PlaneUnitType.RightWing);
@@ -1927,7 +1935,6 @@ public class MyHangerScript : MonoBehaviour
                 printObj.transform.GetChild(_PlaneData.moduleIndex.TailHRIndex).GetChild(4).gameObject.transform.localPosition = Tail_H_R.transform.localPosition;
                 printObj.transform.GetChild(_PlaneData.moduleIndex.TailHRIndex).GetChild(4).gameObject.transform.localRotation = Tail_H_R.transform.localRotation;
                 printObj.transform.GetChild(_PlaneData.moduleIndex.TailHRIndex).GetChild(4).gameObject.transform.localScale = Tail_H_R.transform.localScale;
-            }
             if (_PlaneData.moduleIndex.TailHRIndex == 0)
             {
                 if (printObj.transform.GetChild(_PlaneData.moduleIndex.TailHRIndex).GetChild(4).gameObject.transform.localScale.y < 2)
@@ -1955,6 +1962,7 @@ public class MyHangerScript : MonoBehaviour
                 {
                     printObj.transform.GetChild(_PlaneData.moduleIndex.TailHRIndex).GetChild(4).gameObject.transform.localScale = new Vector3(printObj.transform.GetChild(_PlaneData.moduleIndex.TailHRIndex).GetChild(4).gameObject.transform.localScale.x, 2, printObj.transform.GetChild(_PlaneData.moduleIndex.TailHRIndex).GetChild(4).gameObject.transform.localScale.z);
                 }
+            }
             }
                
         }
@@ -2371,6 +2379,7 @@ public class MyHangerScript : MonoBehaviour
         }
 
         // 新机库：失败时重试
+        int planeIndex = pageindex;
         int attempt = 0;
         while (true)
         {
@@ -2411,7 +2420,7 @@ public class MyHangerScript : MonoBehaviour
                         this.TexturesList[3] = texture2D;
                         this.SetMeshTexture(this.planeProtoTypes[3], this.TexturesList[3]);
                     }
-                    this.CachePlaneTexture(pathIndex, texture2D);
+                    this.CachePlaneTexture(pathIndex, texture2D, planeIndex);
                     Resources.UnloadUnusedAssets();
                     downloadSuccess = true;
                 }
