@@ -1707,7 +1707,7 @@ public class NetworkManager : MonoBehaviour
                         {
                             MyHangerScript.pageindex = 0;
                         }
-                        if (myHanger.HangerDatas[MyHangerScript.pageindex].planedata != null)
+                        if (myHanger.HangerDatas.Count > 0 && myHanger.HangerDatas[MyHangerScript.pageindex].planedata != null)
                         {
                             print("MyHangerScript.pageindex:" + MyHangerScript.pageindex);
                             if (myHanger.HangerDatas[MyHangerScript.pageindex].planedata.moduleIndex.BodyIndex != -1)
@@ -1721,7 +1721,7 @@ public class NetworkManager : MonoBehaviour
 
                 if (GameObject.Find("MainPageScript") != null)
                 {
-                    totalPlaneTexturesToLoad = planeCount * 4;   // 初始化总数
+                    totalPlaneTexturesToLoad = 0;   // 初始化总数
                     loadedPlaneTexturesCount = 0;
                     Debug.Log(" PlaneDataManager.Instance.planeNames.Add" + planeCount);
                     for (int i = 0; i < dataList.Count; i++)
@@ -1752,12 +1752,18 @@ public class NetworkManager : MonoBehaviour
                                 StaticHolder.projectEnum != ProjectEnum.MiracleFactoryDLC && PlaneDataManager.Instance.HangerDatas[i] != null
                                 && PlaneDataManager.Instance.HangerDatas[i].planedata != null)
                             {
+                                totalPlaneTexturesToLoad += 4;
                                 StartCoroutine(StartLoadTexture(Adress.Editor_IpAddressPro + PlaneDataManager.Instance.HangerDatas[i].planedata.planeTexture01, 0, i));
                                 StartCoroutine(StartLoadTexture(Adress.Editor_IpAddressPro + PlaneDataManager.Instance.HangerDatas[i].planedata.planeTexture02, 1, i));
                                 StartCoroutine(StartLoadTexture(Adress.Editor_IpAddressPro + PlaneDataManager.Instance.HangerDatas[i].planedata.planeTexture03, 2, i));
                                 StartCoroutine(StartLoadTexture(Adress.Editor_IpAddressPro + PlaneDataManager.Instance.HangerDatas[i].planedata.planeTexture04, 3, i));
                             }
                         }
+                    }
+                    if (totalPlaneTexturesToLoad == 0 && onAllPlaneTexturesLoaded != null)
+                    {
+                        onAllPlaneTexturesLoaded.Invoke();
+                        onAllPlaneTexturesLoaded = null;
                     }
                 }
 
@@ -1777,6 +1783,12 @@ public class NetworkManager : MonoBehaviour
         if (uwr.isHttpError || uwr.isNetworkError)
         {
             Debug.Log(uwr.error);
+            loadedPlaneTexturesCount++;
+            if (totalPlaneTexturesToLoad > 0 && loadedPlaneTexturesCount >= totalPlaneTexturesToLoad && onAllPlaneTexturesLoaded != null)
+            {
+                onAllPlaneTexturesLoaded.Invoke();
+                onAllPlaneTexturesLoaded = null;
+            }
         }
         else
         {
@@ -2011,6 +2023,15 @@ public class NetworkManager : MonoBehaviour
             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log(www.error);
+                try
+                {
+                    isUpLoad = false;//是否在上传
+                    _UploadAction.RemoveAt(0);//移除动作
+                }
+                catch (Exception)
+                {
+
+                }
             }
             else
             {
@@ -2115,6 +2136,15 @@ public class NetworkManager : MonoBehaviour
             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log(www.error);
+                try
+                {
+                    _UploadAction.RemoveAt(0);//移除动作
+                    isUpLoad = false;//是否在上传
+                }
+                catch (Exception)
+                {
+
+                }
             }
             else
             {
