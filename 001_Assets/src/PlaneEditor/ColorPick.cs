@@ -11,7 +11,12 @@ public class ColorPick : MonoBehaviour
 
     void Start()
     {
-        SetColor(color.color);
+        if (color == null)
+        {
+            Transform t = transform.Find("color");
+            if (t != null) color = t.GetComponent<Image>();
+        }
+        if (color != null) SetColor(color.color);
         r.onValueChanged.AddListener(v => SetColor(new Color(v, color.color.g, color.color.b)));
         g.onValueChanged.AddListener(v => SetColor(new Color(color.color.r, v, color.color.b)));
         b.onValueChanged.AddListener(v => SetColor(new Color(color.color.r, color.color.g, v)));
