@@ -498,6 +498,16 @@ public class DialogueSmallChatPanelController : MonoBehaviour
         CurrentDialogueGoToBottom();
 
         if (m_ChatModel == null) m_ChatModel = Tea_TTS_ChatInfos.Instance.GetComponent<ChatDeepSeek>();
+        string dialogueId = DialogueManager.Instance.CurrentDialogueId;
+        System.Action<string> reply = r =>
+        {
+            if (dialogueId == DialogueManager.Instance.CurrentDialogueId) { HandleResponse(r); return; }
+            // 回复到达前已切换会话：存入提问的会话，不动当前界面
+            string shown = DialogueManager.Instance.CurrentDialogueId;
+            DialogueManager.Instance.SetCurrentDialogue(dialogueId);
+            DialogueManager.Instance.AddMessageToCurrentDialogue(r, "M:");
+            DialogueManager.Instance.SetCurrentDialogue(shown);
+        };
         
         if (!offline)
         {
@@ -505,16 +515,16 @@ public class DialogueSmallChatPanelController : MonoBehaviour
             if (DialogueManager.Instance.GetCurrentDialogueType() == DialogueType.Chat)
             {
                 var messages = DialogueManager.Instance.GetCurrentMessages();
-                m_ChatModel.PostMsg(msg, HandleResponse, messages);
+                m_ChatModel.PostMsg(msg, reply, messages);
             }
             else
             {
-                GetComponent<UploadJson>().PostMsg(HandleResponse);
+                GetComponent<UploadJson>().PostMsg(reply);
             }
         }
         else
         {
-            GetComponent<UploadJson>().UploadLocalJson(HandleResponse);
+            GetComponent<UploadJson>().UploadLocalJson(reply);
         }
     }
 
