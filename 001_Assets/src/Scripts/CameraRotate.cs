@@ -14,6 +14,13 @@ public class CameraRotate : MonoBehaviour
 
 	private float targetRotationY;
 
+	private void Start()
+	{
+		Vector3 eulerAngles = base.transform.eulerAngles;
+		targetRotationX = Mathf.DeltaAngle(0f, eulerAngles.x);
+		targetRotationY = eulerAngles.y;
+	}
+
 	private void Update()
 	{
 		if (Input.GetMouseButton(1))
