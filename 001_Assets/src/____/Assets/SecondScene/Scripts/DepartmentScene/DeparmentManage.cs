@@ -529,13 +529,25 @@ public class DeparmentManage : MonoBehaviour
         {
             StartCoroutine(LoadLocalImage(_departmentUI.normalTitleImagePath, _normalImage));
         }
+        else
+        {
+            taskCount++;
+        }
         if (_departmentUI.highLightTitleImagePath != null)
         {
             StartCoroutine(LoadLocalImage(_departmentUI.highLightTitleImagePath, _highLightImage));
         }
+        else
+        {
+            taskCount++;
+        }
         if (_departmentUI.lockTitlesImagePath != null)
         {
             StartCoroutine(LoadLocalImage(_departmentUI.lockTitlesImagePath, _lockImage));
+        }
+        else
+        {
+            taskCount++;
         }
         int insSub = Application.dataPath.LastIndexOf('/');
         string ins = Application.dataPath.Substring(0, insSub);
