@@ -145,7 +145,7 @@ public class HelperScriptsTestsWithServer
             var wide = Export(3);
             Assert.Equal(48, near.Count(l => l.StartsWith("v ")));   // six boxes, mirrored in X
             Assert.Equal(72, near.Count(l => l.StartsWith("f ")));
-            Assert.Contains("f 44/44/44 48/48/48 46/46/46", near);
+            Assert.Contains("f 44/44/44 46/46/46 48/48/48", near);
             Assert.DoesNotContain("v -3.5 1 0.5", near);
             Assert.Contains("v -3.5 1 0.5", wide);                 // the right wing's corner, 3 m out
         }

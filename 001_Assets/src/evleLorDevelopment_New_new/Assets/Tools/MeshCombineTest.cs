@@ -70,7 +70,7 @@ public class MeshCombineTest : MonoBehaviour
             if (mr == null) continue;
 
             combine[i].mesh = mf.sharedMesh;
-            combine[i].transform = mf.transform.localToWorldMatrix * worldToLocalMatrix;
+            combine[i].transform = worldToLocalMatrix * mf.transform.localToWorldMatrix;
             mr.enabled = false;
             mats[i] = mr.sharedMaterial;
         }
@@ -210,8 +210,8 @@ public class MeshCombineTest : MonoBehaviour
                         {
                             // OBJ格式顶点索引从1开始，而Unity从0开始，所以需要+1
                             int v1 = triangles[i] + 1;
-                            int v2 = triangles[i + 1] + 1;
-                            int v3 = triangles[i + 2] + 1;
+                            int v2 = triangles[i + 2] + 1;
+                            int v3 = triangles[i + 1] + 1;
                             writer.WriteLine("f " + v1 + "/" + v1 + "/" + v1 + " " +
                                              v2 + "/" + v2 + "/" + v2 + " " +
                                              v3 + "/" + v3 + "/" + v3);
