@@ -77,7 +77,7 @@ public class PersistentSingleton<T> : MonoBehaviour where T : PersistentSingleto
     private void Initialize()
     {
         // 情况1：场景中第一个实例
-        if(_instance == null)
+        if(_instance == null || _instance == this)
         {
             _instance = this as T;
 
