@@ -51,11 +51,12 @@ public static class TimeUtil
             totalSeconds = 0;
 
         // 计算分钟和秒数
-        int minutes = Mathf.FloorToInt(totalSeconds / 60);
-        int seconds = Mathf.FloorToInt(totalSeconds % 60);
+        int totalHundredths = Mathf.RoundToInt(totalSeconds * 100);
+        int minutes = totalHundredths / 6000;
+        int seconds = (totalHundredths / 100) % 60;
 
         // 计算毫秒部分（保留两位）
-        int milliseconds = Mathf.FloorToInt((totalSeconds - Mathf.Floor(totalSeconds)) * 100);
+        int milliseconds = totalHundredths % 100;
 
         // 格式化输出
         return string.Format("{0:00}:{1:00}.{2:00}", minutes, seconds, milliseconds);
