@@ -33,6 +33,11 @@ public static class Logger
     public static void Initialize(bool enable = true, LogLevel level = LogLevel.Info,
         bool enableFileLog = false, bool showCallerInfo = true)
     {
+        _config.enableLogging = enable;
+        _config.logLevel = level;
+        _config.enableFileLogging = enableFileLog;
+        _config.showCallerInfo = showCallerInfo;
+
         LoadConfigFromPlayerPrefs();
 
         if (_config.enableFileLogging)
@@ -310,7 +315,7 @@ public static class Logger
     {
         try
         {
-            var stackTrace = new StackTrace(2, true);
+            var stackTrace = new StackTrace(4, true);
             var callerFrame = stackTrace.GetFrame(0);
             string callerName = Path.GetFileNameWithoutExtension(callerFrame.GetFileName());
             string methodName = callerFrame.GetMethod().Name;
