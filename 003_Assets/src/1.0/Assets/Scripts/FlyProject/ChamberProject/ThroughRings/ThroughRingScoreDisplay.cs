@@ -682,8 +682,8 @@ public class ThroughRingScoreDisplay : MonoBehaviour
             if (StaticHolder.FlyTwiceThisTime)
             {
                 currentGrade.trackFlyTwice = 1;
-                currentGrade.pilotTotalTime = planeUploadData.drivingTime;
-                currentGrade.pilotTotalScore = planeUploadData.drivingScore;
+                currentGrade.pilotTotalTime = UIManage.isVR ? planeUploadDataVR.drivingTimeVr : planeUploadData.drivingTime;
+                currentGrade.pilotTotalScore = UIManage.isVR ? planeUploadDataVR.drivingScoreVr : planeUploadData.drivingScore;
                 //提交成绩，按钮事件
                 StartCoroutine(Get(Adress.AddGradelist, JsonUtility.ToJson(currentGrade), 0));
             }
