@@ -239,8 +239,23 @@ public class ThroughEvents : MonoBehaviour
                         StuntRace._recoveryThroughTime = 0;
                         GetComponent<BoxCollider>().enabled = false;
                         mark.SetActive(false);
-                        _StuntRace._trackList[Mathf.Abs(_StuntRace.trackSortList[_StuntRace._trackIndex]) - 1].transform
-                            .Find("collider").GetComponent<BoxCollider>().enabled = true;
+                        if (_StuntRace._trackIndex < _StuntRace.trackSortList.Count)
+                        {
+                            Transform nextCollider = _StuntRace
+                                ._trackList[Mathf.Abs(_StuntRace.trackSortList[_StuntRace._trackIndex]) - 1].transform
+                                .Find("collider");
+                            if (nextCollider.tag.Contains("Quarter"))
+                            {
+                                nextCollider.Find("collider1").GetComponent<BoxCollider>().enabled = true;
+                                nextCollider.Find("collider2").GetComponent<BoxCollider>().enabled = true;
+                                nextCollider.Find("collider3").GetComponent<BoxCollider>().enabled = true;
+                                nextCollider.Find("collider4").GetComponent<BoxCollider>().enabled = true;
+                            }
+                            else
+                            {
+                                nextCollider.GetComponent<BoxCollider>().enabled = true;
+                            }
+                        }
 
                         for (int i = 0; i < _StuntRace.trackSortList.Count; i++)
                         {
