@@ -472,7 +472,7 @@ public class RaceManage : MonoBehaviour
 
     public void UpLoadGrade()
     {
-        StartCoroutine(ceShi.Get(Adress.AddGradelist, JsonUtility.ToJson(currentGrade)));
+        StartCoroutine(ceShi.Get(Address.AddGradelist, JsonUtility.ToJson(currentGrade)));
     }
 
     public void DownLoadGradeList()
