@@ -511,6 +511,7 @@ public class SelectMenuManage : MonoBehaviour
                 }
                 catch
                 {
+                    AircraftInformation.planeJsonList.Add(string.Empty);
                 }
                 AircraftInformation.textureList.Add(q1["chartlet"].ToString());
                 try
