@@ -703,8 +703,8 @@ public class StuntRaceScoreDisplay : MonoBehaviour
 			if (StaticHolder.FlyTwiceThisTime)//两次都要飞，第一次飞行后不提交，直接到成绩单页面，选择飞机，判断两次飞行成绩好坏
 			{
 				currentGrade.trackFlyTwice = 1;
-				currentGrade.pilotTotalTime = planeUploadData.drivingTime;
-				currentGrade.pilotTotalScore = planeUploadData.drivingScore;
+				currentGrade.pilotTotalTime = UIManage.isVR ? planeUploadDataVR.drivingTimeVr : planeUploadData.drivingTime;
+				currentGrade.pilotTotalScore = UIManage.isVR ? planeUploadDataVR.drivingScoreVr : planeUploadData.drivingScore;
 				StartCoroutine(Get(Adress.AddGradelist, JsonUtility.ToJson(currentGrade), 0)); //上传成绩
 			}
 			else
