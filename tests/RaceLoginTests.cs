@@ -43,7 +43,7 @@ public class RaceLoginTests : IDisposable
     static string Plan(params string[] missing) =>
         ",\"plan\":{\"planInfo\":" + PlaneJson + ",\"totalSetting\":\"{\\\"weather\\\":1}\",\"trainSetting\":" + JsonUtility.ToJson(new PracticeSettings
         { mode = "普通", flyMode = "普通", task = "极限钻圈", trackName = "E-RD05-小岛", task2 = "-", flyMode2 = "-", time = 600 }) +
-        ",\"preview\":\"" + B64("preview") + "\",\"textures\":{" +
+        (missing.Contains("preview") ? "" : ",\"preview\":\"" + B64("preview") + "\"") + ",\"textures\":{" +
         string.Join(",", new[] { "color01", "color02", "color03", "color04" }.Select(c => "\"" + c + "\":\"" + (missing.Contains(c) ? "" : B64(c)) + "\"")) + "}}";
     static void Group(string unit, string name, string member, string plan) =>
         server.Post("/test/race/groups", "{\"unitName\":\"" + unit + "\",\"name\":\"" + name + "\",\"members\":[" + (member == "" ? "" : "\"" + member + "\"") + "]" + plan + "}");
@@ -111,6 +111,16 @@ public class RaceLoginTests : IDisposable
         game.Run("wait 1.5");
         Assert.Equal("StartMenu2D", SceneManager.GetActiveScene().name);
         Assert.Equal("color01", Read("AircraftTexture/color01.png"));
+    }
+
+    [Fact]
+    public void FailedPreviewDownloadIsRetriedToo()
+    {
+        Group("赛事测试", "初中组", "racer01", Plan("preview"));
+        using var game = LoggedIn();
+        Group("赛事测试", "初中组", "racer01", Plan());
+        game.Run("wait 5.5");
+        Assert.Equal("StartMenu2D", SceneManager.GetActiveScene().name);
     }
 
     [Fact]

@@ -23,6 +23,8 @@ public class RaceVersionAPIManager : MonoBehaviour
     private int MaxDownloadCount = 5;
     // 已完成下载请求数目
     int currentDownloadCount = 0;
+    // 当前下载轮次
+    int downloadRound = 0;
 
     private System.IDisposable _getRaceGroupEventBroker;
     private System.IDisposable _loginRaceEventBroker;
@@ -261,6 +263,7 @@ public class RaceVersionAPIManager : MonoBehaviour
                 DownloadPreviewImg(ServerURL + jd["data"]["previewPic"]?.ToString());
 
                 string[] aircraftNames = jd["data"]["attachPic"].ToString().Split(',');
+                int round = downloadRound;
 
                 for (int i = 0; i < aircraftNames.Length; i++)
                 {
@@ -283,18 +286,23 @@ public class RaceVersionAPIManager : MonoBehaviour
                                 }
 
                                 SavePng(savePath, data);
+                                if (round != downloadRound) return;
                                 currentDownloadCount++;
                                 CheckToJumpScene();
                             }
                             else
                             {
                                 Logger.Error("APIManager", qResponse.Message);
+                                if (round != downloadRound) return;
+                                downloadRound++;
                                 RecallDownloadAllResPre();
                             }
                         }
                         else
                         {
                             Logger.Error("APIManager", "资源请求失败");
+                            if (round != downloadRound) return;
+                            downloadRound++;
                             RecallDownloadAllResPre();
                         }
                     });
@@ -328,7 +336,11 @@ public class RaceVersionAPIManager : MonoBehaviour
 
     private void DownloadPreviewImg(string url)
     {
-        HTTPRequest newPng = HTTPRequest.CreateGet(url, DownloadPreviewImgCallback);
+        int round = downloadRound;
+        HTTPRequest newPng = HTTPRequest.CreateGet(url, (p, q) =>
+        {
+            if (round == downloadRound) DownloadPreviewImgCallback(p, q);
+        });
         newPng.Send();
     }
 
@@ -348,11 +360,15 @@ public class RaceVersionAPIManager : MonoBehaviour
             else
             {
                 Logger.Error("APIManager", response.Message);
+                downloadRound++;
+                RecallDownloadAllResPre();
             }
         }
         else
         {
             Logger.Error("APIManager", "截图请求失败");
+            downloadRound++;
+            RecallDownloadAllResPre();
         }
     }
 
