@@ -185,7 +185,7 @@ public class EdgePanel : MonoBehaviour
 	}
 	private float GetSpeed()
 	{
-		float zv = Mathf.Abs(aircraft.GetComponent<Rigidbody>().velocity.z);
+		float zv = Mathf.Abs(aircraft.GetComponent<Rigidbody>().velocity.magnitude);
 		if (zv < 0)
 		{
 			zv = 0;
