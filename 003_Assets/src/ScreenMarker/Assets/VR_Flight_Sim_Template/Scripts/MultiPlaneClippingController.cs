@@ -28,7 +28,7 @@ public class MultiPlaneClippingController : MonoBehaviour
     {
         targetRenderer = GetComponent<Renderer>();
         originalMaterial = targetRenderer.material;
-        clippingMaterialInstance = originalMaterial;
+        clippingMaterialInstance = new Material(clippingMaterial);
     }
 
     void Update()
