@@ -78,6 +78,10 @@ public class LoadSceneManage : MonoBehaviour
             loadingImage.transform.GetChild(2).gameObject.SetActive(true);
             loadingImage.transform.GetChild(3).gameObject.SetActive(true);
             loadingSlider.value = 0;
+        if (string.IsNullOrEmpty(nextSceneName))
+        {
+            nextSceneName = SceneManager.GetActiveScene().name;
+        }
         StartCoroutine(AsyncLoading());
     }
 
