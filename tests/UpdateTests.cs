@@ -119,15 +119,16 @@ public class UpdateTests : IDisposable
 
     // the local version.json's list against the server's: unchanged files are not fetched, files the list does not
     // name are left alone; a file whose MD5 does not match the list is only reported as a warning
-    [Fact]
-    public void IncrementalPlanFetchesChangedAndNewDeletesGoneKeepsUnlisted()
+    [Theory, InlineData(false), InlineData(true)]
+    public void IncrementalPlanFetchesChangedAndNewDeletesGoneKeepsUnlisted(bool compact)
     {
         string dir = Directory.CreateDirectory(Path.Combine(modules, "mod1")).FullName;
         foreach (var (name, content) in new[] { ("keep.txt", "K"), ("change.txt", "old"), ("gone.txt", "G"), ("user.cfg", "mine") })
             File.WriteAllText(Path.Combine(dir, name), content);
         string Md5(string s) => Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(s))).ToLowerInvariant();
-        File.WriteAllText(Path.Combine(dir, "version.json"), "{\n  \"version\": \"1.0.0\",\n  \"files\": {\n    \"keep.txt\": \"" + Md5("K") +
-            "\",\n    \"change.txt\": \"" + Md5("old") + "\",\n    \"gone.txt\": \"" + Md5("G") + "\"\n  }\n}");
+        string list = "{\n  \"version\": \"1.0.0\",\n  \"files\": {\n    \"keep.txt\": \"" + Md5("K") +
+            "\",\n    \"change.txt\": \"" + Md5("old") + "\",\n    \"gone.txt\": \"" + Md5("G") + "\"\n  }\n}";
+        File.WriteAllText(Path.Combine(dir, "version.json"), compact ? list.Replace("\n", "").Replace(" ", "") : list);   // as written with or without spaces
         Module("mod1", "1.1.0", "{\"keep.txt\":\"K\",\"change.txt\":\"new\",\"new/n.txt\":\"N\"}", ",\"md5\":{\"new/n.txt\":\"0123\"}");
         int from = server.Console.Length;
         var text = Updater();

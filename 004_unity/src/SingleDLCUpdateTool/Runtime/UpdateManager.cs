@@ -298,6 +298,20 @@ namespace SingleDLCUpdateTool
             bool failed = false;
             string errorMsg = null;
 
+            try
+            {
+                using (FileStream probe = File.OpenRead(zipPath))
+                using (new ZipArchive(probe, ZipArchiveMode.Read)) { }
+            }
+            catch (Exception e)
+            {
+                Debug.LogError("[SingleDLC FullUpdate] 解压失败: " + e.Message);
+                progress.currentFile = "解压失败";
+                OnProgressChanged?.Invoke(progress);
+                onError?.Invoke();
+                yield break;
+            }
+
             using (FileStream stream = File.OpenRead(zipPath))
             {
                 using (ZipArchive archive = new ZipArchive(stream, ZipArchiveMode.Read))
@@ -331,6 +345,10 @@ namespace SingleDLCUpdateTool
                         try
                         {
                             string entryPath = Path.Combine(gamePath, entry.FullName);
+                            if (!IsPathInside(gamePath, entryPath))
+                            {
+                                throw new IOException("压缩包条目路径不在游戏目录内: " + entry.FullName);
+                            }
                             string parentDir = Path.GetDirectoryName(entryPath);
                             if (!string.IsNullOrEmpty(parentDir))
                             {
@@ -407,6 +425,13 @@ namespace SingleDLCUpdateTool
         private static bool IsRootVersionEntry(ZipArchiveEntry entry)
         {
             return string.Equals(entry.FullName, "version.json", StringComparison.OrdinalIgnoreCase);
+        }
+
+        private static bool IsPathInside(string rootPath, string path)
+        {
+            string rootFull = Path.GetFullPath(rootPath).TrimEnd(
+                Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            return Path.GetFullPath(path).StartsWith(rootFull, StringComparison.OrdinalIgnoreCase);
         }
 
         private static void CommitFileAtomically(string tempPath, string destPath)
@@ -532,7 +557,7 @@ namespace SingleDLCUpdateTool
                 if (change.type == FileChange.ChangeType.Delete)
                 {
                     string deletePath = Path.Combine(gamePath, change.relativePath);
-                    if (File.Exists(deletePath))
+                    if (IsPathInside(gamePath, deletePath) && File.Exists(deletePath))
                     {
                         var installSw = System.Diagnostics.Stopwatch.StartNew();
                         File.Delete(deletePath);
@@ -544,6 +569,12 @@ namespace SingleDLCUpdateTool
                 {
                     string fileUrl = serverUrl + "/" + currentGameId + "/files/" + change.relativePath;
                     string filePath = Path.Combine(gamePath, change.relativePath);
+                    if (!IsPathInside(gamePath, filePath))
+                    {
+                        Debug.LogWarning("[SingleDLC IncrementalUpdate] 跳过不在游戏目录内的路径: " + change.relativePath);
+                        completed++;
+                        continue;
+                    }
 
                     string dirPath = Path.GetDirectoryName(filePath);
                     Directory.CreateDirectory(dirPath);
@@ -702,7 +733,9 @@ namespace SingleDLCUpdateTool
             string json = File.ReadAllText(localVersionPath);
             try
             {
-                int start = json.IndexOf("\"version\"") + 12;
+                int keyIndex = json.IndexOf("\"version\"");
+                if (keyIndex < 0) return "0.0.0";
+                int start = json.IndexOf("\"", json.IndexOf(":", keyIndex + 9) + 1) + 1;
                 int end = json.IndexOf("\"", start);
                 return json.Substring(start, end - start);
             }
@@ -750,7 +783,7 @@ namespace SingleDLCUpdateTool
 
                 string key = filesJson.Substring(keyStart + 1, keyEnd - keyStart - 1);
 
-                int valueStart = filesJson.IndexOf("\"", keyEnd + 3);
+                int valueStart = filesJson.IndexOf("\"", keyEnd + 1);
                 if (valueStart < 0) break;
 
                 int valueEnd = filesJson.IndexOf("\"", valueStart + 1);
