@@ -42,7 +42,7 @@ public static partial class Scenes
         Ui.Label(item.transform, "number", "");
         Ui.Toggle(item.transform, "Toggle", "导入");
         Ui.Panel(item.transform, "corrcet", false);
-        Ui.Button(item.transform, "remove", "删除");
+        Ui.Button(item.transform, "remove", "删除").gameObject.SetActive(false);
         item.AddComponent<RawImage>();
         item.AddComponent<Button>();
         item.AddComponent<ItemID>();
@@ -289,6 +289,17 @@ public static partial class Scenes
             }
         var press = item.AddComponent<LongPressTrigger>();
         press.onLongPress = new UnityEngine.Events.UnityEvent();
-        press.onLongPress.AddListener(() => { if (h.ManageHangerButton.gameObject.activeInHierarchy) h.ManageHangerButton.onClick.Invoke(); });
+        item.AddComponent<HangarRowPress>().hanger = h;
+    }
+
+    // each row (a copy of the template) adds its own long-press listener once it starts
+    private class HangarRowPress : MonoBehaviour
+    {
+        public MyHangerScript hanger;
+
+        void Start()
+        {
+            GetComponent<LongPressTrigger>().onLongPress.AddListener(() => { if (hanger.ManageHangerButton.gameObject.activeInHierarchy) hanger.ManageHangerButton.onClick.Invoke(); });
+        }
     }
 }
