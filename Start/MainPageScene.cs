@@ -184,7 +184,9 @@ public static partial class Scenes
         {
             var t = rm.transform;
             foreach (var name in path.Split('/')) t = t.Find(name) ?? Ui.Panel(t, name, t == rm.transform ? false : true).transform;
-            return type == typeof(GameObject) ? t.gameObject : t.GetComponent(type) ?? t.gameObject.AddComponent(type);
+            if (type == typeof(GameObject)) return t.gameObject;
+            var found = t.GetComponent(type);
+            return found != null ? found : t.gameObject.AddComponent(type);
         }
         string[] modes = { "普通", "中等", "困难" }, tasks = { "极限钻圈", "穿越气柱", "双重任务" };
         Part("GroupSelectUI/Title", typeof(TMPro.TextMeshProUGUI));
