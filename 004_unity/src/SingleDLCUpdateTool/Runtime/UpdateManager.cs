@@ -79,7 +79,7 @@ namespace SingleDLCUpdateTool
             currentGameId = game.id;
             isUpdating = true;
             updateAborted = false;
-            progress.isFullPackagePhase = false;   // 【C3】防止上一次全量包残留的标志位串进本次更新
+            progress.isFullPackagePhase = false;   // 防止上一次全量包残留的标志位串进本次更新
 
             StartCoroutine(UpdateCoroutine(fullUpdate));
         }
@@ -104,7 +104,7 @@ namespace SingleDLCUpdateTool
                 yield break;
             }
 
-            // 【MOD8修复】读更新后的版本号前先确认version.json真的产出了,
+            // 读更新后的版本号前先确认version.json真的产出了,
             // 否则 ReadVersionFromLocalFile 会悄悄回退 "0.0.0", 导致Agent误判下载成功
             string verifyPath = Path.Combine(gamePath, "version.json");
             if (!File.Exists(verifyPath))
@@ -187,7 +187,7 @@ namespace SingleDLCUpdateTool
             progress.progress = DownloadPhaseWeight;
             OnProgressChanged?.Invoke(progress);
 
-            // 【C1+C4修复】用各自安全的清理,不再需要事后补写版本号
+            // 用各自安全的清理,不再需要事后补写版本号
             var overallSw = System.Diagnostics.Stopwatch.StartNew();
             try
             {
@@ -582,7 +582,7 @@ namespace SingleDLCUpdateTool
                     bool downloadSuccess = false;
                     bool done = false;
 
-                    // 【MOD5修复】单文件下载加重试 (3次, 每次间隔1秒)
+                    // 单文件下载加重试 (3次, 每次间隔1秒)
                     int maxRetries = 3;
                     for (int retry = 0; retry < maxRetries; retry++)
                     {
@@ -603,7 +603,7 @@ namespace SingleDLCUpdateTool
                                     if (UpdateReport.Current != null) UpdateReport.Current.AddCheck(checkSw.ElapsedMilliseconds);
                                     if (localMd5 != change.serverMd5)
                                     {
-                                        // 【MOD15修复】MD5不会阻塞更新, 但必须告诉Agent本次报告有问题
+                                        // MD5不会阻塞更新, 但必须告诉Agent本次报告有问题
                                         Debug.LogWarning("文件MD5不匹配: " + change.relativePath);
                                         if (UpdateReport.Current != null) UpdateReport.Current.MarkCheckMismatch(change.relativePath);
                                     }
@@ -652,7 +652,7 @@ namespace SingleDLCUpdateTool
                 completed++;
             }
 
-            // 【B5修复】最后下载version.json
+            // 最后下载version.json
             progress.currentFile = "下载版本文件";
             OnProgressChanged?.Invoke(progress);
 

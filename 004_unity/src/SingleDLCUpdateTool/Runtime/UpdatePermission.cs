@@ -35,7 +35,7 @@ namespace SingleDLCUpdateTool
     /// </summary>
     public static class UpdatePermission
     {
-        private const int TimeoutSeconds = 10;  // 【MOD14修复】10秒超时, 避免接口宕机时弹窗久等
+        private const int TimeoutSeconds = 10;  // 10秒超时, 避免接口宕机时弹窗久等
         private const string EligibleFlag = "1";
         private const string IneligibleFlag = "0";
         private const int SuccessCode = 200;
