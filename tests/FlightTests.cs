@@ -213,7 +213,7 @@ public class FlightTests : IDisposable
         if (ends) Assert.Equal("outOfBoundsTermination", Flight.airInfo.result);
     }
 
-    // T2: a flight started on its own (no editor before it) fetches the scene plane's four textures from the server;
+    // a flight started on its own (no editor before it) fetches the scene plane's four textures from the server;
     // the fourth is missing there: that one is skipped and the others still arrive
     [Fact]
     public void StartedOnItsOwnDownloadsThePlaneTextures()
@@ -295,7 +295,7 @@ public class FlightTests : IDisposable
         Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath, "AircraftTexture"));   // MainEditorScript.SetLocalColor
     }
 
-    // T4: the contest timer runs on in the flight; the grade is filled by the flight, saved and submitted
+    // the contest timer runs on in the flight; the grade is filled by the flight, saved and submitted
     [Fact]
     public void PracticeFlightRunsTheTimerAndSubmitsTheGrade()
     {
@@ -334,7 +334,7 @@ public class FlightTests : IDisposable
         Assert.Equal(0, Uploads.GetProperty("grades").GetArrayLength());
     }
 
-    // S4 on the test flight's own share service (the personal edition shares from the archive popup): after a crash
+    // Crash blocking on the test flight's own share service (the personal edition shares from the archive popup): after a crash
     // the popup hides both share entries when the service blocks sharing of crashed planes; by default the plane's
     // looks come back and both entries stay
     [Theory]
@@ -353,7 +353,7 @@ public class FlightTests : IDisposable
         Assert.Equal(!block, Flight.airCraft.transform.GetChild(1).gameObject.activeSelf);
     }
 
-    // T5: the way back, from the exit dialog or the complete panel, by where the plane came from
+    // the way back, from the exit dialog or the complete panel, by where the plane came from
     [Theory]
     [InlineData("", false, "click CloseButton|click Canvas/confirmExitPanel/Exit", "MainPage")]
     [InlineData("", false, "click CloseButton|click Canvas/confirmExitPanel/BackToEditor", "EditPlane")]

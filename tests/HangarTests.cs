@@ -91,7 +91,7 @@ public class HangarTests
         finally { if (Directory.Exists(root)) Directory.Delete(root, true); }
     }
 
-    // H2: a part shows its own size and mass, anything else the plane's totals
+    // a part shows its own size and mass, anything else the plane's totals
     [Fact]
     public void InspectPartThenTotalsThenOtherPlane()
     {
@@ -108,7 +108,7 @@ public class HangarTests
         Assert.Contains("展弦比 | Text \"6.75\"", shows[1]);   // span² / wing area: 9² / 12
     }
 
-    // H3: cancel keeps the plane; OK deletes that slot and reloads; clearing empties the hangar
+    // cancel keeps the plane; OK deletes that slot and reloads; clearing empties the hangar
     // LongPressTrigger on a plane: a press held 1 s opens the hangar's management, a shorter one does not
     [Fact]
     public void LongPressOnAPlaneOpensHangarManagement()
@@ -144,7 +144,7 @@ public class HangarTests
         Assert.Contains("\"data\":[]", server.Get("/test/hangar/pilot0001").Replace(" ", ""));
     }
 
-    // H4/H6: the chosen plane goes to the wind-tunnel menu (its name and thumbnail, rule pages, start) or back to the editor
+    // the chosen plane goes to the wind-tunnel menu (its name and thumbnail, rule pages, start) or back to the editor
     [Fact]
     public void TestFlyThroughWindTunnelMenuOrEditPlane()
     {
@@ -214,7 +214,7 @@ public class HangarTests
         Assert.Contains("跳转场景MyHanger->EditPlane", game.Output);
     }
 
-    // H5: the archive card is filled, rendered and uploaded; its page address comes back as a QR code
+    // the archive card is filled, rendered and uploaded; its page address comes back as a QR code
     [Fact]
     public void ArchiveCardUploadedAndShownAsQrCode()
     {
@@ -235,7 +235,7 @@ public class HangarTests
         Assert.Contains("机师姓名 | Text \"pilot0001\"", shows[1]);
     }
 
-    // S1: the personal edition shares the archive to the community: images captured, title and introduction typed,
+    // the personal edition shares the archive to the community: images captured, title and introduction typed,
     // multipart upload, the returned publish page opened; no title is refused, an upload repeated at once is rate limited
     const string SharePanel = "click MyHangerButton\n" + Settle + "click AirInfoButton\nwait 0.1\nclick ShareToCommunityButton\nwait 0.1\nwait 0.1\n";
     [Fact]
@@ -261,7 +261,7 @@ public class HangarTests
         Assert.Matches("ShareStatus \\| Text \"操作太频繁，请 (29|30) 秒后再试\"", shows[2]);
     }
 
-    // S1/S5: offline the archive is previewed locally; an upload that meets no server is queued and sent on the next start
+    // offline the archive is previewed locally; an upload that meets no server is queued and sent on the next start
     [Fact]
     public void OfflinePreviewThenQueuedUploadResentOnNextStart()
     {
@@ -293,7 +293,7 @@ public class HangarTests
         finally { Directory.Delete(data, true); }
     }
 
-    // S2: a bound WeChat shares to Moments: the post goes to the Moments page and its address comes back as a QR code
+    // a bound WeChat shares to Moments: the post goes to the Moments page and its address comes back as a QR code
     [Fact]
     public void BoundWechatSharesToMomentsWithQrCode()
     {
@@ -335,7 +335,7 @@ public class HangarTests
         Assert.DoesNotContain("/personal/wechat/qrcode", server.Console.Substring(from));
     }
 
-    // S3: not bound: the password is checked, the bind QR shown, the scan polled, the WeChat bound, then shared to Moments
+    // not bound: the password is checked, the bind QR shown, the scan polled, the WeChat bound, then shared to Moments
     [Fact]
     public void UnboundWechatIsBoundFirstThenShares()
     {
@@ -389,7 +389,7 @@ public class HangarTests
         Assert.Matches("^AC[0-9]{14}$", AircraftArchiveShareService.MakeStableArchiveId(null));
     }
 
-    // S4: the test flight's result page blocks sharing after a crash (issue 9 starts it there): both entries are hidden,
+    // the test flight's result page blocks sharing after a crash: both entries are hidden,
     // an entry still reached says why, and unblocking shows them again
     [Fact]
     public void CrashBlocksSharing()
