@@ -273,7 +273,7 @@ public static partial class Scenes
     /// <summary>The hangar's helpers: its camera turned by a right-drag (CameraRotate, with the empty MouseCurser that
     /// 003 keeps beside its mouse-look camera), the print copy kept on the shown plane (FollowTarget) and exported as OBJ
     /// for 3D printing by the export button that lights up with it (MeshCombineTest), a span label on each wing mark
-    /// that keeps its size as the wing is scaled (bb), and a long press on a plane that opens the hangar's management.</summary>
+    /// that keeps its size as the wing is scaled (WingSpanLabel), and a long press on a plane that opens the hangar's management.</summary>
     static void HangarHelpers(GameObject cam, MyHangerScript h, GameObject item, Transform planes)
     {
         cam.AddComponent<CameraRotate>();
@@ -285,7 +285,7 @@ public static partial class Scenes
             {
                 var label = new GameObject("SpanLabel");
                 label.transform.SetParent(mark, false);
-                label.AddComponent<bb>().coefficient = 2000;   // 1 m out from the mark at any wing scale
+                label.AddComponent<WingSpanLabel>().coefficient = 2000;   // 1 m out from the mark at any wing scale
             }
         var press = item.AddComponent<LongPressTrigger>();
         press.onLongPress = new UnityEngine.Events.UnityEvent();

@@ -1,8 +1,8 @@
 using UnityEngine;
 
-public class bb : MonoBehaviour
+public class WingSpanLabel : MonoBehaviour
 {
-	private Vector3 pp;
+	private Vector3 startPosition;
 
 	public float coefficient;
 
@@ -10,7 +10,7 @@ public class bb : MonoBehaviour
 
 	private void Start()
 	{
-		pp = base.transform.localPosition;
+		startPosition = base.transform.localPosition;
 	}
 
 	private void LateUpdate()
@@ -21,11 +21,11 @@ public class bb : MonoBehaviour
 		base.transform.localScale = new Vector3(x2, localScale.y, localScale.z);
 		if (isAudjCondi)
 		{
-			base.transform.localPosition = new Vector3(pp.x, x / coefficient, pp.z);
+			base.transform.localPosition = new Vector3(startPosition.x, x / coefficient, startPosition.z);
 		}
 		else
 		{
-			base.transform.localPosition = new Vector3(x / coefficient, pp.y, pp.z);
+			base.transform.localPosition = new Vector3(x / coefficient, startPosition.y, startPosition.z);
 		}
 	}
 }
