@@ -1228,8 +1228,7 @@ public class InitPlane : MonoBehaviour
             try
             {
 
-                    Texture2D t = new Texture2D(1, 1);
-                    t = DownloadHandlerTexture.GetContent(www);
+                    Texture2D t = DownloadHandlerTexture.GetContent(www);
                     if (pathIndex == 0)
                     {
                         TexturesList[0] = t;

@@ -1792,8 +1792,7 @@ public class NetworkManager : MonoBehaviour
         }
         else
         {
-            Texture2D texture = new Texture2D(1, 1);
-            texture = DownloadHandlerTexture.GetContent(uwr);
+            Texture2D texture = DownloadHandlerTexture.GetContent(uwr);
             // 越界检查
             if (StaticHolder.planeTexture4Array == null)
             {
@@ -2199,8 +2198,7 @@ public class NetworkManager : MonoBehaviour
                 try
                 {
                     Debug.Log("下载了图片：" + url);
-                    Texture2D texture = new Texture2D(1, 1);
-                    texture = DownloadHandlerTexture.GetContent(uwr);
+                    Texture2D texture = DownloadHandlerTexture.GetContent(uwr);
                     cb?.Invoke(texture);
                     Resources.UnloadUnusedAssets();
                     _downLoadAction.RemoveAt(0);//移除动作

@@ -1579,7 +1579,6 @@ public class MyHangerScript : MonoBehaviour
             if (HangerDatas[index].planedata.planeTexture01 == null|| HangerDatas[index].planedata.planeTexture02 == null||
             HangerDatas[index].planedata.planeTexture03 == null|| HangerDatas[index].planedata.planeTexture04 == null)
         {
-            Texture2D texture2D = new Texture2D(1,1);
             PlaneDataManager.Instance._PlaneData = HangerDatas[index].planedata;
             PlaneDataManager.RoundPlaneData(PlaneDataManager.Instance._PlaneData);        
             PlaneDataManager.Instance.planeTexture01 = CreateTextureLike(TexturesList[0] != null ? TexturesList[0] : BaseTexturesList[0]);
@@ -1614,9 +1613,7 @@ public class MyHangerScript : MonoBehaviour
             }
             else
             {
-                Texture2D texture2D = new Texture2D(1,1);
-                texture2D=BaseTexturesList[0];
-                SetMeshTexture(planeProtoTypes[0], texture2D);
+                SetMeshTexture(planeProtoTypes[0], BaseTexturesList[0]);
                 Color[] colors = BaseTexturesList[0].GetPixels();
                 SetTexture2DToColor(colors, PlaneDataManager.Instance.planeTexture01);
             }
@@ -1627,9 +1624,7 @@ public class MyHangerScript : MonoBehaviour
             }
             else
             {
-                Texture2D texture2D = new Texture2D(1,1);
-                texture2D=BaseTexturesList[1];
-                SetMeshTexture(planeProtoTypes[1], texture2D);
+                SetMeshTexture(planeProtoTypes[1], BaseTexturesList[1]);
                 Color[] colors = BaseTexturesList[1].GetPixels();
                 SetTexture2DToColor(colors, PlaneDataManager.Instance.planeTexture02);
             }
@@ -1640,9 +1635,7 @@ public class MyHangerScript : MonoBehaviour
             }
             else
             {
-                Texture2D texture2D = new Texture2D(1,1);
-                texture2D=BaseTexturesList[2];
-                SetMeshTexture(planeProtoTypes[2], texture2D);
+                SetMeshTexture(planeProtoTypes[2], BaseTexturesList[2]);
                 Color[] colors = BaseTexturesList[2].GetPixels();
                 SetTexture2DToColor(colors, PlaneDataManager.Instance.planeTexture03);
             }
@@ -1653,9 +1646,7 @@ public class MyHangerScript : MonoBehaviour
             }
             else
             {
-                Texture2D texture2D = new Texture2D(1,1);
-                texture2D=BaseTexturesList[3];
-                SetMeshTexture(planeProtoTypes[3], texture2D);
+                SetMeshTexture(planeProtoTypes[3], BaseTexturesList[3]);
                 Color[] colors = BaseTexturesList[3].GetPixels();
                 SetTexture2DToColor(colors, PlaneDataManager.Instance.planeTexture04);
             }
@@ -2343,8 +2334,7 @@ public class MyHangerScript : MonoBehaviour
                     this.isDownLoad = false;
                     try
                     {
-                        Texture2D texture2D = new Texture2D(1, 1);
-                        texture2D = UnityEngine.Networking.DownloadHandlerTexture.GetContent(www);
+                        Texture2D texture2D = UnityEngine.Networking.DownloadHandlerTexture.GetContent(www);
                         byte[] img = texture2D.EncodeToPNG();
                         File.WriteAllBytes(this.path + GetCacheFileName(url), img);
                         if (pathIndex == 0)

@@ -668,8 +668,7 @@ public class SelectMenuManage : MonoBehaviour
                 try
                 {
                     UnityEngine.Debug.Log("下载了图片：" + url);
-                    Texture2D texture = new Texture2D(1, 1);
-                    texture = DownloadHandlerTexture.GetContent(request);
+                    Texture2D texture = DownloadHandlerTexture.GetContent(request);
                     cb?.Invoke(texture);
                     Resources.UnloadUnusedAssets();
                 }

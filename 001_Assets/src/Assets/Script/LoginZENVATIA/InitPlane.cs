@@ -205,8 +205,7 @@ public partial class InitPlaneOld : MonoBehaviour
         {
             try
             {
-                Texture2D huatu = new Texture2D(1, 1);
-                huatu = DownloadHandlerTexture.GetContent(www);
+                Texture2D huatu = DownloadHandlerTexture.GetContent(www);
                 if (pathIndex == 0)
                 {
                     TexturesList[0] = huatu;

@@ -919,8 +919,7 @@ public class InitPlane : MonoBehaviour
             {
                 try
                 {
-                    Texture2D texture = new Texture2D(1, 1);
-                    texture = DownloadHandlerTexture.GetContent(request);
+                    Texture2D texture = DownloadHandlerTexture.GetContent(request);
                     if (pathIndex == 0)
                     {
                         TexturesList[0] = texture;

@@ -714,8 +714,7 @@ public class UIManage : MonoBehaviour
                 try
                 {
                     Debug.Log("下载了图片：" + url);
-                    Texture2D texture = new Texture2D(1, 1);
-                    texture = DownloadHandlerTexture.GetContent(uwr);
+                    Texture2D texture = DownloadHandlerTexture.GetContent(uwr);
                     cb?.Invoke(texture);
                     Resources.UnloadUnusedAssets(); // 释放不再使用的资源
                 }
