@@ -142,7 +142,7 @@ public class DlcTests : IDisposable
         for (int i = 0; i < 100 && !File.Exists(seen); i++) Thread.Sleep(100);
         var handOff = JsonUtility.FromJson<UUID1>(File.ReadAllText(seen));
         Assert.Equal("pilot0001", handOff.username);
-        Assert.Equal("secret123", handOff.password);
+        Assert.True(string.IsNullOrEmpty(handOff.password));
         Assert.False(string.IsNullOrEmpty(handOff.token));
         File.WriteAllText(Path.Combine(dir, "quit"), "");
         // the launcher's watcher looks every 0.5 s; once it sees the exit the panel asks for the list again
@@ -323,7 +323,7 @@ public class DlcTests : IDisposable
                 var shown = game.Run("wait 0.2", "show");
                 var handOff = JsonUtility.FromJson<UUID1>(File.ReadAllText(Path.Combine(dir, "VRFlyingWorkshop_Data", "StreamingAssets", "uuId.json")));
                 Assert.Equal("pilot0001", handOff.username);
-                Assert.Equal("secret123", handOff.password);
+                Assert.True(string.IsNullOrEmpty(handOff.password));
                 Assert.False(string.IsNullOrEmpty(handOff.token) || string.IsNullOrEmpty(handOff.uuId));
                 for (int i = 0; i < 50 && !File.Exists(Path.Combine(dir, "started")); i++) Thread.Sleep(100);
                 Assert.True(File.Exists(Path.Combine(dir, "started")));

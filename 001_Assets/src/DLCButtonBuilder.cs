@@ -764,7 +764,6 @@ public class DLCButtonBuilder : MonoBehaviour
 
         UUID1 uUID = new UUID1();
         uUID.username = !string.IsNullOrEmpty(netManager.username) ? netManager.username : netManager.loginuser.userName;
-        uUID.password = netManager.loginuser.password;
         uUID.uuId = netManager.UUID;
         uUID.token = NetworkManager.token;
         if (netManager.logindata != null)

@@ -1425,7 +1425,6 @@ public class RaceManage : MonoBehaviour
     {
         UUID1 uuId = new UUID1();
         uuId.username = NetCeShi.loginuser.userName;
-        uuId.password = NetCeShi.loginuser.password;
         uuId.uuId = NetCeShi.uuid;
         uuId.token = NetCeShi.token;
         uuId.phone = NetCeShi.logindata.userPhone;

@@ -753,7 +753,6 @@ public class DeparmentManage : MonoBehaviour
     {
         UUID1 newUUID = new UUID1();
         newUUID.username = userName;
-        newUUID.password = password;
         newUUID.uuId = uuid;
         newUUID.token = token;
         newUUID.phone = userPhone;
