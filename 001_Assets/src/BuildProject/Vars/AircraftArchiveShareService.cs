@@ -491,6 +491,7 @@ private IEnumerator CaptureArchivePoster(List<ShareImage> result)
     bool btnWasActive     = shareButtonGo != null && shareButtonGo.activeSelf;
     bool mBtnWasActive    = momentsButtonGo != null && momentsButtonGo.activeSelf;
 
+    bool opened = false;
     // 离屏卡片渲染时根本不碰弹窗；走全屏截取路线才需要临时藏弹窗
     if (!(archivePosterUseCardRender && uiCamera != null))
     {
@@ -499,6 +500,8 @@ private IEnumerator CaptureArchivePoster(List<ShareImage> result)
         if (tipsPanel    != null) tipsPanel.SetActive(false);
         if (shareButtonGo   != null) shareButtonGo.SetActive(false);
         if (momentsButtonGo != null) momentsButtonGo.SetActive(false);
+        // 档案弹窗若被分享 UI 藏起来了，要在这一帧前打开，整屏截图里才有它；finally 里再关回去。
+        if (archiveHiddenByShareUI && archivePopupGo != null && !archivePopupGo.activeSelf) { archivePopupGo.SetActive(true); opened = true; }
     }
     yield return null;                       // 等一帧，让隐藏生效
     yield return new WaitForEndOfFrame();    // 再等到帧末，确保主帧缓冲已画完
@@ -507,7 +510,6 @@ private IEnumerator CaptureArchivePoster(List<ShareImage> result)
     RenderTexture prevTarget = uiCamera.targetTexture;
     Texture2D    full         = null;
     RenderTexture tempRT     = null;
-    bool opened = false;
 
     try
     {
